@@ -1,0 +1,5 @@
+namespace GaltaNex.TALNELIA
+{
+	// classe para lista de comentários CONTATOS e BOBINAS
+	public class ListComentCTTOUT : ListComentarios 	{}
+}

@@ -1,0 +1,5 @@
+namespace GaltaNex.TALNELIA
+{
+	//*** seleciona instr. encadeadas p/ comparação
+	public class ListComentINA:ListComentarios {}
+}

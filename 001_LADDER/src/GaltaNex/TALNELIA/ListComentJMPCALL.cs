@@ -1,0 +1,5 @@
+namespace GaltaNex.TALNELIA
+{
+	// seleciona instruções JMP e CALL
+	public class ListComentJMPCALL : ListComentarios  {}
+}

@@ -1,0 +1,5 @@
+namespace GaltaNex.TALNELIA
+{
+	//*** seleciona instrução encadeada OUTA
+	public class ListComentOUTA:ListComentarios{}
+}

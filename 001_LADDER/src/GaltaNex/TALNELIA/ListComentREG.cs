@@ -1,0 +1,5 @@
+namespace GaltaNex.TALNELIA
+{
+	// seleciona registradores MOVKW, MOVKB, MOV
+	public class ListComentREG: ListComentarios {}
+}

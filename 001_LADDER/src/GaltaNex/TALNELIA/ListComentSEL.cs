@@ -1,0 +1,5 @@
+namespace GaltaNex.TALNELIA
+{
+	//*** lista de comentários do SELECIONADOR
+	public class ListComentSEL:ListComentarios {}
+}

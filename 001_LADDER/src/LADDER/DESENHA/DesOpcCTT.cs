@@ -1,0 +1,11 @@
+using GaltaNex.TALNELIA.GBL;
+
+namespace LADDER.DESENHA
+{
+	/// <summary>
+	/// Holds no members yet; the drawing for this opcode is not placed here.
+	/// </summary>
+	public class DesOpcCTT
+	{
+	}
+}

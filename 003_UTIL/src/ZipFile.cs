@@ -1,0 +1,12 @@
+namespace UTIL
+{
+	/// <summary>
+	/// Has no members beyond a default constructor.
+	/// </summary>
+	public class ZipFile
+	{
+		public ZipFile()
+		{
+		}
+	}
+}

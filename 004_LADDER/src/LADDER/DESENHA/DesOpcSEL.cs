@@ -1,0 +1,6 @@
+namespace LADDER.DESENHA {
+//---------------------------------------------------------------
+public class DesOpcSEL
+{
+}
+}
