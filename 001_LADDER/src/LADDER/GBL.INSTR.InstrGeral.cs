@@ -1,5 +1,5 @@
 using System;
-using GaltaNex.TALNELIA.GBL;
+using static GaltaNex.TALNELIA.GBL;
 using UTIL;
 
 namespace LADDER

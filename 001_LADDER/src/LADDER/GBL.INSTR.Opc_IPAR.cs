@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using GaltaNex.TALNELIA.GBL;
+using static GaltaNex.TALNELIA.GBL;
 
 namespace LADDER
 {

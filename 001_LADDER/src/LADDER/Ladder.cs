@@ -183,7 +183,7 @@ namespace LADDER
             LinhaLadder linhanova = new LinhaLadder();
 
             // COLOCA CONTATO COMPLEMENTAR EM QUALQUER LINHA
-            linhanova.AddInstr( new Opc_NULL( LADDERDEFS.TTipoNull.NOT ) );
+            linhanova.AddInstr( new Opc_NULL( LADDERDEFS.TTipoNull.INILIN ) );
             
             int plin = nlin;
 
@@ -564,7 +564,7 @@ namespace LADDER
                         {
                             case LADDERDEFS.TOpCode.NULL:
                                 instrnullapos = (Opc_NULL)instrapos;
-                                if ( instrnullapos.Tipo == LADDERDEFS.TTipoNull.NORM )
+                                if ( instrnullapos.Tipo == LADDERDEFS.TTipoNull.NINILIN )
                                 {
                                     // A NORM NULL right after a NULL means the pair layout is
                                     // broken; the code stops instead of guessing.
@@ -1760,7 +1760,7 @@ namespace LADDER
                                     // FIM DA LINHA
                                     case LADDERDEFS.TOpCode.NULL:
                                         instrnull = (Opc_NULL)instr_prox;
-                                        if ( instrnull.Tipo == LADDERDEFS.TTipoNull.NORM )
+                                        if ( instrnull.Tipo == LADDERDEFS.TTipoNull.NINILIN )
                                             throw new Exception("INSTR NULL APOS !INILIN...");
                                         break;
 
@@ -1929,7 +1929,7 @@ namespace LADDER
                                     // FIM DA LINHA
                                     case LADDERDEFS.TOpCode.NULL:
                                         instrnull = (Opc_NULL)instr_prox;
-                                        if ( instrnull.Tipo == LADDERDEFS.TTipoNull.NORM )
+                                        if ( instrnull.Tipo == LADDERDEFS.TTipoNull.NINILIN )
                                             throw new Exception("INSTR NULL APOS NOT INILIN...");
                                         break;
 
@@ -2078,7 +2078,7 @@ namespace LADDER
                                         {
                                             case LADDERDEFS.TOpCode.NULL:
                                                 instrnull = (Opc_NULL)instr_prox;
-                                                if ( instrnull.Tipo == LADDERDEFS.TTipoNull.NORM )
+                                                if ( instrnull.Tipo == LADDERDEFS.TTipoNull.NINILIN )
                                                     throw new Exception("INSTR NULL !INILIN...");
                                                 fbefdelorc = true;
                                                 break;
@@ -2448,7 +2448,7 @@ namespace LADDER
             linlad.InsertInstr( new Opc_NULL(), 2 );    //  # - COLA SAIDA
 
             // REFERENCIA SAIDA - NEXT
-            linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.NOT ), 3 );    // NORMAL
+            linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.INILIN ), 3 );    // NORMAL
 
             // MEIO...SAIDA/!SAIDA+TIMER MUDA ESTADO
             linlad.InsertInstr( new Opc_CTT( LADDERDEFS.TTipoCTT.ANDC, -1 ),    4);         // SAIDA 
@@ -2456,14 +2456,14 @@ namespace LADDER
 
             // TIMER
             linlad.InsertInstr( new Opc_TMRCTD( endr, tipoTimer, preset, efetivo ), 6 );    // TIMER
-            linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.NOT ), 7);
+            linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.INILIN ), 7);
 
             // SAIDA INDEFINIDA
             linlad.InsertInstr( new Opc_OUT( LADDERDEFS.TTipoOUT.INDEF, -1 ), 8 );  // #
             linlad.InsertInstr( new Opc_NULL(),9 );
 
             // FIM SAIDA
-            linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.NOT ),10 );       // FIM       
+            linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.INILIN ),10 );       // FIM       
             linlad.InsertInstr( new Opc_OUT( LADDERDEFS.TTipoOUT.INDEF, -1 ),11 );   // SAIDA
             linlad.InsertInstr( new Opc_NULL(),12 );                                 // FIM SAIDA
 
@@ -2483,7 +2483,7 @@ namespace LADDER
             int n=2;  // NEXT + SEL
             for ( int i = 1; i <= numPolos; i++ )
             {
-                linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.NOT ), n);
+                linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.INILIN ), n);
                 n++;
                 linlad.InsertInstr( new Opc_OUT( LADDERDEFS.TTipoOUT.INDEF, -1 ), n);
                 n++;
@@ -2501,7 +2501,7 @@ namespace LADDER
             int n=2;  // NEXT + INA
             for ( int i = 1; i <= numEntr; i++ )
             {
-                linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.NOT ), n);
+                linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.INILIN ), n);
                 n++;
                 linlad.InsertInstr( new Opc_OUT( LADDERDEFS.TTipoOUT.INDEF, -1 ), n);
                 n++;
@@ -2525,7 +2525,7 @@ namespace LADDER
                 // No separator after the last row, so the OUTA follows its NULL directly.
                 if ( i < numSaida )
                 {
-                    linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.NOT ), n);
+                    linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.INILIN ), n);
                     n++;
                 }
             }

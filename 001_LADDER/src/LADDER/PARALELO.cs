@@ -226,7 +226,6 @@ namespace LADDER
                     crs.PosLin++;
                     FimParalelo(crs, -1);
                     break;
-                case TOpCode.FIM:
                 default:
                     throw new Exception("INSTR INI PAR?...");
             }
@@ -436,7 +435,7 @@ namespace LADDER
                             // branch.
                             case TOpCode.NULL: // garante que fim de linha PA=INA=NULL
                                 optN = (Opc_NULL) instrI;
-                                if( optN.Tipo == TTipoNULL.INI)
+                                if( optN.Tipo == TTipoNull.INILIN)
                                     throw new Exception("INSTR NULL !INILIN...");
                                 break;
                             case TOpCode.CTT:
@@ -672,7 +671,7 @@ namespace LADDER
                 case TOpCode.OUT:
                     if (posini > 0)
                         nPSP = 1;
-                    opttr = new Opc_OUT(TTipoOUT.NTEO, endr);
+                    opttr = new Opc_OUT(TTipoOUT.OUTP, endr);
                     break;
                 case TOpCode.CTT:
                     optCTT = (Opc_CTT) InstrFimA;
@@ -888,7 +887,7 @@ namespace LADDER
                         {
                             case TOpCode.NULL:
                                 optN = (Opc_NULL) iaux;
-                                if( optN.Tipo == TTipoNULL.INI)
+                                if( optN.Tipo == TTipoNull.INILIN)
                                     throw new Exception("INSTR NULL APOS FIM !INILIN...");
                                 break;
                             case TOpCode.FPAR:

@@ -58,7 +58,8 @@ namespace LADDERDEFS
         /// Numbering gives MONU=7 up to ORST=11, which differs from the PLC's MONU=6 and ORST=0x11,
         /// so a mapping is needed.
         /// </summary>
-        OUTP=6, MONU, MOND, FLIP, OSET, ORST
+        OUTP=6, MONU, MOND, FLIP, OSET, ORST,
+        INDEF       // bobina de bloco cujo tipo o usuario ainda nao escolheu
     }
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Timers;
 using COMMDRIVER;
-using DRVComm;
 
 namespace COMMDRIVER.SIMULA
 {

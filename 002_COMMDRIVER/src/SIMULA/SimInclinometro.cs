@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Timers;
 using COMMDRIVER;
-using DRVComm;
 
 namespace COMMDRIVER.SIMULA
 {

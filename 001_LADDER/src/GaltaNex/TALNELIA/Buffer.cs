@@ -611,7 +611,7 @@ namespace GaltaNex.TALNELIA
             ObjInstr    instr;
             bool    fCorteSolda = GBL.Prj.Cpu.CodModelo == clsModeloCPU.TCodModeloCPU.CORTESOLDA;
             bool    fMD30 = GBL.Prj.Cpu.CodModelo == clsModeloCPU.TCodModeloCPU.MD30;
-            bool    fPietro = GBL.Prj.Cpu.CodModelo == clsModeloCPU.TCodModeloCPU.PIETRO;
+            bool    fPietro = GBL.Prj.Cpu.CodModelo == clsModeloCPU.TCodModeloCPU.DALROLIO;
 
             // Limpa does not clear inilin, so it is cleared separately before the line starts are
             // recorded.

@@ -73,7 +73,7 @@ namespace GaltaNex.TALNELIA
 			CodModelo = clsModeloIHM.TCodModeloIHM.FR003;
 			modelo    = Projeto.ModelosIHM.GetModelo(CodModelo);
 			nometela  = "Apresentação";
-			AddTela(new Tela(modelo,Tela.TTipoTela.APRESENTACAO, nometela));
+			AddTela(new Tela(modelo,Tela.TTipoTela.Apresentacao, nometela));
 			falterado = false;
 		}
 

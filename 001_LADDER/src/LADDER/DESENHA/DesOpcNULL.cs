@@ -4,6 +4,10 @@ namespace LADDER.DESENHA
 {
     public class DesOpcNULL
     {
+        public static void DesInstr(Opc_NULL instr)
+        {
+        }
+
         // Des uma instr NULL paralela ...
         public static void DesParalelo(Opc_NULL instr_null)
         {

@@ -1,4 +1,4 @@
-using GaltaNex.TALNELIA.GBL;
+using static GaltaNex.TALNELIA.GBL;
 
 namespace LADDER.DESENHA
 {
@@ -7,5 +7,8 @@ namespace LADDER.DESENHA
 	/// </summary>
 	public class DesOpcTMRCTD
 	{
+		public static void DesInstr(Opc_TMRCTD instr)
+		{
+		}
 	}
 }

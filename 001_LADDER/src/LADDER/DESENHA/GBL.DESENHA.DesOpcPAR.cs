@@ -1,11 +1,15 @@
 using System.Drawing;
 
-using GaltaNex.TALNELIA.GBL;
+using static GaltaNex.TALNELIA.GBL;
 
 namespace LADDER.DESENHA
 {
 	public class DesOpcPar
 	{
+		public static void DesInstr(InstrParalelo instr, bool fppar)
+		{
+		}
+
         // Des uma instr PAR paralela ...
         public static void DesParalelo(InstrParalelo instr)
         {
