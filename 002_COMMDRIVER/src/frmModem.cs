@@ -64,7 +64,6 @@ namespace COMMDRIVER
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(frmModem));
 			this.lblMsg = new System.Windows.Forms.Label();
 			this.cmdConectar = new System.Windows.Forms.Button();
 			this.txtNumTel = new System.Windows.Forms.TextBox();
@@ -198,7 +197,6 @@ namespace COMMDRIVER
 																		  this.lblMsg});
 			this.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.KeyPreview = true;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
