@@ -30,7 +30,7 @@ namespace GaltaNex.TALNELIA
 		public int NumCampos { get { return base.List.Count; } }
 		/// <summary>
 		/// Also reports true when any field on the screen has changed, and once that happens the
-		/// flag stays set until a load clears it.
+		/// flag stays set until a load or a save clears it.
 		/// </summary>
 		public bool fAlterado
 		{
@@ -325,6 +325,7 @@ namespace GaltaNex.TALNELIA
 
 			//fim
 			wr.Write((short)TCmdPrj.ENDTELA);
+			falterado = false;
 			return true;
 		}
 		/// <summary>
@@ -467,6 +468,7 @@ namespace GaltaNex.TALNELIA
             wr.Write((short)baudrate);
             //fim
             wr.Write((short)TCmdPrj.ENDCMDPRJ);
+            falterado = false;
             return true;
         }
         /// <summary>

@@ -29,11 +29,13 @@ namespace GaltaNex.TALNELIA
 					if (k>0 && sl1[0]!='\'') 
 					{
 						var = sl1.Substring(0,k).ToUpper();
-						// Values are upper-cased too, so PATHPROJETO comes back upper-cased.
+						// Values are upper-cased too, except the PATHPROJETO folder, whose case
+						// matters where file names are case-sensitive.
 						val= sl1.Substring(k+1).ToUpper().Trim();
                         switch (var)
 						{
 							case "PATHPROJETO":
+								val= sl1.Substring(k+1).Trim();
 								if (val != "")
 									if (Directory.Exists(val)) 
                                          GBL.Prj.Opcoes.DiretorioProjeto = val;
@@ -71,9 +73,8 @@ namespace GaltaNex.TALNELIA
 								// The leading "0" makes an empty value parse to 0, which the range
 								// check turns into address 1.
 								val= "0"+val;
-								// Only the last hex digit is parsed, so e.g. "1F" reads as F = 15
-								// and never exceeds 15.
-								int iendrplccomm= Conv.CHexVal(val.Substring(val.Length-1));
+								// The last two hex digits are parsed, so e.g. "C8" reads as 200.
+								int iendrplccomm= Conv.CHexVal(val.Substring(val.Length-2));
 								GBL.Prj.Opcoes.EndrPLCComm = (iendrplccomm < 1 || iendrplccomm > 255 ? 1 : iendrplccomm);
 								break;
 							case "FHABMANUT":

@@ -16,7 +16,7 @@ namespace GaltaNex.TALNELIA {
 		}
 
 		/// <summary>
-		/// Set by add, delete and sort, cleared only after a successful load; edits made inside a
+		/// Set by add, delete and sort, cleared after a successful load or save; edits made inside a
 		/// Coment are picked up through VerifComentAlterado instead.
 		/// </summary>
 		private bool falterado;
@@ -26,7 +26,7 @@ namespace GaltaNex.TALNELIA {
 		public bool fAlterado {
 			get {
 				// Reading this property latches the flag, so once any Coment reports a change it
-				// stays true until LePrj resets it.
+				// stays true until LePrj or SalvaPrj resets it.
 				if (VerifComentAlterado()) falterado = true;
 				return falterado;
 			}
@@ -153,6 +153,7 @@ namespace GaltaNex.TALNELIA {
 				coment.SalvaPrj(wr);
 			}
 			wr.Write((short)TCmdPrj.ENDCMDPRJ);
+			falterado = false;
 		}
 
 		// LÊ DADOS DO PROJETO

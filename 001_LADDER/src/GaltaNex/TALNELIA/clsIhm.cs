@@ -122,6 +122,7 @@ namespace GaltaNex.TALNELIA
 			// save and load.
 			wr.Write((short) clsIhm.TCmdPrj.SENHA);	wr.Write((short) senha);
 			wr.Write((short) clsIhm.TCmdPrj.ENDCMDPRJ);
+			falterado = false;
 			return true;
 		}
 

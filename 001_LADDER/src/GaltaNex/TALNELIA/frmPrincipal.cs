@@ -1,0 +1,448 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using LADDER;
+using LADDER.DESENHA;
+
+namespace GaltaNex.TALNELIA
+{
+	/// <summary>
+	/// Janela principal: menus, desenho do ladder do projeto aberto e linha de status.
+	/// </summary>
+	public class frmPrincipal : System.Windows.Forms.Form
+	{
+		private System.Windows.Forms.MainMenu mnuPrincipal;
+		private System.Windows.Forms.MenuItem mnuArquivo;
+		private System.Windows.Forms.MenuItem mnuNovo;
+		private System.Windows.Forms.MenuItem mnuAbrir;
+		private System.Windows.Forms.MenuItem mnuSalvar;
+		private System.Windows.Forms.MenuItem mnuSalvarComo;
+		private System.Windows.Forms.MenuItem mnuSep1;
+		private System.Windows.Forms.MenuItem mnuSair;
+		private System.Windows.Forms.Panel pnlLadder;
+		private System.Windows.Forms.PictureBox picLadder;
+		private System.Windows.Forms.StatusBar stbStatus;
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.Container components = null;
+		private int nlinatual;                                  // linha ativa do ladder mostrado
+
+		public frmPrincipal()
+		{
+			//
+			// Required for Windows Form Designer support
+			//
+			InitializeComponent();
+			GBL.frmOrig = this;
+			AtualizaTitulo();
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.mnuPrincipal = new System.Windows.Forms.MainMenu();
+			this.mnuArquivo = new System.Windows.Forms.MenuItem();
+			this.mnuNovo = new System.Windows.Forms.MenuItem();
+			this.mnuAbrir = new System.Windows.Forms.MenuItem();
+			this.mnuSalvar = new System.Windows.Forms.MenuItem();
+			this.mnuSalvarComo = new System.Windows.Forms.MenuItem();
+			this.mnuSep1 = new System.Windows.Forms.MenuItem();
+			this.mnuSair = new System.Windows.Forms.MenuItem();
+			this.pnlLadder = new System.Windows.Forms.Panel();
+			this.picLadder = new System.Windows.Forms.PictureBox();
+			this.stbStatus = new System.Windows.Forms.StatusBar();
+			this.pnlLadder.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// mnuPrincipal
+			// 
+			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						 this.mnuArquivo});
+			// 
+			// mnuArquivo
+			// 
+			this.mnuArquivo.Index = 0;
+			this.mnuArquivo.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.mnuNovo,
+																					   this.mnuAbrir,
+																					   this.mnuSalvar,
+																					   this.mnuSalvarComo,
+																					   this.mnuSep1,
+																					   this.mnuSair});
+			this.mnuArquivo.Text = "&Arquivo";
+			// 
+			// mnuNovo
+			// 
+			this.mnuNovo.Index = 0;
+			this.mnuNovo.Shortcut = System.Windows.Forms.Shortcut.CtrlN;
+			this.mnuNovo.Text = "&Novo...";
+			this.mnuNovo.Click += new System.EventHandler(this.mnuNovo_Click);
+			// 
+			// mnuAbrir
+			// 
+			this.mnuAbrir.Index = 1;
+			this.mnuAbrir.Shortcut = System.Windows.Forms.Shortcut.CtrlA;
+			this.mnuAbrir.Text = "&Abrir...";
+			this.mnuAbrir.Click += new System.EventHandler(this.mnuAbrir_Click);
+			// 
+			// mnuSalvar
+			// 
+			this.mnuSalvar.Index = 2;
+			this.mnuSalvar.Shortcut = System.Windows.Forms.Shortcut.CtrlS;
+			this.mnuSalvar.Text = "&Salvar";
+			this.mnuSalvar.Click += new System.EventHandler(this.mnuSalvar_Click);
+			// 
+			// mnuSalvarComo
+			// 
+			this.mnuSalvarComo.Index = 3;
+			this.mnuSalvarComo.Text = "Salvar &como...";
+			this.mnuSalvarComo.Click += new System.EventHandler(this.mnuSalvarComo_Click);
+			// 
+			// mnuSep1
+			// 
+			this.mnuSep1.Index = 4;
+			this.mnuSep1.Text = "-";
+			// 
+			// mnuSair
+			// 
+			this.mnuSair.Index = 5;
+			this.mnuSair.Text = "Sai&r";
+			this.mnuSair.Click += new System.EventHandler(this.mnuSair_Click);
+			// 
+			// pnlLadder
+			// 
+			this.pnlLadder.AutoScroll = true;
+			this.pnlLadder.BackColor = System.Drawing.Color.Navy;
+			this.pnlLadder.Controls.AddRange(new System.Windows.Forms.Control[] {
+																					this.picLadder});
+			this.pnlLadder.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.pnlLadder.Name = "pnlLadder";
+			this.pnlLadder.TabIndex = 0;
+			// 
+			// picLadder
+			// 
+			this.picLadder.Location = new System.Drawing.Point(0, 0);
+			this.picLadder.Name = "picLadder";
+			this.picLadder.Size = new System.Drawing.Size(GBL.KLADDERWIDTH + 40, 100);
+			this.picLadder.TabIndex = 0;
+			this.picLadder.TabStop = false;
+			this.picLadder.Paint += new System.Windows.Forms.PaintEventHandler(this.picLadder_Paint);
+			this.picLadder.MouseDown += new System.Windows.Forms.MouseEventHandler(this.picLadder_MouseDown);
+			// 
+			// stbStatus
+			// 
+			this.stbStatus.Name = "stbStatus";
+			this.stbStatus.TabIndex = 1;
+			// 
+			// frmPrincipal
+			// 
+			this.ClientSize = new System.Drawing.Size(GBL.KLADDERWIDTH + 60, 560);
+			this.Controls.AddRange(new System.Windows.Forms.Control[] {
+																		  this.pnlLadder,
+																		  this.stbStatus});
+			this.KeyPreview = true;
+			this.Menu = this.mnuPrincipal;
+			this.Name = "frmPrincipal";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.frmPrincipal_Closing);
+			this.Load += new System.EventHandler(this.frmPrincipal_Load);
+			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmPrincipal_KeyDown);
+			this.pnlLadder.ResumeLayout(false);
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+
+		// ############################################################ projeto
+
+		// prepara um ladder como ArqPrj.Le prepara o ladder 0: comentários, faixas de endereço e linha vazia
+		private static void PreparaLadder(Ladder lad)
+		{
+			lad.ComentCTTOUT = GBL.Prj.ListComentCTTOUT;
+			lad.Inicializa(GBL.Prj.CfgPLC.Range);
+			if (lad.NumLinhas == 0)
+			{
+				LinhaLadder linlad = new LinhaLadder();
+				linlad.AddInstr(new Opc_NULL(LADDERDEFS.TTipoNull.INILIN));
+				lad.InsereLinha(linlad, 0);
+			}
+			lad.InitLinha(lad.GetLinhaLadder(0));
+		}
+
+		// cria o projeto nome na pasta dir, com o ladder 0 holding uma linha vazia
+		public void NovoPrj(string dir, string nome)
+		{
+			GBL.Prj.Inicializa(nome);
+			GBL.Prj.Opcoes.DiretorioProjeto = dir;
+			GBL.Prj.Ladder = new Ladder(0);
+			GBL.Prj.Ladders.Add(GBL.Prj.Ladder);
+			PreparaLadder(GBL.Prj.Ladder);
+			nlinatual = 0;
+			AtualizaTela();
+		}
+
+		// abre o projeto do arquivo arq (.PGL); retorna false se não é um projeto válido
+		public bool AbrePrj(string arq)
+		{
+			arq = Path.GetFullPath(arq);
+			GBL.Prj.Inicializa(Path.GetFileNameWithoutExtension(arq));
+			GBL.Prj.Opcoes.DiretorioProjeto = Path.GetDirectoryName(arq);
+			bool fok = false;
+			try
+			{
+				fok = ArqPrj.Le();
+			}
+			catch (Exception e)
+			{
+				GBL.Msg.MostraErro("Abrir " + arq, e);
+			}
+			if (fok)
+			{
+				PreparaLadder(GBL.Prj.Ladder);
+				nlinatual = 0;
+			}
+			else
+				GBL.Prj.fOK = false;
+			AtualizaTela();
+			return fok;
+		}
+
+		// salva o projeto na pasta e nome atuais
+		public void SalvaPrj()
+		{
+			ArqPrj.Salva(true, false);
+			AtualizaTitulo();
+		}
+
+		// ############################################################ tela
+
+		private void AtualizaTitulo()
+		{
+			Text = GBL.NomApp + " " + GBL.Cfg.VersaoApp + "." + GBL.Cfg.VersaoRev +
+				(GBL.Prj.fOK ? " - " + GBL.Prj.Nome : "");
+			mnuSalvar.Enabled = GBL.Prj.fOK;
+			mnuSalvarComo.Enabled = GBL.Prj.fOK;
+		}
+
+		// redesenha o ladder e atualiza título e status
+		private void AtualizaTela()
+		{
+			AtualizaTitulo();
+			AtualizaStatus();
+			picLadder.Invalidate();
+		}
+
+		// instrução do cursor: nome, endereço com a letra e tag
+		private void AtualizaStatus()
+		{
+			if (!GBL.Prj.fOK)
+			{
+				stbStatus.Text = "Nenhum projeto aberto";
+				return;
+			}
+			Ladder lad = GBL.Prj.Ladder;
+			string s = "Ladder " + lad.nLad + "  Linha " + nlinatual + "  ";
+			if (lad.Cursor.PosLin == -1)
+				s += "Cabeçalho da linha";
+			else
+			{
+				ObjInstr instr = lad.Cursor.Instr;
+				s += InstrGeral.NomeInstr(instr);
+				int endr = EndrInstr(instr);
+				if (endr != int.MinValue)
+					s += "  " + InstrGeral.StrLetraEndr(endr, instr.OpCode) + "  " + lad.ComentCTTOUT.GetTag(endr);
+			}
+			stbStatus.Text = s;
+		}
+
+		// endereço da instrução com endereço; int.MinValue se não tem
+		private static int EndrInstr(ObjInstr instr)
+		{
+			switch (instr.OpCode)
+			{
+				case LADDERDEFS.TOpCode.CTT: return ((Opc_CTT)instr).Endr;
+				case LADDERDEFS.TOpCode.OUT: return ((Opc_OUT)instr).Endr;
+				case LADDERDEFS.TOpCode.TMRCTD: return ((Opc_TMRCTD)instr).Endr;
+				case LADDERDEFS.TOpCode.SEL: return ((Opc_SEL)instr).Endr;
+				case LADDERDEFS.TOpCode.INA: return ((Opc_INA)instr).Endr;
+				case LADDERDEFS.TOpCode.OUTA: return ((Opc_OUTA)instr).Endr;
+				default: return int.MinValue;
+			}
+		}
+
+		private void picLadder_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+		{
+			if (!GBL.Prj.fOK)
+			{
+				e.Graphics.Clear(pnlLadder.BackColor);
+				return;
+			}
+			DesLadder des = GBL.Prj.Ladder.Desenha;
+			des.Inicializa(e.Graphics, Defs.TDvcDes.VIDEO, new Point(20, 0), new Point(GBL.KLADDERWIDTH, picLadder.Height));
+			int altura = des.DesenhaLadder(GBL.Prj.Ladder, nlinatual);
+			if (altura != picLadder.Height)
+				picLadder.Height = altura;
+		}
+
+		// mantém o cursor visível na área de desenho
+		private void MostraCursor()
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			Rectangle rect = (lad.Cursor.PosLin == -1) ? new Rectangle(0, lad.Desenha.PIniLinDes.Y - 49, 1, 60) : lad.Cursor.Instr.CursorRect;
+			int topo = -pnlLadder.AutoScrollPosition.Y;
+			if (rect.Top < topo || rect.Bottom > topo + pnlLadder.ClientSize.Height)
+				pnlLadder.AutoScrollPosition = new Point(0, Math.Max(0, rect.Top - 60));
+		}
+
+		// ############################################################ teclado e mouse
+
+		private void frmPrincipal_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			Ladder lad = GBL.Prj.Ladder;
+			switch (e.KeyCode)
+			{
+				case Keys.Left:
+					lad.Cursor.MoveLeft();
+					break;
+				case Keys.Right:
+					lad.Cursor.MoveRight();
+					break;
+				case Keys.Up:
+					lad.Cursor.MoveUp();
+					break;
+				case Keys.Down:
+					lad.Cursor.MoveDown();
+					break;
+				case Keys.PageUp:
+					nlinatual = lad.LinhaAnterior(nlinatual);
+					break;
+				case Keys.PageDown:
+					nlinatual = lad.LinhaProxima(nlinatual);
+					break;
+				default:
+					return;
+			}
+			e.Handled = true;
+			AtualizaTela();
+			picLadder.Update();
+			MostraCursor();
+		}
+
+		// as setas movem o cursor do ladder, não o foco
+		protected override bool ProcessDialogKey(Keys keyData)
+		{
+			switch (keyData)
+			{
+				case Keys.Left:
+				case Keys.Right:
+				case Keys.Up:
+				case Keys.Down:
+					frmPrincipal_KeyDown(this, new KeyEventArgs(keyData));
+					return true;
+			}
+			return base.ProcessDialogKey(keyData);
+		}
+
+		// clique numa instrução: sua linha passa a ativa e o cursor vai para ela
+		private void picLadder_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			Ladder lad = GBL.Prj.Ladder;
+			for (int nlin = 0; nlin < lad.NumLinhas; nlin++)
+			{
+				int pos = lad.ProcInstrPos(lad.GetLinhaLadder(nlin), e.X, e.Y);
+				if (pos >= 0)
+				{
+					nlinatual = lad.MoveLinha(nlinatual, nlin);
+					lad.Cursor.Move(pos);
+					AtualizaTela();
+					return;
+				}
+			}
+		}
+
+		// ############################################################ menu Arquivo
+
+		// escolhe pasta e nome do arquivo de projeto; null se cancelou
+		private string EscolheArq(FileDialog dlg)
+		{
+			dlg.Filter = "Projetos " + GBL.NomApp + " (*." + GBL.KEXTARQPRJ + ")|*." + GBL.KEXTARQPRJ;
+			dlg.DefaultExt = GBL.KEXTARQPRJ;
+			dlg.InitialDirectory = GBL.Prj.Opcoes.DiretorioProjeto;
+			return (dlg.ShowDialog(this) == DialogResult.OK) ? dlg.FileName : null;
+		}
+
+		private void mnuNovo_Click(object sender, System.EventArgs e)
+		{
+			if (Projeto.VerifAlterado()) return;
+			string arq = EscolheArq(new SaveFileDialog());
+			if (arq != null)
+				NovoPrj(Path.GetDirectoryName(arq), Path.GetFileNameWithoutExtension(arq));
+		}
+
+		private void mnuAbrir_Click(object sender, System.EventArgs e)
+		{
+			if (Projeto.VerifAlterado()) return;
+			string arq = EscolheArq(new OpenFileDialog());
+			if (arq != null)
+				AbrePrj(arq);
+		}
+
+		private void mnuSalvar_Click(object sender, System.EventArgs e)
+		{
+			SalvaPrj();
+		}
+
+		private void mnuSalvarComo_Click(object sender, System.EventArgs e)
+		{
+			string arq = EscolheArq(new SaveFileDialog());
+			if (arq == null) return;
+			GBL.Prj.Opcoes.DiretorioProjeto = Path.GetDirectoryName(arq);
+			GBL.Prj.Nome = Path.GetFileNameWithoutExtension(arq);
+			SalvaPrj();
+		}
+
+		private void mnuSair_Click(object sender, System.EventArgs e)
+		{
+			Close();
+		}
+
+		// projeto da linha de comando
+		private void frmPrincipal_Load(object sender, System.EventArgs e)
+		{
+			if (GBL.ArqProjIni != null && GBL.ArqProjIni != "")
+				AbrePrj(GBL.ArqProjIni);
+			else
+				AtualizaTela();
+		}
+
+		// fechar a janela: pergunta se salva; Cancela mantém a janela aberta
+		private void frmPrincipal_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			if (!GBL.Finaliza())
+				e.Cancel = true;
+		}
+	}
+}
