@@ -16,7 +16,7 @@ namespace UTIL
         {
             int mask = 1 << (nbit);
             int valor = _vl & mask;
-            return (valor > 0 ? true : false);
+            return (valor != 0 ? true : false);
         }
 
         /// <summary>

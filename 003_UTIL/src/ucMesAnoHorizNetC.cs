@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -242,11 +243,11 @@ namespace UTIL {
                     return "/01/" + varano;
                 }
                 else if (opcData.Checked) {
-                    return dtpDataIni.Value.ToString("dd/MM/yy");
+                    return dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture);
                 }
                 else if (opcFaixa.Checked) {
                     string varfaixa;
-                    varfaixa = dtpDataIni.Value.ToString("dd/MM/yy") + ";" + dtpDataFim.Value.ToString("dd/MM/yy");
+                    varfaixa = dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture) + ";" + dtpDataFim.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture);
                     return varfaixa;
                 }
                 else {
@@ -283,10 +284,8 @@ namespace UTIL {
                 if ((i == DateTime.Now.Month)) {
                     idxsel_mes = (i - 1);
                 }
-                // The month abbreviations come from the current culture. The date text "01/i/yyyy"
-                // parses as day one only under a day-first culture, so in month-first cultures
-                // this line reads day and month the other way round.
-                datames = Convert.ToDateTime("01/" + i.ToString() + "/" + DateTime.Now.Year.ToString());
+                // The month abbreviations come from the current culture.
+                datames = new DateTime(DateTime.Now.Year, i, 1);
                 varmesext = datames.ToString("MMM");
                 lstMes.Items.Add(varmesext.ToString().ToUpper());
             }
@@ -313,17 +312,16 @@ namespace UTIL {
                     return "Todas as datas";
 
                 case TipoSelData.ANOMES:
-                    // Prefixes day "01" to "/MM/yy", so "/03/24" parses as "01/03/24". This relies
-                    // on the current culture reading dates day first.
-                    vardata = DateTime.Parse("01" + varmesano);
+                    // Prefixes day "01" to "/MM/yy", so "/03/24" parses day first as "01/03/24".
+                    vardata = DateTime.ParseExact("01" + varmesano, "dd/MM/yy", CultureInfo.InvariantCulture);
                     return "Mês " + cUtil.NomeMes(vardata.Month) + " de " + vardata.Year;
 
                 case TipoSelData.ANO:
-                    vardata = DateTime.Parse("01" + varmesano);
+                    vardata = DateTime.ParseExact("01" + varmesano, "dd/MM/yy", CultureInfo.InvariantCulture);
                     return "Ano de " + vardata.Year;
 
                 case TipoSelData.DATA:
-                    vardata = DateTime.Parse(varmesano);
+                    vardata = DateTime.ParseExact(varmesano, "dd/MM/yy", CultureInfo.InvariantCulture);
                     return "Dia " + vardata.ToString();
 
                 case TipoSelData.FAIXA:
@@ -347,8 +345,8 @@ namespace UTIL {
                     DateTime vardt2;
                     // These parses throw on unreadable text, even though the result only uses the
                     // original strings.
-                    vardt1 = DateTime.Parse(varfaixa1);
-                    vardt2 = DateTime.Parse(varfaixa2);
+                    vardt1 = DateTime.ParseExact(varfaixa1, "dd/MM/yy", CultureInfo.InvariantCulture);
+                    vardt2 = DateTime.ParseExact(varfaixa2, "dd/MM/yy", CultureInfo.InvariantCulture);
                     return "Entre os dias " + varfaixa1 + " e " + varfaixa2;
 
                 default:
@@ -374,19 +372,19 @@ namespace UTIL {
                     return "";
 
                 case TipoSelData.ANOMES:
-                    vardata = DateTime.Parse("01" + varmesano);
+                    vardata = DateTime.ParseExact("01" + varmesano, "dd/MM/yy", CultureInfo.InvariantCulture);
                     varmesanoaux = "'" + vardata.ToString("yyyy/MM/dd") + "'";
                     // Compares month and year separately, so any time of day in the column still
                     // matches.
                     return "MONTH(" + campo_data + ") = MONTH(" + varmesanoaux + ")" + "  AND YEAR(" + campo_data + ") = YEAR(" + varmesanoaux + ") ";
 
                 case TipoSelData.ANO:
-                    vardata = DateTime.Parse("01" + varmesano);
+                    vardata = DateTime.ParseExact("01" + varmesano, "dd/MM/yy", CultureInfo.InvariantCulture);
                     varmesanoaux = "'" + vardata.ToString("yyyy/MM/dd") + "'";
                     return "YEAR(" + campo_data + ") = YEAR(" + varmesanoaux + ")";
 
                 case TipoSelData.DATA:
-                    vardata = DateTime.Parse(varmesano);
+                    vardata = DateTime.ParseExact(varmesano, "dd/MM/yy", CultureInfo.InvariantCulture);
                     varmesanoaux = "'" + vardata.ToString("yyyy/MM/dd") + "'";
 
                     // Uses plain day, month and year numbers, so the time part of the column does
@@ -410,8 +408,8 @@ namespace UTIL {
                     else {
                         return "";
                     }
-                    vardt1 = DateTime.Parse(varfaixa1);
-                    vardt2 = DateTime.Parse(varfaixa2);
+                    vardt1 = DateTime.ParseExact(varfaixa1, "dd/MM/yy", CultureInfo.InvariantCulture);
+                    vardt2 = DateTime.ParseExact(varfaixa2, "dd/MM/yy", CultureInfo.InvariantCulture);
                     varfaixastr1 = "'" + vardt1.ToString("yyyy/MM/dd") + "'";
                     varfaixastr2 = "'" + vardt2.ToString("yyyy/MM/dd") + "'";
                     // BETWEEN is inclusive at both ends. Stored values with a time later than

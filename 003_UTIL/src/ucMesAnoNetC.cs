@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Drawing;
 using System.Data.OleDb;
 using System.Windows.Forms;
@@ -252,11 +253,11 @@ namespace UTIL
 					return("/01/" + ano);
 				}
 				else if (opcData.Checked == true)
-					return(dtpDataIni.Value.ToString("dd/MM/yy"));
+					return(dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture));
 				else if (opcFaixa.Checked == true)
 				{
 					string datafaixa;
-					datafaixa = dtpDataIni.Value.ToString("dd/MM/yy") + ";" + dtpDataFim.Value.ToString("dd/MM/yy");
+					datafaixa = dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture) + ";" + dtpDataFim.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture);
 					return(datafaixa);
 				}
 				else
@@ -299,9 +300,8 @@ namespace UTIL
 			{
 				if (i == System.DateTime.Now.Month) index_mes = i - 1;
 
-				// Builds day 1 of month i as text and parses it with the current culture. The
-				// month names therefore follow that culture.
-				dtMes = Convert.ToDateTime("01/" + i.ToString() + "/" + System.DateTime.Now.Year.ToString());
+				// Day 1 of month i; the month names follow the current culture.
+				dtMes = new DateTime(System.DateTime.Now.Year, i, 1);
 				strMes = dtMes.ToString("MMM");
 				lstMes.Items.Add(strMes.ToString().ToUpper());
 			}
@@ -328,15 +328,14 @@ namespace UTIL
 				case TipoSelData.TODOS:
 					return ("Todas as datas");
 				case TipoSelData.ANOMES:
-					// "01" + "/03/24" gives "01/03/24", which parses as 1 March 2024 only under a
-					// day-first culture.
-					dtmes = DateTime.Parse("01" + data);
+					// "01" + "/03/24" gives "01/03/24", read day first as 1 March 2024.
+					dtmes = DateTime.ParseExact("01" + data, "dd/MM/yy", CultureInfo.InvariantCulture);
 					return("Mês " + cUtil.NomeMes(dtmes.Month) + " de " + dtmes.Year);
 				case TipoSelData.ANO:
-					dtmes = DateTime.Parse("01" + data);
+					dtmes = DateTime.ParseExact("01" + data, "dd/MM/yy", CultureInfo.InvariantCulture);
 					return("Ano de " + dtmes.Year);
 				case TipoSelData.DATA:
-					dtmes = DateTime.Parse(data);
+					dtmes = DateTime.ParseExact(data, "dd/MM/yy", CultureInfo.InvariantCulture);
 					return("Dia " + dtmes.ToString());
 				case TipoSelData.FAIXA:
 					string mes1, mes2;
@@ -354,8 +353,8 @@ namespace UTIL
 					else
 						return("");
 					DateTime dtmes1, dtmes2;
-					dtmes1 = DateTime.Parse(mes1);
-					dtmes2 = DateTime.Parse(mes2);
+					dtmes1 = DateTime.ParseExact(mes1, "dd/MM/yy", CultureInfo.InvariantCulture);
+					dtmes2 = DateTime.ParseExact(mes2, "dd/MM/yy", CultureInfo.InvariantCulture);
 					return("Entre os dias " + mes1 + " e " + mes2);
 				default:
 					return ("??");
@@ -377,17 +376,17 @@ namespace UTIL
 				case TipoSelData.TODOS:
 					return ("");
 				case TipoSelData.ANOMES:
-					dtmes = DateTime.Parse("01" + data);
+					dtmes = DateTime.ParseExact("01" + data, "dd/MM/yy", CultureInfo.InvariantCulture);
 					// The date is reformatted to yyyy/MM/dd for the SQL literal, for example
 					// '2024/03/01'.
 					d = "'" + dtmes.ToString("yyyy/MM/dd") + "'";
 					return("MONTH(" + campo_data + ") = MONTH(" + d + ")  AND YEAR(" + campo_data + ") = YEAR(" + d + ") ");
 				case TipoSelData.ANO:
-					dtmes = DateTime.Parse("01" + data);
+					dtmes = DateTime.ParseExact("01" + data, "dd/MM/yy", CultureInfo.InvariantCulture);
 					d = "'" + dtmes.ToString("yyyy/MM/dd") + "'";
 					return("YEAR(" + campo_data + ") = YEAR(" + d +")");
 				case TipoSelData.DATA:
-					dtmes = DateTime.Parse(data);
+					dtmes = DateTime.ParseExact(data, "dd/MM/yy", CultureInfo.InvariantCulture);
 					d = "'" + dtmes.ToString("yyyy/MM/dd") + "'";
 					// Matches a single day by comparing day, month and year parts, so any time of
 					// day on that date matches.
@@ -406,8 +405,8 @@ namespace UTIL
 					else
 						return("");
 					DateTime dtmes1, dtmes2;
-					dtmes1 = DateTime.Parse(mes1);
-					dtmes2 = DateTime.Parse(mes2);
+					dtmes1 = DateTime.ParseExact(mes1, "dd/MM/yy", CultureInfo.InvariantCulture);
+					dtmes2 = DateTime.ParseExact(mes2, "dd/MM/yy", CultureInfo.InvariantCulture);
 
 					mes1sql = "'" + dtmes1.ToString("yyyy/MM/dd") + "'";
 					mes2sql = "'" + dtmes2.ToString("yyyy/MM/dd") + "'";
