@@ -1,0 +1,148 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using System.Windows.Forms;
+using UTIL;
+using Xunit;
+
+namespace UtilTestes
+{
+    // Os textos de data e numero seguem a cultura corrente: fixa a invariante (a da maquina) em cada teste.
+    public abstract class CulturaFixa : IDisposable
+    {
+        private readonly CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
+        protected CulturaFixa() { Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture; }
+        public void Dispose() { Thread.CurrentThread.CurrentCulture = cultura; }
+    }
+
+    // Filtro SQL do seletor vertical para cada tipo de selecao.
+    public class SqlMesAnoTestes : CulturaFixa
+    {
+        private readonly ucMesAnoNetC sel = new ucMesAnoNetC();
+
+        private T Ctrl<T>(string nome) where T : Control { return (T)sel.Controls.Find(nome, true)[0]; }
+
+        private void EscolheAno(string ano) { ComboBox lst = Ctrl<ComboBox>("lstAno"); lst.SelectedIndex = lst.Items.IndexOf(ano); }
+
+        [Fact]
+        public void Mes()
+        {
+            EscolheAno("2024");
+            Ctrl<ComboBox>("lstMes").SelectedIndex = 2;
+            Assert.Equal("MONTH(data) = MONTH('2024/03/01')  AND YEAR(data) = YEAR('2024/03/01') ", sel.SqlMesAno("data"));
+        }
+
+        [Fact]
+        public void Ano()
+        {
+            EscolheAno("2023");
+            Ctrl<RadioButton>("opcAno").Checked = true;
+            Assert.Equal("YEAR(data) = YEAR('2023/01/01')", sel.SqlMesAno("data"));
+        }
+
+        [Fact]
+        public void Faixa()
+        {
+            Ctrl<DateTimePicker>("dtpDataIni").Value = new DateTime(2024, 3, 15);
+            Ctrl<DateTimePicker>("dtpDataFim").Value = new DateTime(2024, 4, 20);
+            Ctrl<RadioButton>("opcFaixa").Checked = true;
+            Assert.Equal("data BETWEEN '2024/03/15' AND '2024/04/20' ", sel.SqlMesAno("data"));
+        }
+
+        [Fact]
+        public void Todos()
+        {
+            Ctrl<RadioButton>("opcTodos").Checked = true;
+            Assert.Equal("", sel.SqlMesAno("data"));
+        }
+    }
+
+    // Linha de relatorio: um campo, a linha simples e a dupla com a largura da pagina.
+    public class ItemImprTestes : CulturaFixa
+    {
+        private readonly ItemImpr item = new ItemImpr(new PaginaImpr { ncolspag = 6 });
+
+        [Fact]
+        public void Campo()
+        {
+            item.TipoImpr = ItemImpr.TTipoImpr.CAMPO;
+            item.ObjImpr = 1234.5;
+            Assert.Equal("1,234.50", item.ToString());
+        }
+
+        [Fact]
+        public void LinhaSimples()
+        {
+            item.TipoImpr = ItemImpr.TTipoImpr.LINHASIMPLES;
+            Assert.Equal("------", item.ToString());
+        }
+
+        [Fact]
+        public void LinhaDupla()
+        {
+            item.TipoImpr = ItemImpr.TTipoImpr.LINHADUPLA;
+            Assert.Equal("======", item.ToString());
+        }
+    }
+
+    public class IntBitTestes
+    {
+        [Fact]
+        public void SetBit()
+        {
+            IntBit b = new IntBit(1);
+            b.SetBit(4);
+            Assert.Equal(0x11, b.Valor);
+        }
+
+        [Fact]
+        public void MovBit()
+        {
+            IntBit b = new IntBit(0x11);
+            b.MovBit(0, false);
+            b.MovBit(8, true);
+            Assert.Equal(0x110, b.Valor);
+        }
+
+        [Fact]
+        public void GetBit()
+        {
+            IntBit b = new IntBit(unchecked((int)0x80000004));
+            Assert.True(b.GetBit(2));
+            Assert.False(b.GetBit(3));
+            Assert.True(b.GetBit(31));
+        }
+    }
+
+    // As conversoes que o programa usa em enderecos, configuracao e senha da IHM.
+    public class ConvTestes
+    {
+        [Fact]
+        public void CHex()
+        {
+            Assert.Equal("AB", Conv.CHex((byte)0xAB));
+            Assert.Equal("0A5C", Conv.CHex((short)0x0A5C));
+            Assert.Equal("FFFE", Conv.CHex((short)-2));
+        }
+
+        [Fact]
+        public void CHexVal()
+        {
+            Assert.Equal(0x1A2f, Conv.CHexVal("1A2f"));
+        }
+
+        [Fact]
+        public void CIntBCD()
+        {
+            Assert.Equal(0x1234, Conv.CIntBCD(1234));
+        }
+
+        [Fact]
+        public void CInt()
+        {
+            Assert.Equal(9600, Conv.CInt("9600"));
+            Assert.Equal(0, Conv.CInt("96a0"));
+            Assert.Equal(0, Conv.CInt("123456789"));
+        }
+    }
+}
