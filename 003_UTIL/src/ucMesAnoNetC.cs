@@ -109,7 +109,7 @@ namespace UTIL
 			this.dtpDataFim.Size = new System.Drawing.Size(90, 21);
 			this.dtpDataFim.TabIndex = 8;
 			this.dtpDataFim.Tag = "DATAINI";
-			this.dtpDataFim.TextChanged += new System.EventHandler(this.dtpDataFim_TextChanged);
+			this.dtpDataFim.ValueChanged += new System.EventHandler(this.dtpDataFim_TextChanged);
 			this.dtpDataFim.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dtpDataFim_KeyDown);
 			// 
 			// opcFaixa
@@ -143,7 +143,7 @@ namespace UTIL
 			this.dtpDataIni.Size = new System.Drawing.Size(90, 21);
 			this.dtpDataIni.TabIndex = 5;
 			this.dtpDataIni.Tag = "DATAINI";
-			this.dtpDataIni.TextChanged += new System.EventHandler(this.dtpDataIni_TextChanged);
+			this.dtpDataIni.ValueChanged += new System.EventHandler(this.dtpDataIni_TextChanged);
 			this.dtpDataIni.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dtpDataIni_KeyDown);
 			// 
 			// opcAno
