@@ -15,14 +15,24 @@ namespace UtilTestes
         public void Dispose() { Thread.CurrentThread.CurrentCulture = cultura; }
     }
 
-    // Filtro SQL do seletor vertical para cada tipo de selecao.
-    public class SqlMesAnoTestes : CulturaFixa
+    // Seletor vertical: o aviso de mudanca e o filtro SQL de cada tipo de selecao.
+    public class ucMesAnoNetCTestes : CulturaFixa
     {
         private readonly ucMesAnoNetC sel = new ucMesAnoNetC();
 
         private T Ctrl<T>(string nome) where T : Control { return (T)sel.Controls.Find(nome, true)[0]; }
 
         private void EscolheAno(string ano) { ComboBox lst = Ctrl<ComboBox>("lstAno"); lst.SelectedIndex = lst.Items.IndexOf(ano); }
+
+        [Fact]
+        public void MudouSel_na_data_inicial()
+        {
+            int n = 0;
+            sel.MudouSel += () => n++;
+            Ctrl<DateTimePicker>("dtpDataIni").Value = new DateTime(2024, 3, 15);
+            Assert.Equal(1, n);
+            Assert.Equal(new DateTime(2024, 3, 15), sel.DataSel);
+        }
 
         [Fact]
         public void Mes()
@@ -90,8 +100,9 @@ namespace UtilTestes
         [Fact]
         public void SetBit()
         {
-            IntBit b = new IntBit(1);
+            IntBit b = new IntBit(0x10);
             b.SetBit(4);
+            b.SetBit(0);
             Assert.Equal(0x11, b.Valor);
         }
 
@@ -100,6 +111,7 @@ namespace UtilTestes
         {
             IntBit b = new IntBit(0x11);
             b.MovBit(0, false);
+            b.MovBit(4, true);
             b.MovBit(8, true);
             Assert.Equal(0x110, b.Valor);
         }
@@ -120,8 +132,8 @@ namespace UtilTestes
         [Fact]
         public void CHex()
         {
-            Assert.Equal("AB", Conv.CHex((byte)0xAB));
-            Assert.Equal("0A5C", Conv.CHex((short)0x0A5C));
+            Assert.Equal("B4", Conv.CHex((byte)0xB4));
+            Assert.Equal("0A27", Conv.CHex((short)0x0A27));
             Assert.Equal("FFFE", Conv.CHex((short)-2));
         }
 
