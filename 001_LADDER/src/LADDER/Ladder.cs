@@ -2444,14 +2444,14 @@ namespace LADDER
         // BLOCOS NOVOS
         public void InsereTimer(LinhaLadder linlad, LADDERDEFS.TTmrCtd tipoTimer, int endr, int preset, int efetivo)
         {
-            linlad.InsertInstr( new Opc_CTT( LADDERDEFS.TTipoCTT.ANDC, -1 ), 1 );    // NEXT1 - TIMER
+            linlad.InsertInstr( new Opc_CTT( LADDERDEFS.TTipoCTT.LDC, -1 ), 1 );    // NEXT1 - TIMER
             linlad.InsertInstr( new Opc_NULL(), 2 );    //  # - COLA SAIDA
 
             // REFERENCIA SAIDA - NEXT
             linlad.InsertInstr( new Opc_NULL( LADDERDEFS.TTipoNull.INILIN ), 3 );    // NORMAL
 
             // MEIO...SAIDA/!SAIDA+TIMER MUDA ESTADO
-            linlad.InsertInstr( new Opc_CTT( LADDERDEFS.TTipoCTT.ANDC, -1 ),    4);         // SAIDA 
+            linlad.InsertInstr( new Opc_CTT( LADDERDEFS.TTipoCTT.LDC, -1 ),    4);         // SAIDA 
             linlad.InsertInstr( new Opc_NULL(), 5 );
 
             // TIMER
@@ -2518,7 +2518,7 @@ namespace LADDER
             int n=1;
             for ( int i = 1; i <= numSaida; i++ )
             {
-                linlad.InsertInstr( new Opc_CTT( LADDERDEFS.TTipoCTT.ANDC, -1 ), n);
+                linlad.InsertInstr( new Opc_CTT( LADDERDEFS.TTipoCTT.LDC, -1 ), n);
                 n++;
                 linlad.InsertInstr( new Opc_NULL(), n);
                 n++;

@@ -765,6 +765,9 @@ namespace LADDER
                 default:
                     throw new Exception("INSTR ANTES FIM??...");
             }
+            // a linha nova aberta por LDC fecha com um OR no FPAR
+            if( opttr.OpCode == TOpCode.CTT && ((Opc_CTT) opttr).Tipo == TTipoCTT.LDC)
+                nPPAROUTA++;
             // pega inicio
             instr = (ObjInstr) linlad.GetInstr(posini);
             switch( instr.OpCode)
@@ -860,6 +863,7 @@ namespace LADDER
                     optPPAR.PosPPAI = (short) pposfim;
                     optPPAR.PosIPAR = -1;
                     optFPAR = (Opc_FPAR) linlad.GetInstr(optIPAR.PosFPAR);
+                    optFPAR.nORP += nPPAROUTA;
                     // Setting fInsere here keeps AcertaIndices from shifting the FPAR's link a
                     // second time.
                     optFPAR.fInsere = true;
@@ -908,6 +912,8 @@ namespace LADDER
                         }
                     }
                     optPPAR = (Opc_PPAR) instr;
+                    if( nPPAROUTA > 0)
+                        optPPAR.IncrORP(linlad);
                     if( nPSP > 0)
                         optPPAR.nPSP = (short) (optPPAR.nPSP + nPSP);
                     par.PosIPAR = -1;
