@@ -36,6 +36,24 @@ namespace LADDER.DESENHA
 		public static Graphics grpLadder;
 		public static bool fMonit;
 
+		// altura de uma linha de texto (endereço, tag) acima das células: duas cabem no espaço
+		// entre fileiras (Ladder.KHLIN menos os 20 da célula)
+		internal const int KALTTEXTO = 13;
+
+		// escreve s numa linha só, centrado no retângulo; o fim que não couber na largura é cortado
+		internal static void Texto(string s, Font fonte, Brush pincel, int x, int y, int larg, int alt)
+		{
+			if (string.IsNullOrEmpty(s)) return;
+			while (s.Length > 1 && grpLadder.MeasureString(s, fonte).Width > larg)
+				s = s.Substring(0, s.Length - 1);
+			using (StringFormat sf = new StringFormat(StringFormatFlags.NoWrap))
+			{
+				sf.Alignment = StringAlignment.Center;
+				sf.LineAlignment = StringAlignment.Center;
+				grpLadder.DrawString(s, fonte, pincel, new RectangleF(x, y, larg, alt), sf);
+			}
+		}
+
 		// inicializa parâmetros de desenho em vídeo
 		public static void InitParamDesVideo()
 		{

@@ -3,12 +3,14 @@ using static GaltaNex.TALNELIA.GBL;
 namespace LADDER.DESENHA
 {
 	/// <summary>
-	/// Holds no members yet; the drawing for this opcode is not placed here.
+	/// Draws the MOVKB box at PosDes, Width x Height: its name, the constant (K) and the
+	/// destination register (DEST).
 	/// </summary>
 	public class DesOpcMOVKB
 	{
 		public static void DesInstr(Opc_MOVKB instr)
 		{
+			DesOpcMOV.DesCaixa(instr, "MOVKB", "K " + instr.Vconst, "DEST " + InstrGeral.StrEndrREG(instr.Endr));
 		}
 	}
 }

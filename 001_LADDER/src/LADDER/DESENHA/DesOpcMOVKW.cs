@@ -3,12 +3,14 @@ using static GaltaNex.TALNELIA.GBL;
 namespace LADDER.DESENHA
 {
 	/// <summary>
-	/// Holds no members yet; the drawing for this opcode is not placed here.
+	/// Draws the MOVKW box at PosDes, Width x Height: its name, the constant (K) and the
+	/// destination register (DEST).
 	/// </summary>
 	public class DesOpcMOVKW
 	{
 		public static void DesInstr(Opc_MOVKW instr)
 		{
+			DesOpcMOV.DesCaixa(instr, "MOVKW", "K " + instr.Vconst, "DEST " + InstrGeral.StrEndrREG(instr.Endr));
 		}
 	}
 }

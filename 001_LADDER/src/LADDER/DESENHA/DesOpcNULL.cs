@@ -2,10 +2,18 @@ using System.Drawing;
 
 namespace LADDER.DESENHA
 {
+    /// <summary>
+    /// A NULL is the wire between its neighbours: a line across its Width at PosDes.Y, which the
+    /// layout (DesLadder) puts at the wire's height, the middle of the row's cell, so that the
+    /// branch line of DesParalelo starts on the wire.
+    /// </summary>
     public class DesOpcNULL
     {
         public static void DesInstr(Opc_NULL instr)
         {
+            Point pdes = instr.PosDes;
+
+            Defs.grpLadder.DrawLine(Defs.mPen_Des, pdes.X, pdes.Y, pdes.X + instr.Width, pdes.Y);
         }
 
         // Des uma instr NULL paralela ...

@@ -3,12 +3,20 @@ using static GaltaNex.TALNELIA.GBL;
 namespace LADDER.DESENHA
 {
 	/// <summary>
-	/// Holds no members yet; the drawing for this opcode is not placed here.
+	/// Draws the analog output box at PosDes, Width x Height, with its name and address, and the
+	/// number of each input point on the left side at the row that posYPontos gives for it.
 	/// </summary>
 	public class DesOpcOUTA
 	{
 		public static void DesInstr(Opc_OUTA instr)
 		{
+			int x = instr.PosDes.X, y = instr.PosDes.Y;
+
+			Defs.grpLadder.DrawRectangle(Defs.mPen_Des, x, y, instr.Width, instr.Height);
+			Defs.Texto("OUTA", Defs.mFont_Des, Defs.mBrush_Des, x, y + 2, instr.Width, Defs.KALTTEXTO);
+			Defs.Texto(InstrGeral.StrLetraEndr(instr.Endr, instr.OpCode), Defs.mFont_Endr, Defs.mBrush_Endr,
+				x, y + 2 + Defs.KALTTEXTO, instr.Width, Defs.KALTTEXTO);
+			DesOpcINA.DesPontos(instr, x);
 		}
 	}
 }
