@@ -510,7 +510,6 @@ namespace LADDER.DESENHA
 		/// At PosLin -1 the rectangle frames the rung header, placed relative to the rung's drawing
 		/// origin and sized from pmax instead of any instruction.
 		/// </summary>
-		public int DesenhaLadder(Ladder ladder, int nlinatual) { return 300; } // TEMPSTUB
 		public void DesCursor(Ladder ladder) 
 		{
 			if (ladder.Cursor.PosLin != -1)
