@@ -144,7 +144,7 @@ namespace GaltaNex.TALNELIA
 			// 
 			this.picLadder.Location = new System.Drawing.Point(0, 0);
 			this.picLadder.Name = "picLadder";
-			this.picLadder.Size = new System.Drawing.Size(GBL.KLADDERWIDTH + 40, 100);
+			this.picLadder.Size = new System.Drawing.Size(GBL.KLADDERWIDTH + 48, 100);
 			this.picLadder.TabIndex = 0;
 			this.picLadder.TabStop = false;
 			this.picLadder.Paint += new System.Windows.Forms.PaintEventHandler(this.picLadder_Paint);
@@ -157,7 +157,7 @@ namespace GaltaNex.TALNELIA
 			// 
 			// frmPrincipal
 			// 
-			this.ClientSize = new System.Drawing.Size(GBL.KLADDERWIDTH + 60, 560);
+			this.ClientSize = new System.Drawing.Size(GBL.KLADDERWIDTH + 70, 560);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 																		  this.pnlLadder,
 																		  this.stbStatus});
@@ -299,8 +299,9 @@ namespace GaltaNex.TALNELIA
 				return;
 			}
 			DesLadder des = GBL.Prj.Ladder.Desenha;
-			des.Inicializa(e.Graphics, Defs.TDvcDes.VIDEO, new Point(20, 0), new Point(GBL.KLADDERWIDTH, picLadder.Height));
-			int altura = des.DesenhaLadder(GBL.Prj.Ladder, nlinatual);
+			// origem da primeira linha: o cabeçalho fica 49 pontos acima, o cursor 18 à esquerda
+			des.Inicializa(e.Graphics, Defs.TDvcDes.VIDEO, new Point(24, 52), new Point(GBL.KLADDERWIDTH + 38, picLadder.Height));
+			int altura = 3 + des.DesenhaLadder(GBL.Prj.Ladder, nlinatual) + 20;
 			if (altura != picLadder.Height)
 				picLadder.Height = altura;
 		}
