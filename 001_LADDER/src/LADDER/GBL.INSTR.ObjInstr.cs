@@ -15,5 +15,11 @@ namespace LADDER
         public int           Width;              // tamanho ...
         public int           Height;
         public Rectangle     CursorRect;         // cursor principal ;
+
+        // copia da instrucao, para o backup da linha (BackLinha/RestoreLinha)
+        public ObjInstr Copia()
+        {
+            return (ObjInstr) MemberwiseClone();
+        }
     }
 }

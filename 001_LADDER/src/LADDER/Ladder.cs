@@ -215,7 +215,7 @@ namespace LADDER
         {
             linbak.Clear();
             foreach ( ObjInstr instr in linlad )
-                linbak.AddInstr( instr );
+                linbak.AddInstr( instr.Copia() );
         }
 
         // RESTORE LINHA SALVA
@@ -223,7 +223,7 @@ namespace LADDER
         {
             linlad.Clear();
             foreach ( ObjInstr instr in linbak )
-                linlad.AddInstr( instr );
+                linlad.AddInstr( instr.Copia() );
         }
 
         /// <summary>
@@ -2772,6 +2772,21 @@ namespace LADDER
             if (instrmov.EndrDest != endr_dest)
             {
                 instrmov.EndrDest = endr_dest;
+                falterado = true;
+            }
+        }
+
+        // ALTERA CABECALHO DA LINHA: LABEL E DESCRICAO
+        public void AltLinha( LinhaLadder linlad, int nlabel, String descr)
+        {
+            if (linlad.nLabel != nlabel)
+            {
+                linlad.nLabel = nlabel;
+                falterado = true;
+            }
+            if (linlad.Descr != descr)
+            {
+                linlad.Descr = descr;
                 falterado = true;
             }
         }

@@ -1107,13 +1107,16 @@ namespace LADDER
 
 
         /// <summary>
-        /// Drops a pending start by clearing the mark. It assumes posini holds a blank entry, as
-        /// IniParalelo marks it.
+        /// Drops a pending start by clearing the mark IniParalelo left on it: a blank entry or a
+        /// PPAR. An IPAR start carries no mark.
         /// </summary>
         public void Cancela()
         {
-            Opc_NULL optNULL = (Opc_NULL)(linlad.GetInstr(posini));
-            optNULL.RESParalelo();
+            ObjInstr instr = (ObjInstr)(linlad.GetInstr(posini));
+            if (instr.OpCode == TOpCode.NULL)
+                ((Opc_NULL) instr).RESParalelo();
+            else if (instr.OpCode == TOpCode.PPAR)
+                ((Opc_PPAR) instr).RESParalelo();
             fativo = false;
         }
     }

@@ -130,9 +130,11 @@ namespace GaltaNex.TALNELIA
             // Returns "not cancelled", so callers proceed to close or open without asking.
             if (!GBL.Prj.fOK) return false;       // projeto não está inicializado.
 
-            // Non-short-circuit OR of every part's flag; this reads Ladder.fAlterado, so Ladder
-            // must be set whenever fOK is true.
-            GBL.Prj.fAlterado = GBL.Prj.CfgPLC.fAlterado | GBL.Prj.Ladder.fAlterado | GBL.Prj.ListComentCTTOUT.fAlterado | GBL.Prj.ListComentSEL.fAlterado |
+            // Non-short-circuit OR of every part's flag, the ladders all included.
+            bool fladalterado = false;
+            foreach (LADDER.Ladder lad in GBL.Prj.Ladders)
+                fladalterado |= lad.fAlterado;
+            GBL.Prj.fAlterado = GBL.Prj.CfgPLC.fAlterado | fladalterado | GBL.Prj.ListComentCTTOUT.fAlterado | GBL.Prj.ListComentSEL.fAlterado |
                 GBL.Prj.ListComentTMRCTD.fAlterado | GBL.Prj.ListComentINA.fAlterado | GBL.Prj.ListComentOUTA.fAlterado |
                 GBL.Prj.ListComentJMPCALL.fAlterado | GBL.Prj.ListComentREG.fAlterado | GBL.Prj.Ihm.fAlterado | GBL.Prj.Cpu.fAlterado;
 			if(GBL.Prj.falterado)

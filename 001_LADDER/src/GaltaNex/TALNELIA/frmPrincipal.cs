@@ -20,6 +20,24 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuSalvarComo;
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
+		private System.Windows.Forms.MenuItem mnuEditar;
+		private System.Windows.Forms.MenuItem mnuContatoNA;
+		private System.Windows.Forms.MenuItem mnuContatoNF;
+		private System.Windows.Forms.MenuItem mnuBobina;
+		private System.Windows.Forms.MenuItem mnuTempCont;
+		private System.Windows.Forms.MenuItem mnuParalelo;
+		private System.Windows.Forms.MenuItem mnuJumpCall;
+		private System.Windows.Forms.MenuItem mnuSelAnalog;
+		private System.Windows.Forms.MenuItem mnuMov;
+		private System.Windows.Forms.MenuItem mnuEdSep1;
+		private System.Windows.Forms.MenuItem mnuAlterar;
+		private System.Windows.Forms.MenuItem mnuApagar;
+		private System.Windows.Forms.MenuItem mnuEdSep2;
+		private System.Windows.Forms.MenuItem mnuInsLinha;
+		private System.Windows.Forms.MenuItem mnuApagaLinha;
+		private System.Windows.Forms.MenuItem mnuEdSep3;
+		private System.Windows.Forms.MenuItem mnuNovoLadder;
+		private System.Windows.Forms.MenuItem mnuLadder;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -28,6 +46,7 @@ namespace GaltaNex.TALNELIA
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 		private int nlinatual;                                  // linha ativa do ladder mostrado
+		private LinhaLadder linbak;                             // cópia da linha ativa tirada ao entrar nela
 
 		public frmPrincipal()
 		{
@@ -69,6 +88,24 @@ namespace GaltaNex.TALNELIA
 			this.mnuSalvarComo = new System.Windows.Forms.MenuItem();
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
+			this.mnuEditar = new System.Windows.Forms.MenuItem();
+			this.mnuContatoNA = new System.Windows.Forms.MenuItem();
+			this.mnuContatoNF = new System.Windows.Forms.MenuItem();
+			this.mnuBobina = new System.Windows.Forms.MenuItem();
+			this.mnuTempCont = new System.Windows.Forms.MenuItem();
+			this.mnuParalelo = new System.Windows.Forms.MenuItem();
+			this.mnuJumpCall = new System.Windows.Forms.MenuItem();
+			this.mnuSelAnalog = new System.Windows.Forms.MenuItem();
+			this.mnuMov = new System.Windows.Forms.MenuItem();
+			this.mnuEdSep1 = new System.Windows.Forms.MenuItem();
+			this.mnuAlterar = new System.Windows.Forms.MenuItem();
+			this.mnuApagar = new System.Windows.Forms.MenuItem();
+			this.mnuEdSep2 = new System.Windows.Forms.MenuItem();
+			this.mnuInsLinha = new System.Windows.Forms.MenuItem();
+			this.mnuApagaLinha = new System.Windows.Forms.MenuItem();
+			this.mnuEdSep3 = new System.Windows.Forms.MenuItem();
+			this.mnuNovoLadder = new System.Windows.Forms.MenuItem();
+			this.mnuLadder = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
 			this.stbStatus = new System.Windows.Forms.StatusBar();
@@ -129,6 +166,138 @@ namespace GaltaNex.TALNELIA
 			this.mnuSair.Index = 5;
 			this.mnuSair.Text = "Sai&r";
 			this.mnuSair.Click += new System.EventHandler(this.mnuSair_Click);
+			// 
+			// mnuEditar
+			// 
+			this.mnuPrincipal.MenuItems.Add(this.mnuEditar);
+			this.mnuEditar.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					  this.mnuContatoNA,
+																					  this.mnuContatoNF,
+																					  this.mnuBobina,
+																					  this.mnuTempCont,
+																					  this.mnuParalelo,
+																					  this.mnuJumpCall,
+																					  this.mnuSelAnalog,
+																					  this.mnuMov,
+																					  this.mnuEdSep1,
+																					  this.mnuAlterar,
+																					  this.mnuApagar,
+																					  this.mnuEdSep2,
+																					  this.mnuInsLinha,
+																					  this.mnuApagaLinha,
+																					  this.mnuEdSep3,
+																					  this.mnuNovoLadder,
+																					  this.mnuLadder});
+			this.mnuEditar.Text = "&Editar";
+			// 
+			// mnuContatoNA
+			// 
+			this.mnuContatoNA.Index = 0;
+			this.mnuContatoNA.Shortcut = System.Windows.Forms.Shortcut.F2;
+			this.mnuContatoNA.Text = "Contato N&A...";
+			this.mnuContatoNA.Click += new System.EventHandler(this.mnuContatoNA_Click);
+			// 
+			// mnuContatoNF
+			// 
+			this.mnuContatoNF.Index = 1;
+			this.mnuContatoNF.Shortcut = System.Windows.Forms.Shortcut.F3;
+			this.mnuContatoNF.Text = "Contato N&F...";
+			this.mnuContatoNF.Click += new System.EventHandler(this.mnuContatoNF_Click);
+			// 
+			// mnuBobina
+			// 
+			this.mnuBobina.Index = 2;
+			this.mnuBobina.Shortcut = System.Windows.Forms.Shortcut.F4;
+			this.mnuBobina.Text = "&Bobina...";
+			this.mnuBobina.Click += new System.EventHandler(this.mnuBobina_Click);
+			// 
+			// mnuTempCont
+			// 
+			this.mnuTempCont.Index = 3;
+			this.mnuTempCont.Shortcut = System.Windows.Forms.Shortcut.F5;
+			this.mnuTempCont.Text = "&Temporizador / contador...";
+			this.mnuTempCont.Click += new System.EventHandler(this.mnuTempCont_Click);
+			// 
+			// mnuParalelo
+			// 
+			this.mnuParalelo.Index = 4;
+			this.mnuParalelo.Shortcut = System.Windows.Forms.Shortcut.F6;
+			this.mnuParalelo.Text = "&Paralelo (início / fim)";
+			this.mnuParalelo.Click += new System.EventHandler(this.mnuParalelo_Click);
+			// 
+			// mnuJumpCall
+			// 
+			this.mnuJumpCall.Index = 5;
+			this.mnuJumpCall.Shortcut = System.Windows.Forms.Shortcut.F7;
+			this.mnuJumpCall.Text = "&Jump / call / return...";
+			this.mnuJumpCall.Click += new System.EventHandler(this.mnuJumpCall_Click);
+			// 
+			// mnuSelAnalog
+			// 
+			this.mnuSelAnalog.Index = 6;
+			this.mnuSelAnalog.Shortcut = System.Windows.Forms.Shortcut.F8;
+			this.mnuSelAnalog.Text = "&Seletora / entrada analógica / saída analógica...";
+			this.mnuSelAnalog.Click += new System.EventHandler(this.mnuSelAnalog_Click);
+			// 
+			// mnuMov
+			// 
+			this.mnuMov.Index = 7;
+			this.mnuMov.Shortcut = System.Windows.Forms.Shortcut.F9;
+			this.mnuMov.Text = "&MOVKW / MOVKB / MOV...";
+			this.mnuMov.Click += new System.EventHandler(this.mnuMov_Click);
+			// 
+			// mnuEdSep1
+			// 
+			this.mnuEdSep1.Index = 8;
+			this.mnuEdSep1.Text = "-";
+			// 
+			// mnuAlterar
+			// 
+			this.mnuAlterar.Index = 9;
+			this.mnuAlterar.Text = "A&lterar instrução...\tEnter";
+			this.mnuAlterar.Click += new System.EventHandler(this.mnuAlterar_Click);
+			// 
+			// mnuApagar
+			// 
+			this.mnuApagar.Index = 10;
+			this.mnuApagar.Shortcut = System.Windows.Forms.Shortcut.Del;
+			this.mnuApagar.Text = "Apa&gar instrução";
+			this.mnuApagar.Click += new System.EventHandler(this.mnuApagar_Click);
+			// 
+			// mnuEdSep2
+			// 
+			this.mnuEdSep2.Index = 11;
+			this.mnuEdSep2.Text = "-";
+			// 
+			// mnuInsLinha
+			// 
+			this.mnuInsLinha.Index = 12;
+			this.mnuInsLinha.Shortcut = System.Windows.Forms.Shortcut.Ins;
+			this.mnuInsLinha.Text = "&Inserir linha";
+			this.mnuInsLinha.Click += new System.EventHandler(this.mnuInsLinha_Click);
+			// 
+			// mnuApagaLinha
+			// 
+			this.mnuApagaLinha.Index = 13;
+			this.mnuApagaLinha.Shortcut = System.Windows.Forms.Shortcut.CtrlDel;
+			this.mnuApagaLinha.Text = "Apagar lin&ha";
+			this.mnuApagaLinha.Click += new System.EventHandler(this.mnuApagaLinha_Click);
+			// 
+			// mnuEdSep3
+			// 
+			this.mnuEdSep3.Index = 14;
+			this.mnuEdSep3.Text = "-";
+			// 
+			// mnuNovoLadder
+			// 
+			this.mnuNovoLadder.Index = 15;
+			this.mnuNovoLadder.Text = "N&ovo ladder (sub-rotina)";
+			this.mnuNovoLadder.Click += new System.EventHandler(this.mnuNovoLadder_Click);
+			// 
+			// mnuLadder
+			// 
+			this.mnuLadder.Index = 16;
+			this.mnuLadder.Text = "La&dder mostrado";
 			// 
 			// pnlLadder
 			// 
@@ -199,6 +368,7 @@ namespace GaltaNex.TALNELIA
 			GBL.Prj.Ladders.Add(GBL.Prj.Ladder);
 			PreparaLadder(GBL.Prj.Ladder);
 			nlinatual = 0;
+			EntraLinha();
 			AtualizaTela();
 		}
 
@@ -219,8 +389,11 @@ namespace GaltaNex.TALNELIA
 			}
 			if (fok)
 			{
-				PreparaLadder(GBL.Prj.Ladder);
+				// ArqPrj.Le prepara só o ladder 0; as sub-rotinas precisam do mesmo
+				foreach (Ladder lad in GBL.Prj.Ladders)
+					PreparaLadder(lad);
 				nlinatual = 0;
+				EntraLinha();
 			}
 			else
 				GBL.Prj.fOK = false;
@@ -250,6 +423,7 @@ namespace GaltaNex.TALNELIA
 		{
 			AtualizaTitulo();
 			AtualizaStatus();
+			AtualizaMenuLadder();
 			picLadder.Invalidate();
 		}
 
@@ -273,6 +447,8 @@ namespace GaltaNex.TALNELIA
 				if (endr != int.MinValue)
 					s += "  " + InstrGeral.StrLetraEndr(endr, instr.OpCode) + "  " + lad.ComentCTTOUT.GetTag(endr);
 			}
+			if (lad.Paralelo.fAtivo)
+				s += "  -  Paralelo aberto: F6 fecha, Esc cancela";
 			stbStatus.Text = s;
 		}
 
@@ -337,10 +513,16 @@ namespace GaltaNex.TALNELIA
 					lad.Cursor.MoveDown();
 					break;
 				case Keys.PageUp:
-					nlinatual = lad.LinhaAnterior(nlinatual);
+					MudaLinha(nlinatual - 1);
 					break;
 				case Keys.PageDown:
-					nlinatual = lad.LinhaProxima(nlinatual);
+					MudaLinha(nlinatual + 1);
+					break;
+				case Keys.Enter:
+					Edita(new Edicao(AlteraInstr));
+					break;
+				case Keys.Escape:
+					CancelaParalelo();
 					break;
 				default:
 					return;
@@ -360,6 +542,8 @@ namespace GaltaNex.TALNELIA
 				case Keys.Right:
 				case Keys.Up:
 				case Keys.Down:
+				case Keys.Enter:
+				case Keys.Escape:
 					frmPrincipal_KeyDown(this, new KeyEventArgs(keyData));
 					return true;
 			}
@@ -376,8 +560,8 @@ namespace GaltaNex.TALNELIA
 				int pos = lad.ProcInstrPos(lad.GetLinhaLadder(nlin), e.X, e.Y);
 				if (pos >= 0)
 				{
-					nlinatual = lad.MoveLinha(nlinatual, nlin);
-					lad.Cursor.Move(pos);
+					if (MudaLinha(nlin))
+						lad.Cursor.Move(pos);
 					AtualizaTela();
 					return;
 				}
@@ -444,6 +628,437 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Finaliza())
 				e.Cancel = true;
+		}
+
+		// ############################################################ menu Editar
+
+		// uma edição do ladder mostrado; false: a posição do cursor não aceita a instrução
+		private delegate bool Edicao();
+
+		// executa a edição com projeto aberto e redesenha; um erro do ladder vira mensagem
+		private void Edita(Edicao edicao)
+		{
+			if (!GBL.Prj.fOK) return;
+			bool fok = true;
+			try
+			{
+				fok = edicao();
+			}
+			catch (Exception e)
+			{
+				GBL.Msg.MostraErro("Editar", e);
+			}
+			AtualizaTela();
+			if (!fok)
+				stbStatus.Text += "  -  a instrução não cabe nesta posição";
+			picLadder.Update();
+			MostraCursor();
+		}
+
+		// guarda a cópia da linha ativa, que SaiLinha pode restaurar
+		private void EntraLinha()
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			linbak = new LinhaLadder();
+			lad.BackLinha(lad.GetLinhaLadder(nlinatual), linbak);
+		}
+
+		// o cursor vai deixar a linha ativa: VerifLinha a verifica e, se ela não casa, o usuário
+		// pode voltar à cópia tirada ao entrar nela; false se ele fica na linha
+		private bool SaiLinha()
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			LinhaLadder linlad = lad.GetLinhaLadder(nlinatual);
+			CancelaParalelo();
+			if (lad.VerifLinha(linlad))
+				return true;
+			switch (GBL.Msg.MostraMsgSimNaoCancel("A linha " + nlinatual + " do ladder " + lad.nLad +
+				" está incompleta: seus paralelos e saídas não casam.\n" +
+				"Sim: volta a linha como estava ao entrar nela.\n" +
+				"Não: deixa a linha como está.\n" +
+				"Cancela: continua na linha."))
+			{
+				case Mensagem.TMsgResp.SIM:
+					lad.RestoreLinha(linlad, linbak);
+					return true;
+				case Mensagem.TMsgResp.NAO:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		// passa a linha ativa para nlin, verificando a que é deixada; true se nlin é a ativa na volta
+		private bool MudaLinha(int nlin)
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			if (nlin < 0 || nlin >= lad.NumLinhas) return false;
+			if (nlin == nlinatual) return true;
+			if (!SaiLinha()) return false;
+			nlinatual = lad.MoveLinha(nlinatual, nlin);
+			EntraLinha();
+			return true;
+		}
+
+		// a linha ativa foi apagada e nlin é a que ficou ativa; sem nenhuma (-1), o ladder ganha de
+		// volta sua linha vazia
+		private void LinhaApagada(int nlin)
+		{
+			if (nlin < 0)
+			{
+				PreparaLadder(GBL.Prj.Ladder);
+				nlin = 0;
+			}
+			nlinatual = nlin;
+			EntraLinha();
+		}
+
+		// Esc: desiste do paralelo em aberto
+		private void CancelaParalelo()
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			if (lad.Paralelo.fAtivo)
+				lad.Paralelo.Cancela();
+		}
+
+		// F2..F5, F7..F9: pede os operandos de uma das instruções opcodes (começa com o tipo dado)
+		// e a insere no cursor
+		private bool InsereInstr(string titulo, short tipo, params LADDERDEFS.TOpCode[] opcodes)
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			LinhaLadder linlad = lad.GetLinhaLadder(nlinatual);
+			CancelaParalelo();
+			if (lad.Cursor.PosLin < 0) return false;
+			// os blocos são montados a partir do início da linha
+			if ((opcodes[0] == LADDERDEFS.TOpCode.TMRCTD || opcodes[0] == LADDERDEFS.TOpCode.SEL) && linlad.Count != 1)
+			{
+				GBL.Msg.MostraMsgOk(titulo + ": o bloco só pode ser inserido numa linha vazia.");
+				return true;
+			}
+			frmOperando frm = new frmOperando();
+			frm.Tipo = tipo;
+			frm.NumPontos = 2;
+			// temporizador novo: o próximo livre
+			if (opcodes[0] == LADDERDEFS.TOpCode.TMRCTD)
+				frm.Endr = lad.RefCrz.ProcProxEndr_TMRCTD(lad);
+			if (!frm.Mostra(titulo, false, opcodes))
+				return true;
+			int ninstr = linlad.Count;
+			switch (frm.OpCode)
+			{
+				case LADDERDEFS.TOpCode.CTT:
+					lad.InsereContato(linlad, (LADDERDEFS.TCTTNANF)frm.Tipo, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.OUT:
+					lad.InsereSaida(linlad, (LADDERDEFS.TTipoOUT)frm.Tipo, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.TMRCTD:
+					lad.InsereTimer(linlad, (LADDERDEFS.TTmrCtd)frm.Tipo, frm.Endr, frm.Preset, frm.Efetivo);
+					break;
+				case LADDERDEFS.TOpCode.JMPCALL:
+					lad.InsereJumpCall(linlad, (LADDERDEFS.TJmpCall)frm.Tipo, frm.NLabel);
+					break;
+				case LADDERDEFS.TOpCode.SEL:
+					lad.InsereSeletora(linlad, frm.NumPontos, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.INA:
+					lad.InsereEntrAnalog(linlad, frm.NumPontos, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.OUTA:
+					lad.InsereSaidaAnalog(linlad, frm.NumPontos, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.MOVKW:
+					lad.InsereMovKW(linlad);
+					break;
+				case LADDERDEFS.TOpCode.MOVKB:
+					lad.InsereMovKB(linlad);
+					break;
+				case LADDERDEFS.TOpCode.MOV:
+					lad.InsereMov(linlad);
+					break;
+			}
+			if (linlad.Count == ninstr)
+				return false;
+			// os MOV entram sem operandos; o cursor está neles
+			if (frm.OpCode == LADDERDEFS.TOpCode.MOVKW || frm.OpCode == LADDERDEFS.TOpCode.MOVKB || frm.OpCode == LADDERDEFS.TOpCode.MOV)
+				AltInstr(linlad, lad.Cursor.PosLin, frm);
+			return true;
+		}
+
+		// Enter: altera a instrução do cursor, ou label e descrição da linha no cabeçalho
+		private bool AlteraInstr()
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			LinhaLadder linlad = lad.GetLinhaLadder(nlinatual);
+			CancelaParalelo();
+			frmOperando frm = new frmOperando();
+			if (lad.Cursor.PosLin < 0)
+			{
+				frm.OpCode = LADDERDEFS.TOpCode.NULL;
+				frm.NLabel = linlad.nLabel;
+				frm.Descr = linlad.Descr;
+				if (frm.Mostra("Linha " + nlinatual, true, LADDERDEFS.TOpCode.NULL))
+					lad.AltLinha(linlad, frm.NLabel, frm.Descr);
+				return true;
+			}
+			ObjInstr instr = lad.Cursor.Instr;
+			frm.OpCode = instr.OpCode;
+			switch (instr.OpCode)
+			{
+				case LADDERDEFS.TOpCode.CTT:
+					frm.Tipo = (short)((Opc_CTT)instr).NANF;
+					frm.Endr = ((Opc_CTT)instr).Endr;
+					break;
+				case LADDERDEFS.TOpCode.OUT:
+					frm.Tipo = (short)((Opc_OUT)instr).Tipo;
+					frm.Endr = ((Opc_OUT)instr).Endr;
+					break;
+				case LADDERDEFS.TOpCode.TMRCTD:
+					Opc_TMRCTD tmr = (Opc_TMRCTD)instr;
+					frm.Tipo = (short)tmr.Tipo;
+					frm.Endr = tmr.Endr;
+					frm.Preset = tmr.Preset;
+					frm.Efetivo = tmr.Efetivo;
+					break;
+				case LADDERDEFS.TOpCode.SEL:
+					frm.Endr = ((Opc_SEL)instr).Endr;
+					frm.NumPontos = ((Opc_SEL)instr).numPontos;
+					break;
+				case LADDERDEFS.TOpCode.INA:
+					frm.Endr = ((Opc_INA)instr).Endr;
+					frm.NumPontos = ((Opc_INA)instr).numPontos;
+					break;
+				case LADDERDEFS.TOpCode.OUTA:
+					frm.Endr = ((Opc_OUTA)instr).Endr;
+					frm.NumPontos = ((Opc_OUTA)instr).numPontos;
+					break;
+				case LADDERDEFS.TOpCode.JMPCALL:
+					frm.Tipo = (short)((Opc_JMPCALL)instr).Tipo;
+					frm.NLabel = ((Opc_JMPCALL)instr).nLabel;
+					break;
+				case LADDERDEFS.TOpCode.MOVKW:
+					frm.VConst = ((Opc_MOVKW)instr).Vconst;
+					frm.Endr = ((Opc_MOVKW)instr).Endr;
+					break;
+				case LADDERDEFS.TOpCode.MOVKB:
+					frm.VConst = ((Opc_MOVKB)instr).Vconst;
+					frm.Endr = ((Opc_MOVKB)instr).Endr;
+					break;
+				case LADDERDEFS.TOpCode.MOV:
+					frm.Endr = ((Opc_MOV)instr).EndrOrig;
+					frm.EndrDest = ((Opc_MOV)instr).EndrDest;
+					break;
+				default:
+					// NULL e paralelos não têm operandos
+					return true;
+			}
+			if (frm.Mostra("Altera " + InstrGeral.NomeInstr(instr), true, instr.OpCode))
+				AltInstr(linlad, lad.Cursor.PosLin, frm);
+			return true;
+		}
+
+		// passa os operandos do diálogo para a instrução na posição pos (AltInstr* do ladder)
+		private void AltInstr(LinhaLadder linlad, int pos, frmOperando frm)
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			switch (frm.OpCode)
+			{
+				case LADDERDEFS.TOpCode.CTT:
+					lad.AltInstrCTT(linlad, pos, frm.Endr, (LADDERDEFS.TCTTNANF)frm.Tipo);
+					break;
+				case LADDERDEFS.TOpCode.OUT:
+					lad.AltInstrOUT(linlad, pos, frm.Endr, (LADDERDEFS.TTipoOUT)frm.Tipo);
+					break;
+				case LADDERDEFS.TOpCode.TMRCTD:
+					lad.AltInstrTMRCTD(linlad, pos, frm.Endr, (LADDERDEFS.TTmrCtd)frm.Tipo, frm.Preset, frm.Efetivo);
+					break;
+				case LADDERDEFS.TOpCode.SEL:
+					lad.AltInstrSEL(linlad, pos, frm.Endr, ((Opc_SEL)linlad.GetInstr(pos)).pSel);
+					break;
+				case LADDERDEFS.TOpCode.INA:
+					lad.AltInstrINA(linlad, pos, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.OUTA:
+					lad.AltInstrOUTA(linlad, pos, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.JMPCALL:
+					lad.AltInstrJMPCALL(linlad, pos, frm.NLabel, (LADDERDEFS.TJmpCall)frm.Tipo);
+					break;
+				case LADDERDEFS.TOpCode.MOVKW:
+					lad.AltInstrMOVKW(linlad, pos, frm.VConst, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.MOVKB:
+					lad.AltInstrMOVKB(linlad, pos, frm.VConst, frm.Endr);
+					break;
+				case LADDERDEFS.TOpCode.MOV:
+					lad.AltInstrMOV(linlad, pos, frm.Endr, frm.EndrDest);
+					break;
+			}
+		}
+
+		// Delete: apaga a instrução do cursor (VerifDeletaInstrucao apaga a linha que só tem o início)
+		private bool ApagaInstr()
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			CancelaParalelo();
+			if (lad.Cursor.PosLin < 0) return true;
+			int nlinhas = lad.NumLinhas;
+			int nlin = lad.VerifDeletaInstrucao(lad.GetLinhaLadder(nlinatual), nlinatual);
+			if (lad.NumLinhas != nlinhas)
+				LinhaApagada(nlin);
+			return true;
+		}
+
+		// Insert: linha nova, vazia, depois da ativa
+		private bool InsereLinha()
+		{
+			if (!SaiLinha()) return true;
+			nlinatual = GBL.Prj.Ladder.InsereLinhaApos(nlinatual);
+			EntraLinha();
+			return true;
+		}
+
+		// Ctrl+Delete: apaga a linha ativa
+		private bool ApagaLinha()
+		{
+			CancelaParalelo();
+			LinhaApagada(GBL.Prj.Ladder.DeletaLinha(nlinatual));
+			return true;
+		}
+
+		// F6: início do paralelo; com um em aberto, o fim
+		private bool InsereParalelo()
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			LinhaLadder linlad = lad.GetLinhaLadder(nlinatual);
+			if (lad.Cursor.PosLin < 0) return false;
+			int ninstr = linlad.Count;
+			lad.InsereParalelo(-1);
+			return lad.Paralelo.fAtivo || linlad.Count != ninstr;
+		}
+
+		// sub-rotina nova: o ladder de número seguinte ao maior, preparado como o ladder 0, passa a
+		// ser o mostrado
+		private bool NovoLadder()
+		{
+			if (!SaiLinha()) return true;
+			int n = 0;
+			foreach (Ladder l in GBL.Prj.Ladders)
+				n = Math.Max(n, l.nLad + 1);
+			Ladder lad = new Ladder(n);
+			GBL.Prj.Ladders.Add(lad);
+			PreparaLadder(lad);
+			MostraLadder(lad);
+			return true;
+		}
+
+		// passa a mostrar e editar o ladder lad, a partir da sua primeira linha
+		private void MostraLadder(Ladder lad)
+		{
+			GBL.Prj.Ladder = lad;
+			lad.InitLinha(lad.GetLinhaLadder(0));
+			nlinatual = 0;
+			EntraLinha();
+			pnlLadder.AutoScrollPosition = new Point(0, 0);
+		}
+
+		// um item em Ladder mostrado para cada ladder do projeto, marcado o que está na tela
+		private void AtualizaMenuLadder()
+		{
+			int nlads = (GBL.Prj.fOK ? GBL.Prj.Ladders.Count : 0);
+			if (mnuLadder.MenuItems.Count != nlads)
+			{
+				mnuLadder.MenuItems.Clear();
+				for (int i = 0; i < nlads; i++)
+				{
+					Ladder lad = GBL.Prj.GetLadder(i);
+					MenuItem mnu = new MenuItem("Ladder " + lad.nLad + (lad.nLad == 0 ? " (principal)" : ""),
+						new System.EventHandler(this.mnuLadderN_Click));
+					mnu.RadioCheck = true;
+					mnuLadder.MenuItems.Add(mnu);
+				}
+			}
+			for (int i = 0; i < nlads; i++)
+				mnuLadder.MenuItems[i].Checked = (GBL.Prj.GetLadder(i) == GBL.Prj.Ladder);
+		}
+
+		private void mnuContatoNA_Click(object sender, System.EventArgs e)
+		{
+			Edita(delegate { return InsereInstr("Contato NA", (short)LADDERDEFS.TCTTNANF.NA, LADDERDEFS.TOpCode.CTT); });
+		}
+
+		private void mnuContatoNF_Click(object sender, System.EventArgs e)
+		{
+			Edita(delegate { return InsereInstr("Contato NF", (short)LADDERDEFS.TCTTNANF.NF, LADDERDEFS.TOpCode.CTT); });
+		}
+
+		private void mnuBobina_Click(object sender, System.EventArgs e)
+		{
+			Edita(delegate { return InsereInstr("Bobina", (short)LADDERDEFS.TTipoOUT.OUTP, LADDERDEFS.TOpCode.OUT); });
+		}
+
+		private void mnuTempCont_Click(object sender, System.EventArgs e)
+		{
+			Edita(delegate { return InsereInstr("Temporizador / contador", (short)LADDERDEFS.TTmrCtd.TMRUP100, LADDERDEFS.TOpCode.TMRCTD); });
+		}
+
+		private void mnuParalelo_Click(object sender, System.EventArgs e)
+		{
+			Edita(new Edicao(InsereParalelo));
+		}
+
+		private void mnuJumpCall_Click(object sender, System.EventArgs e)
+		{
+			Edita(delegate { return InsereInstr("Jump / call / return", (short)LADDERDEFS.TJmpCall.JMP, LADDERDEFS.TOpCode.JMPCALL); });
+		}
+
+		private void mnuSelAnalog_Click(object sender, System.EventArgs e)
+		{
+			Edita(delegate { return InsereInstr("Seletora / entrada analógica / saída analógica", 0,
+				LADDERDEFS.TOpCode.SEL, LADDERDEFS.TOpCode.INA, LADDERDEFS.TOpCode.OUTA); });
+		}
+
+		private void mnuMov_Click(object sender, System.EventArgs e)
+		{
+			Edita(delegate { return InsereInstr("MOVKW / MOVKB / MOV", 0,
+				LADDERDEFS.TOpCode.MOVKW, LADDERDEFS.TOpCode.MOVKB, LADDERDEFS.TOpCode.MOV); });
+		}
+
+		private void mnuAlterar_Click(object sender, System.EventArgs e)
+		{
+			Edita(new Edicao(AlteraInstr));
+		}
+
+		private void mnuApagar_Click(object sender, System.EventArgs e)
+		{
+			Edita(new Edicao(ApagaInstr));
+		}
+
+		private void mnuInsLinha_Click(object sender, System.EventArgs e)
+		{
+			Edita(new Edicao(InsereLinha));
+		}
+
+		private void mnuApagaLinha_Click(object sender, System.EventArgs e)
+		{
+			Edita(new Edicao(ApagaLinha));
+		}
+
+		private void mnuNovoLadder_Click(object sender, System.EventArgs e)
+		{
+			Edita(new Edicao(NovoLadder));
+		}
+
+		// item de Ladder mostrado: o ladder do mesmo índice em Prj.Ladders
+		private void mnuLadderN_Click(object sender, System.EventArgs e)
+		{
+			Edita(delegate
+			{
+				Ladder lad = GBL.Prj.GetLadder(((MenuItem)sender).Index);
+				if (lad != GBL.Prj.Ladder && SaiLinha())
+					MostraLadder(lad);
+				return true;
+			});
 		}
 	}
 }
