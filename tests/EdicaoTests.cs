@@ -205,6 +205,14 @@ public class EdicaoTests
 		Assert.Equal(2, ((Opc_FPAR)lin.GetInstr(13)).nORP);
 		Assert.True(lad.VerifLinha(lin));
 		Assert.Equal("01 0A 03 0A 02 0A 00 01 00 01 00 43 AA 3F", Compila());
+
+		// quarta, começada num PPAR
+		lad.Cursor.Move(9);
+		Menu(frm, "Paralelo");
+		lad.Cursor.Move(12);
+		Menu(frm, "Paralelo");
+		Assert.Equal(3, ((Opc_FPAR)lin.GetInstr(17)).nORP);
+		Assert.True(lad.VerifLinha(lin));
 	}
 
 	[Fact]

@@ -16,7 +16,7 @@ namespace LADDER
         public int           Height;
         public Rectangle     CursorRect;         // cursor principal ;
 
-        // copia da instrucao, para o backup da linha (BackLinha/RestoreLinha)
+        // copia da instrucao, para o backup da linha (BackLinha)
         public ObjInstr Copia()
         {
             return (ObjInstr) MemberwiseClone();

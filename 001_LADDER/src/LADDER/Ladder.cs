@@ -223,7 +223,7 @@ namespace LADDER
         {
             linlad.Clear();
             foreach ( ObjInstr instr in linbak )
-                linlad.AddInstr( instr.Copia() );
+                linlad.AddInstr( instr );
         }
 
         /// <summary>
