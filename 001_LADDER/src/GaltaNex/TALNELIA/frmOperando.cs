@@ -348,7 +348,7 @@ namespace GaltaNex.TALNELIA
 				case TOpCode.OUTA: return "OUTA - saída analógica";
 				case TOpCode.MOVKW: return "MOVKW - constante para word";
 				case TOpCode.MOVKB: return "MOVKB - constante para byte";
-				case TOpCode.MOV: return "MOV - registrador para registrador";
+				case TOpCode.MOV: return "MOV - entre registradores";
 				default: return opc.ToString();
 			}
 		}

@@ -554,6 +554,8 @@ namespace GaltaNex.TALNELIA
 		private void picLadder_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if (!GBL.Prj.fOK) return;
+			// o clique devolve o teclado à janela, que o Mono não devolve quando um diálogo se fecha
+			Focus();
 			Ladder lad = GBL.Prj.Ladder;
 			for (int nlin = 0; nlin < lad.NumLinhas; nlin++)
 			{
@@ -653,6 +655,9 @@ namespace GaltaNex.TALNELIA
 				stbStatus.Text += "  -  a instrução não cabe nesta posição";
 			picLadder.Update();
 			MostraCursor();
+			// fechado um diálogo, o Mono não devolve o teclado a esta janela, que não tem controle
+			// que aceite o foco
+			Focus();
 		}
 
 		// guarda a cópia da linha ativa, que SaiLinha pode restaurar
@@ -672,11 +677,13 @@ namespace GaltaNex.TALNELIA
 			CancelaParalelo();
 			if (lad.VerifLinha(linlad))
 				return true;
-			switch (GBL.Msg.MostraMsgSimNaoCancel("A linha " + nlinatual + " do ladder " + lad.nLad +
+			Mensagem.TMsgResp resp = GBL.Msg.MostraMsgSimNaoCancel("A linha " + nlinatual + " do ladder " + lad.nLad +
 				" está incompleta: seus paralelos e saídas não casam.\n" +
 				"Sim: volta a linha como estava ao entrar nela.\n" +
 				"Não: deixa a linha como está.\n" +
-				"Cancela: continua na linha."))
+				"Cancela: continua na linha.");
+			Focus();
+			switch (resp)
 			{
 				case Mensagem.TMsgResp.SIM:
 					lad.RestoreLinha(linlad, linbak);
@@ -852,7 +859,9 @@ namespace GaltaNex.TALNELIA
 					// NULL e paralelos não têm operandos
 					return true;
 			}
-			if (frm.Mostra("Altera " + InstrGeral.NomeInstr(instr), true, instr.OpCode))
+			// a bobina de bloco ainda sem tipo (INDEF) não tem nome
+			string nome = (frm.Tipo == (short)LADDERDEFS.TTipoOUT.INDEF && instr.OpCode == LADDERDEFS.TOpCode.OUT ? "bobina" : InstrGeral.NomeInstr(instr));
+			if (frm.Mostra("Altera " + nome, true, instr.OpCode))
 				AltInstr(linlad, lad.Cursor.PosLin, frm);
 			return true;
 		}
