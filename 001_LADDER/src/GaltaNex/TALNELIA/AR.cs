@@ -11,8 +11,7 @@ namespace GaltaNex.TALNELIA
 	public class Tela : CollectionBase
 	{
 		/// <summary>
-		/// Number of characters the panel keeps in sync; saved and read back as a 16-bit value, but
-		/// setting it never marks the screen as changed.
+		/// Number of characters the panel keeps in sync; saved and read back as a 16-bit value.
 		/// </summary>
 		private int carsinc;
 		private int endr;
@@ -30,7 +29,8 @@ namespace GaltaNex.TALNELIA
 		public int NumCampos { get { return base.List.Count; } }
 		/// <summary>
 		/// Also reports true when any field on the screen has changed, and once that happens the
-		/// flag stays set until a load or a save clears it.
+		/// flag stays set until a load or a save clears it. Set it after changing HabLin, which
+		/// cannot mark it.
 		/// </summary>
 		public bool fAlterado
 		{
@@ -40,6 +40,7 @@ namespace GaltaNex.TALNELIA
 					falterado = true;
 				return falterado;
 			}
+			set { falterado = value; }
 		}
 		public string Texto
 		{
@@ -127,7 +128,7 @@ namespace GaltaNex.TALNELIA
 		public int CarSinc
 		{
 			get { return carsinc; }
-			set { carsinc = value; }
+			set { if (value != carsinc) { carsinc = value; falterado = true; } }
 		}
 
 
@@ -258,8 +259,8 @@ namespace GaltaNex.TALNELIA
 			foreach (Campo campo in base.List)
 			{
 				texto = Projeto.FuncoesCampos.GetFormato(campo.Funcao);
-				this.texto = this.texto.Remove(PosicaoCampo(campo), texto.Length);
-				this.texto = this.texto.Insert(PosicaoCampo(campo), texto);
+				this.Texto = this.texto.Remove(PosicaoCampo(campo), texto.Length);
+				this.Texto = this.texto.Insert(PosicaoCampo(campo), texto);
 			}//for
 		}
 

@@ -20,6 +20,8 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuSalvarComo;
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
+		private System.Windows.Forms.MenuItem mnuProjeto;
+		private System.Windows.Forms.MenuItem mnuIhm;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -69,6 +71,8 @@ namespace GaltaNex.TALNELIA
 			this.mnuSalvarComo = new System.Windows.Forms.MenuItem();
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
+			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuIhm = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
 			this.stbStatus = new System.Windows.Forms.StatusBar();
@@ -78,7 +82,8 @@ namespace GaltaNex.TALNELIA
 			// mnuPrincipal
 			// 
 			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																						 this.mnuArquivo});
+																						 this.mnuArquivo,
+																						 this.mnuProjeto});
 			// 
 			// mnuArquivo
 			// 
@@ -129,6 +134,19 @@ namespace GaltaNex.TALNELIA
 			this.mnuSair.Index = 5;
 			this.mnuSair.Text = "Sai&r";
 			this.mnuSair.Click += new System.EventHandler(this.mnuSair_Click);
+			// 
+			// mnuProjeto
+			// 
+			this.mnuProjeto.Index = 1;
+			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.mnuIhm});
+			this.mnuProjeto.Text = "&Projeto";
+			// 
+			// mnuIhm
+			// 
+			this.mnuIhm.Index = 0;
+			this.mnuIhm.Text = "&IHM...";
+			this.mnuIhm.Click += new System.EventHandler(this.mnuIhm_Click);
 			// 
 			// pnlLadder
 			// 
@@ -243,6 +261,7 @@ namespace GaltaNex.TALNELIA
 				(GBL.Prj.fOK ? " - " + GBL.Prj.Nome : "");
 			mnuSalvar.Enabled = GBL.Prj.fOK;
 			mnuSalvarComo.Enabled = GBL.Prj.fOK;
+			mnuIhm.Enabled = GBL.Prj.fOK && GBL.Prj.Cpu.Modelo.fIHM;
 		}
 
 		// redesenha o ladder e atualiza título e status
@@ -443,6 +462,16 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Finaliza())
 				e.Cancel = true;
+		}
+
+		// ############################################################ menu Projeto: IHM
+
+		// telas da IHM do projeto
+		private void mnuIhm_Click(object sender, System.EventArgs e)
+		{
+			frmIhm frm = new frmIhm(GBL.Prj.Ihm);
+			frm.ShowDialog(this);
+			frm.Dispose();
 		}
 	}
 }
