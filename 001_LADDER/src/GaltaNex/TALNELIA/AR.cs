@@ -465,7 +465,7 @@ namespace GaltaNex.TALNELIA
             wr.Write((short)TCmdPrj.CODMODELO);
             wr.Write((short)codmodelo);
             wr.Write((short)TCmdPrj.BAUDRATE);
-            wr.Write((short)baudrate);
+            wr.Write((ushort)baudrate);
             //fim
             wr.Write((short)TCmdPrj.ENDCMDPRJ);
             falterado = false;
@@ -486,9 +486,9 @@ namespace GaltaNex.TALNELIA
                         CodModelo = (clsModeloCPU.TCodModeloCPU)rd.ReadInt16();
                         break;
                     case TCmdPrj.BAUDRATE:
-                        // The baud rate is stored as 16-bit, so it only reads back correctly when
-                        // it fits in a short.
-                        BaudRate = (int)rd.ReadInt16();
+                        // The baud rate is stored as unsigned 16-bit, so up to 65535 (57600) reads
+                        // back correctly.
+                        BaudRate = (int)rd.ReadUInt16();
                         break;
                     case TCmdPrj.ENDCMDPRJ:
                         ffim = true;

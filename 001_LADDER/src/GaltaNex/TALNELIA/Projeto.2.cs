@@ -66,7 +66,7 @@ namespace GaltaNex.TALNELIA
 		public bool fAlterado
 		{
 			get{ return falterado; }
-			// Plain set with no cascade; VerifAlterado recomputes this from every part, so a false
+			// Plain set with no cascade; VerifAlterado ORs every part into this, so a false
 			// written here can be overwritten.
 			set{ falterado = value; }
 		}
@@ -132,7 +132,7 @@ namespace GaltaNex.TALNELIA
 
             // Non-short-circuit OR of every part's flag; this reads Ladder.fAlterado, so Ladder
             // must be set whenever fOK is true.
-            GBL.Prj.fAlterado = GBL.Prj.CfgPLC.fAlterado | GBL.Prj.Ladder.fAlterado | GBL.Prj.ListComentCTTOUT.fAlterado | GBL.Prj.ListComentSEL.fAlterado |
+            GBL.Prj.fAlterado |= GBL.Prj.CfgPLC.fAlterado | GBL.Prj.Ladder.fAlterado | GBL.Prj.ListComentCTTOUT.fAlterado | GBL.Prj.ListComentSEL.fAlterado |
                 GBL.Prj.ListComentTMRCTD.fAlterado | GBL.Prj.ListComentINA.fAlterado | GBL.Prj.ListComentOUTA.fAlterado |
                 GBL.Prj.ListComentJMPCALL.fAlterado | GBL.Prj.ListComentREG.fAlterado | GBL.Prj.Ihm.fAlterado | GBL.Prj.Cpu.fAlterado;
 			if(GBL.Prj.falterado)

@@ -289,6 +289,8 @@ namespace GaltaNex.TALNELIA
 						return false;
 				}//switch
 			} while (!ffim); //do
+			// The Descr setter marks the project altered, so the flag is cleared after the read.
+			GBL.Prj.fAlterado = false;
 
 			return true;
 		}//LePrj

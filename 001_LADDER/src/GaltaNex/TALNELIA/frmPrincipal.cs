@@ -20,6 +20,9 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuSalvarComo;
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
+		private System.Windows.Forms.MenuItem mnuProjeto;
+		private System.Windows.Forms.MenuItem mnuPropriedades;
+		private System.Windows.Forms.MenuItem mnuConfigPLC;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -69,6 +72,9 @@ namespace GaltaNex.TALNELIA
 			this.mnuSalvarComo = new System.Windows.Forms.MenuItem();
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
+			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuPropriedades = new System.Windows.Forms.MenuItem();
+			this.mnuConfigPLC = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
 			this.stbStatus = new System.Windows.Forms.StatusBar();
@@ -78,7 +84,8 @@ namespace GaltaNex.TALNELIA
 			// mnuPrincipal
 			// 
 			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																						 this.mnuArquivo});
+																						 this.mnuArquivo,
+																						 this.mnuProjeto});
 			// 
 			// mnuArquivo
 			// 
@@ -129,6 +136,26 @@ namespace GaltaNex.TALNELIA
 			this.mnuSair.Index = 5;
 			this.mnuSair.Text = "Sai&r";
 			this.mnuSair.Click += new System.EventHandler(this.mnuSair_Click);
+			// 
+			// mnuProjeto
+			// 
+			this.mnuProjeto.Index = 1;
+			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.mnuPropriedades,
+																					   this.mnuConfigPLC});
+			this.mnuProjeto.Text = "&Projeto";
+			// 
+			// mnuPropriedades
+			// 
+			this.mnuPropriedades.Index = 0;
+			this.mnuPropriedades.Text = "&Propriedades...";
+			this.mnuPropriedades.Click += new System.EventHandler(this.mnuPropriedades_Click);
+			// 
+			// mnuConfigPLC
+			// 
+			this.mnuConfigPLC.Index = 1;
+			this.mnuConfigPLC.Text = "&Configuração do PLC...";
+			this.mnuConfigPLC.Click += new System.EventHandler(this.mnuConfigPLC_Click);
 			// 
 			// pnlLadder
 			// 
@@ -443,6 +470,28 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Finaliza())
 				e.Cancel = true;
+		}
+
+		// ############################################################ menu Projeto
+
+		// descrição, modelo e baud rate da CPU, modelo e senha da IHM
+		private void mnuPropriedades_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmPropriedades frm = new frmPropriedades();
+			if (frm.ShowDialog(this) == DialogResult.OK)
+				AtualizaTela();
+			frm.Dispose();
+		}
+
+		// faixas de endereço, quantidades e endereço Modbus da PLC
+		private void mnuConfigPLC_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmConfigPLC frm = new frmConfigPLC();
+			if (frm.ShowDialog(this) == DialogResult.OK)
+				AtualizaTela();
+			frm.Dispose();
 		}
 	}
 }
