@@ -20,6 +20,8 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuSalvarComo;
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
+		private System.Windows.Forms.MenuItem mnuProjeto;
+		private System.Windows.Forms.MenuItem mnuComentarios;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -69,6 +71,8 @@ namespace GaltaNex.TALNELIA
 			this.mnuSalvarComo = new System.Windows.Forms.MenuItem();
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
+			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuComentarios = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
 			this.stbStatus = new System.Windows.Forms.StatusBar();
@@ -78,7 +82,8 @@ namespace GaltaNex.TALNELIA
 			// mnuPrincipal
 			// 
 			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																						 this.mnuArquivo});
+																						 this.mnuArquivo,
+																						 this.mnuProjeto});
 			// 
 			// mnuArquivo
 			// 
@@ -129,6 +134,19 @@ namespace GaltaNex.TALNELIA
 			this.mnuSair.Index = 5;
 			this.mnuSair.Text = "Sai&r";
 			this.mnuSair.Click += new System.EventHandler(this.mnuSair_Click);
+			// 
+			// mnuProjeto
+			// 
+			this.mnuProjeto.Index = 1;
+			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.mnuComentarios});
+			this.mnuProjeto.Text = "&Projeto";
+			// 
+			// mnuComentarios
+			// 
+			this.mnuComentarios.Index = 0;
+			this.mnuComentarios.Text = "&Comentários...";
+			this.mnuComentarios.Click += new System.EventHandler(this.mnuComentarios_Click);
 			// 
 			// pnlLadder
 			// 
@@ -444,6 +462,18 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Finaliza())
 				e.Cancel = true;
+		}
+
+		// ############################################################ menu Projeto: Comentários
+
+		// edita as listas de comentários; os tags aparecem no ladder e na linha de status
+		private void mnuComentarios_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmComentarios frm = new frmComentarios();
+			frm.ShowDialog(this);
+			frm.Dispose();
+			AtualizaTela();
 		}
 	}
 }
