@@ -203,8 +203,8 @@ public class ComentariosTests
 			Adiciona(dlg, 0, 5, "BOTAO");
 			Adiciona(dlg, 0, 130, "MOTOR");
 		});
-		string status = Ctl<StatusBar>(frm, "stbStatus").Text;
-		Assert.True(status.EndsWith("BOTAO") || status.EndsWith("MOTOR"), status);
+		// o cursor ficou na bobina inserida; fechada a janela, o status mostra o seu tag
+		Assert.Equal("Ladder 0  Linha 0  OUTP  S082  MOTOR", Ctl<StatusBar>(frm, "stbStatus").Text);
 
 		SalvaEReabre(frm, "cmtladder");
 		lad = GBL.Prj.Ladder;
