@@ -75,7 +75,7 @@ public class ProjetoTests
 		short[] vals = { 0x10, 0x5F, 0x100, 0x17F, 0x180, 0x3FF, 20, 12, 8, 4, 7 };
 		string[] nomes = { "nudEDIni", "nudEDFim", "nudSDIni", "nudSDFim", "nudITIni", "nudITFim",
 			"nudTMRCTD", "nudSEL", "nudEA", "nudSA", "nudSlaveAddr" };
-		Dialogo<frmConfigPLC>(frm, "&Configuração do PLC...", dlg =>
+		Dialogo<frmConfigPLC>(frm, "Con&figuração do PLC...", dlg =>
 		{
 			for (int i = 0; i < nomes.Length; i++)
 				Controle<NumericUpDown>(dlg, nomes[i]).Value = vals[i];

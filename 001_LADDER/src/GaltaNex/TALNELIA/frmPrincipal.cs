@@ -23,6 +23,7 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuProjeto;
 		private System.Windows.Forms.MenuItem mnuPropriedades;
 		private System.Windows.Forms.MenuItem mnuConfigPLC;
+		private System.Windows.Forms.MenuItem mnuComentarios;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -75,6 +76,7 @@ namespace GaltaNex.TALNELIA
 			this.mnuProjeto = new System.Windows.Forms.MenuItem();
 			this.mnuPropriedades = new System.Windows.Forms.MenuItem();
 			this.mnuConfigPLC = new System.Windows.Forms.MenuItem();
+			this.mnuComentarios = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
 			this.stbStatus = new System.Windows.Forms.StatusBar();
@@ -142,7 +144,8 @@ namespace GaltaNex.TALNELIA
 			this.mnuProjeto.Index = 1;
 			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					   this.mnuPropriedades,
-																					   this.mnuConfigPLC});
+																					   this.mnuConfigPLC,
+																					   this.mnuComentarios});
 			this.mnuProjeto.Text = "&Projeto";
 			// 
 			// mnuPropriedades
@@ -154,8 +157,14 @@ namespace GaltaNex.TALNELIA
 			// mnuConfigPLC
 			// 
 			this.mnuConfigPLC.Index = 1;
-			this.mnuConfigPLC.Text = "&Configuração do PLC...";
+			this.mnuConfigPLC.Text = "Con&figuração do PLC...";
 			this.mnuConfigPLC.Click += new System.EventHandler(this.mnuConfigPLC_Click);
+			// 
+			// mnuComentarios
+			// 
+			this.mnuComentarios.Index = 2;
+			this.mnuComentarios.Text = "&Comentários...";
+			this.mnuComentarios.Click += new System.EventHandler(this.mnuComentarios_Click);
 			// 
 			// pnlLadder
 			// 
@@ -471,6 +480,18 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Finaliza())
 				e.Cancel = true;
+		}
+
+		// ############################################################ menu Projeto: Comentários
+
+		// edita as listas de comentários; os tags aparecem no ladder e na linha de status
+		private void mnuComentarios_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmComentarios frm = new frmComentarios();
+			frm.ShowDialog(this);
+			frm.Dispose();
+			AtualizaTela();
 		}
 
 		// ############################################################ menu Projeto
