@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Threading;
 using System.Timers;
+using GaltaNex.TALNELIA;
 
 namespace COMMDRIVER {
 	/// <summary>
@@ -36,6 +37,8 @@ namespace COMMDRIVER {
 		private byte bth;
 		private int cregread;
 		private bool fbtl;
+		private string msgenviaprog;
+		private int numbytesenviado;
 		// Tipos de Exceção . . . . 
 		public enum TException{
 			ILLEGAL_FUNCTION=1, 
@@ -59,6 +62,10 @@ namespace COMMDRIVER {
 		public ADU ADU_Tx; //Transmite
 		public ADU ADU_Rx; //Recebe
 
+		// Progresso do envio: mensagem da etapa e total de bytes enviados desde AbrePortComm
+		public delegate void MudouStatusEnviaProgHandler(string MsgEnviaProg,int NumBytesEnviado);
+		public event MudouStatusEnviaProgHandler MudouStatusEnviaProg;
+
 		public delegate void FinalCommHandler();
 		private FinalCommHandler f; // Campo Privado global p/ chamadores de evento
 
@@ -77,6 +84,9 @@ namespace COMMDRIVER {
 			tmrCommTimeout.Enabled=false;
 			fcommon=false;
 			if(f != null) f();
+		}
+		private void OnMudouStatusEnviaProg() {
+			if(MudouStatusEnviaProg != null) MudouStatusEnviaProg(msgenviaprog,numbytesenviado);
 		}
 		// Trata o SlaveAddr
 		public int SlaveAddr {
@@ -314,12 +324,12 @@ namespace COMMDRIVER {
 			commset=new CommBaseSettings(); // Valores Default p/ uso de Comunicações
 		}
 		private bool ConectaModem(){
-			// finitmodem is raised only while the modal dialog is open, so dial-up traffic is
-			// never decoded as a Modbus reply.
-			finitmodem=true;
+			// finitmodem, and the fInitModem of the settings the port reads, are raised only while
+			// the modal dialog is open, so dial-up traffic is never decoded as Modbus.
+			finitmodem=commset.fInitModem=true;
 			frmModem frm=new frmModem(modem,nportcomm,true);
 			frm.ShowDialog();
-			finitmodem=false;
+			finitmodem=commset.fInitModem=false;
 			return frm.fModemOk;
 		}
 		//
@@ -331,6 +341,7 @@ namespace COMMDRIVER {
 			commset.port="COM"+nportcomm;
 			commset.baudRate=nBaudRate;
 			fmodem=fModem;
+			numbytesenviado=0;
 			try {
 				fcommok=Open(); 
 				if(fcommok) {
@@ -508,6 +519,55 @@ namespace COMMDRIVER {
 				return false;
 			}
 			return true;
+		}
+		//
+		// Habilita envio de Programa para o CPU
+		//
+		public bool HabEnviaProg(){
+			return WriteSingleRegister(GBL.Prj.Cpu.Modelo.Rng.EndrHabProg,CommDefs.KVALCMD);
+		}
+		//
+		// Envia o Programa Ladder, do Buffer montado pelo Preenche
+		//
+		public bool EnviaProgPLC(Projeto Prj){
+			// O Preenche põe o programa no índice EndrProg menos a base: 512 no DALROLIO, MAXBUFFER
+			// nos demais.
+			int ibase=(Prj.Cpu.CodModelo==clsModeloCPU.TCodModeloCPU.DALROLIO) ? 512 : GaltaNex.TALNELIA.Buffer.MAXBUFFER;
+			msgenviaprog="Enviando Programa Ladder...";
+			return EnviaBuffer(Prj,Prj.Cpu.Modelo.EndrProg-ibase,Prj.Buffer.NumBytesProg,Prj.Cpu.Modelo.EndrProg);
+		}
+		//
+		// Envia Telas da IHM, depois do EnviaProgPLC
+		//
+		public bool EnviaIHMPLC(Projeto Prj){
+			msgenviaprog="Enviando Telas IHM...";
+			return EnviaBuffer(Prj,Prj.Cpu.Modelo.EndrIHM-GaltaNex.TALNELIA.Buffer.MAXBUFFER,Prj.Buffer.NumBytesIHM,Prj.Cpu.Modelo.EndrIHM);
+		}
+		//
+		// Grava dados na memória EEPROM
+		//
+		public bool GravaEEPROM(){
+			return WriteSingleRegister(GBL.Prj.Cpu.Modelo.Rng.EndrEEPROM,CommDefs.KVALCMD);
+		}
+		//
+		// Envia numbytes do Buffer a partir de ipos, um registrador por byte e nBytesTx bytes por
+		// mensagem. Pára no primeiro erro; o progresso é avisado a cada mensagem.
+		//
+		private bool EnviaBuffer(Projeto Prj,int ipos,int numbytes,int ender){
+			bool ret=true;
+			int ifim=ipos+numbytes;
+			while(ret&&(ipos < ifim)) {
+				int nbytesenviar=Math.Min(Prj.Opcoes.nBytesTx,ifim-ipos);
+				int[] buffermodbus=new int[nbytesenviar];
+				Array.Copy(Prj.Buffer.Buff,ipos,buffermodbus,0,nbytesenviar);
+				ret=WriteMultipleRegisters(ender,buffermodbus);
+				ipos+=nbytesenviar;
+				ender+=nbytesenviar;
+				numbytesenviado+=nbytesenviar;
+				OnMudouStatusEnviaProg();
+				Application.DoEvents();
+			}
+			return ret;
 		}
 		//
 		// Terminou o Timeout sem Resposta do CPU=??

@@ -337,14 +337,15 @@ namespace COMMDRIVER.SIMULA
 
 
     /// <summary>
-    /// Bytes collect in rxmodem until CR, and only an exact "ATD" is accepted. rxmodem is only
-    /// cleared when TxModem runs.
+    /// Bytes collect in rxmodem until CR. A dial command (ATD, or Modem.KCMD_DISCAR as frmModem
+    /// sends it, then the number) and "ATV1Q0" are accepted. rxmodem is only cleared when TxModem
+    /// runs.
     /// </summary>
     private void DecodModem(byte BtRx)
     {
       if(BtRx == 0x0d)
       {
-        switch(rxmodem)
+        switch(rxmodem.StartsWith("ATD") || rxmodem.StartsWith(Modem.KCMD_DISCAR) ? "ATD" : rxmodem)
         {
           // Echoes the command, waits 500 ms, then answers CONNECT after 2 s. txmodem must not
           // change before the first send finishes, which is why that first wait blocks.
@@ -353,6 +354,11 @@ namespace COMMDRIVER.SIMULA
             InitTmrTx(500, true);
             txmodem = " CONNECT 2400";
             InitTmrTx(2000, false);
+            break;
+          // Modem.InitModem reads the reply 500 ms after sending and wants OK past the first char.
+          case "ATV1Q0":
+            txmodem = " OK";
+            InitTmrTx(100, false);
             break;
           default:
             txmodem = "ERROR";
@@ -588,8 +594,8 @@ namespace COMMDRIVER.SIMULA
           ADU_Rx.nRegs = (bth << 8) + btl;
           break;
         case 7:
-          // The byte-count field overrides the register count parsed at byte 6. The value of each
-          // later data byte is stored whole in Val_Regs, one byte per slot.
+          // The byte-count field overrides the register count parsed at byte 6. Each register then
+          // comes as two data bytes, high byte first.
           ADU_Rx.nRegs = btrx / 2;
           cregread = 0;
           fbtl = false;
@@ -601,7 +607,9 @@ namespace COMMDRIVER.SIMULA
       {
         if (cregread < ADU_Rx.nRegs)
         {
-          ADU_Rx.Val_Regs[cregread++] = btrx;
+          if (fbtl) ADU_Rx.Val_Regs[cregread++] = (bth << 8) + btrx;
+          else bth = btrx;
+          fbtl = !fbtl;
         }
         else
           if (fbtl)
@@ -686,16 +694,16 @@ namespace COMMDRIVER.SIMULA
 
 
     /// <summary>
-    /// One-shot in practice: the handler disables its own timer, so each InitTmrTx gives exactly
-    /// one send.
+    /// One-shot in practice: the handler disables its own timer once the send is done, so each
+    /// InitTmrTx gives exactly one send and a blocking InitTmrTx returns only after it.
     /// </summary>
     private void CommResp(Object source, ElapsedEventArgs e)
     {
-      tmrCommResp.Enabled = false;
       if (cs.fInitModem)
         TxModem();
       else
         TransmiteADU();
+      tmrCommResp.Enabled = false;
     }
 
 
