@@ -572,7 +572,7 @@ namespace GaltaNex.TALNELIA
                 tlab = ProcLabel(labels, tjmp.nlabel);
                 if(tlab.endr == -1)
                 {
-                    MessageBox.Show("Label " + tjmp.nlabel + " não Definido !");
+                    GBL.Msg.MostraMsgOk("Label " + tjmp.nlabel + " não Definido !");
                     fre = false;
                 }
                 else
@@ -590,7 +590,7 @@ namespace GaltaNex.TALNELIA
                 tlab = ProcLabel(lads, tcall.nlabel);
                 if(tlab.endr == -1)
                 {
-                    MessageBox.Show("Ladder " + tcall.nlabel + " não Definido !");
+                    GBL.Msg.MostraMsgOk("Ladder " + tcall.nlabel + " não Definido !");
                     fre = false;
                 }
                 else
