@@ -135,6 +135,9 @@ namespace GaltaNex.TALNELIA
             GBL.Prj.fAlterado = GBL.Prj.CfgPLC.fAlterado | GBL.Prj.Ladder.fAlterado | GBL.Prj.ListComentCTTOUT.fAlterado | GBL.Prj.ListComentSEL.fAlterado |
                 GBL.Prj.ListComentTMRCTD.fAlterado | GBL.Prj.ListComentINA.fAlterado | GBL.Prj.ListComentOUTA.fAlterado |
                 GBL.Prj.ListComentJMPCALL.fAlterado | GBL.Prj.ListComentREG.fAlterado | GBL.Prj.Ihm.fAlterado | GBL.Prj.Cpu.fAlterado;
+            // os outros ladders também contam, não só o mostrado
+            foreach (LADDER.Ladder lad in GBL.Prj.Ladders)
+                GBL.Prj.fAlterado |= lad.fAlterado;
 			if(GBL.Prj.falterado)
 			{
 				switch (GBL.Msg.MostraMsgSimNaoCancel("O Projeto "+GBL.Prj.Nome+" foi alterado. Deseja Salvá-lo ? "))

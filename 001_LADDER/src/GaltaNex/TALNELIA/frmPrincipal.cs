@@ -20,6 +20,8 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuSalvarComo;
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
+		private System.Windows.Forms.MenuItem mnuProjeto;
+		private System.Windows.Forms.MenuItem mnuRefCruzada;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -69,6 +71,8 @@ namespace GaltaNex.TALNELIA
 			this.mnuSalvarComo = new System.Windows.Forms.MenuItem();
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
+			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuRefCruzada = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
 			this.stbStatus = new System.Windows.Forms.StatusBar();
@@ -78,7 +82,8 @@ namespace GaltaNex.TALNELIA
 			// mnuPrincipal
 			// 
 			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																						 this.mnuArquivo});
+																						 this.mnuArquivo,
+																						 this.mnuProjeto});
 			// 
 			// mnuArquivo
 			// 
@@ -129,6 +134,19 @@ namespace GaltaNex.TALNELIA
 			this.mnuSair.Index = 5;
 			this.mnuSair.Text = "Sai&r";
 			this.mnuSair.Click += new System.EventHandler(this.mnuSair_Click);
+			// 
+			// mnuProjeto
+			// 
+			this.mnuProjeto.Index = 1;
+			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.mnuRefCruzada});
+			this.mnuProjeto.Text = "&Projeto";
+			// 
+			// mnuRefCruzada
+			// 
+			this.mnuRefCruzada.Index = 0;
+			this.mnuRefCruzada.Text = "&Referência cruzada...";
+			this.mnuRefCruzada.Click += new System.EventHandler(this.mnuRefCruzada_Click);
 			// 
 			// pnlLadder
 			// 
@@ -443,6 +461,39 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Finaliza())
 				e.Cancel = true;
+		}
+
+		// ############################################################ menu Projeto: Referência cruzada
+
+		private void mnuRefCruzada_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmRefCruzada frm = new frmRefCruzada(this);
+			frm.ShowDialog(this);
+			frm.Dispose();
+			AtualizaTela();
+		}
+
+		// mostra o ladder nlad (índice em GBL.Prj.Ladders) com a linha nlin ativa e o cursor na posição pos
+		public void MostraInstrRefCruzada(int nlad, int nlin, int pos)
+		{
+			MostraLadderRefCruzada(nlad);
+			Ladder lad = GBL.Prj.Ladder;
+			nlinatual = lad.MoveLinha(nlinatual, nlin);
+			lad.Cursor.Move(pos);
+			AtualizaTela();
+			picLadder.Update();
+			MostraCursor();
+		}
+
+		// passa a mostrar o ladder nlad, preparado como o ladder 0
+		private void MostraLadderRefCruzada(int nlad)
+		{
+			Ladder lad = GBL.Prj.GetLadder(nlad);
+			if (lad == GBL.Prj.Ladder) return;
+			GBL.Prj.Ladder = lad;
+			PreparaLadder(lad);
+			nlinatual = 0;
 		}
 	}
 }
