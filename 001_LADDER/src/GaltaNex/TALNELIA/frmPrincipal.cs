@@ -21,6 +21,7 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
 		private System.Windows.Forms.MenuItem mnuProjeto;
+		private System.Windows.Forms.MenuItem mnuComentarios;
 		private System.Windows.Forms.MenuItem mnuRefCruzada;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
@@ -72,6 +73,7 @@ namespace GaltaNex.TALNELIA
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
 			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuComentarios = new System.Windows.Forms.MenuItem();
 			this.mnuRefCruzada = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
@@ -139,12 +141,19 @@ namespace GaltaNex.TALNELIA
 			// 
 			this.mnuProjeto.Index = 1;
 			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.mnuComentarios,
 																					   this.mnuRefCruzada});
 			this.mnuProjeto.Text = "&Projeto";
 			// 
+			// mnuComentarios
+			// 
+			this.mnuComentarios.Index = 0;
+			this.mnuComentarios.Text = "&Comentários...";
+			this.mnuComentarios.Click += new System.EventHandler(this.mnuComentarios_Click);
+			// 
 			// mnuRefCruzada
 			// 
-			this.mnuRefCruzada.Index = 0;
+			this.mnuRefCruzada.Index = 1;
 			this.mnuRefCruzada.Text = "&Referência cruzada...";
 			this.mnuRefCruzada.Click += new System.EventHandler(this.mnuRefCruzada_Click);
 			// 
@@ -162,7 +171,7 @@ namespace GaltaNex.TALNELIA
 			// 
 			this.picLadder.Location = new System.Drawing.Point(0, 0);
 			this.picLadder.Name = "picLadder";
-			this.picLadder.Size = new System.Drawing.Size(GBL.KLADDERWIDTH + 40, 100);
+			this.picLadder.Size = new System.Drawing.Size(GBL.KLADDERWIDTH + 48, 100);
 			this.picLadder.TabIndex = 0;
 			this.picLadder.TabStop = false;
 			this.picLadder.Paint += new System.Windows.Forms.PaintEventHandler(this.picLadder_Paint);
@@ -175,7 +184,7 @@ namespace GaltaNex.TALNELIA
 			// 
 			// frmPrincipal
 			// 
-			this.ClientSize = new System.Drawing.Size(GBL.KLADDERWIDTH + 60, 560);
+			this.ClientSize = new System.Drawing.Size(GBL.KLADDERWIDTH + 70, 560);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 																		  this.pnlLadder,
 																		  this.stbStatus});
@@ -317,8 +326,9 @@ namespace GaltaNex.TALNELIA
 				return;
 			}
 			DesLadder des = GBL.Prj.Ladder.Desenha;
-			des.Inicializa(e.Graphics, Defs.TDvcDes.VIDEO, new Point(20, 0), new Point(GBL.KLADDERWIDTH, picLadder.Height));
-			int altura = des.DesenhaLadder(GBL.Prj.Ladder, nlinatual);
+			// origem da primeira linha: o cabeçalho fica 49 pontos acima, o cursor 18 à esquerda
+			des.Inicializa(e.Graphics, Defs.TDvcDes.VIDEO, new Point(24, 52), new Point(GBL.KLADDERWIDTH + 38, picLadder.Height));
+			int altura = 3 + des.DesenhaLadder(GBL.Prj.Ladder, nlinatual) + 20;
 			if (altura != picLadder.Height)
 				picLadder.Height = altura;
 		}
@@ -461,6 +471,18 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Finaliza())
 				e.Cancel = true;
+		}
+
+		// ############################################################ menu Projeto: Comentários
+
+		// edita as listas de comentários; os tags aparecem no ladder e na linha de status
+		private void mnuComentarios_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmComentarios frm = new frmComentarios();
+			frm.ShowDialog(this);
+			frm.Dispose();
+			AtualizaTela();
 		}
 
 		// ############################################################ menu Projeto: Referência cruzada
