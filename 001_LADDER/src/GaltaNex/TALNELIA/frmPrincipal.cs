@@ -491,6 +491,9 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Prj.fOK) return;
 			frmRefCruzada frm = new frmRefCruzada(this);
+			// no canto de baixo à direita, deixando à vista o ladder com o uso escolhido
+			frm.StartPosition = FormStartPosition.Manual;
+			frm.Location = new Point(Right - frm.Width, Bottom - frm.Height);
 			frm.ShowDialog(this);
 			frm.Dispose();
 			AtualizaTela();
