@@ -21,6 +21,8 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
 		private System.Windows.Forms.MenuItem mnuProjeto;
+		private System.Windows.Forms.MenuItem mnuPropriedades;
+		private System.Windows.Forms.MenuItem mnuConfigPLC;
 		private System.Windows.Forms.MenuItem mnuComentarios;
 		private System.Windows.Forms.MenuItem mnuRefCruzada;
 		private System.Windows.Forms.Panel pnlLadder;
@@ -73,6 +75,8 @@ namespace GaltaNex.TALNELIA
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
 			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuPropriedades = new System.Windows.Forms.MenuItem();
+			this.mnuConfigPLC = new System.Windows.Forms.MenuItem();
 			this.mnuComentarios = new System.Windows.Forms.MenuItem();
 			this.mnuRefCruzada = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
@@ -141,19 +145,33 @@ namespace GaltaNex.TALNELIA
 			// 
 			this.mnuProjeto.Index = 1;
 			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.mnuPropriedades,
+																					   this.mnuConfigPLC,
 																					   this.mnuComentarios,
 																					   this.mnuRefCruzada});
 			this.mnuProjeto.Text = "&Projeto";
 			// 
+			// mnuPropriedades
+			// 
+			this.mnuPropriedades.Index = 0;
+			this.mnuPropriedades.Text = "&Propriedades...";
+			this.mnuPropriedades.Click += new System.EventHandler(this.mnuPropriedades_Click);
+			// 
+			// mnuConfigPLC
+			// 
+			this.mnuConfigPLC.Index = 1;
+			this.mnuConfigPLC.Text = "Con&figuração do PLC...";
+			this.mnuConfigPLC.Click += new System.EventHandler(this.mnuConfigPLC_Click);
+			// 
 			// mnuComentarios
 			// 
-			this.mnuComentarios.Index = 0;
+			this.mnuComentarios.Index = 2;
 			this.mnuComentarios.Text = "&Comentários...";
 			this.mnuComentarios.Click += new System.EventHandler(this.mnuComentarios_Click);
 			// 
 			// mnuRefCruzada
 			// 
-			this.mnuRefCruzada.Index = 1;
+			this.mnuRefCruzada.Index = 3;
 			this.mnuRefCruzada.Text = "&Referência cruzada...";
 			this.mnuRefCruzada.Click += new System.EventHandler(this.mnuRefCruzada_Click);
 			// 
@@ -483,6 +501,28 @@ namespace GaltaNex.TALNELIA
 			frm.ShowDialog(this);
 			frm.Dispose();
 			AtualizaTela();
+		}
+
+		// ############################################################ menu Projeto
+
+		// descrição, modelo e baud rate da CPU, modelo e senha da IHM
+		private void mnuPropriedades_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmPropriedades frm = new frmPropriedades();
+			if (frm.ShowDialog(this) == DialogResult.OK)
+				AtualizaTela();
+			frm.Dispose();
+		}
+
+		// faixas de endereço, quantidades e endereço Modbus da PLC
+		private void mnuConfigPLC_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmConfigPLC frm = new frmConfigPLC();
+			if (frm.ShowDialog(this) == DialogResult.OK)
+				AtualizaTela();
+			frm.Dispose();
 		}
 
 		// ############################################################ menu Projeto: Referência cruzada
