@@ -24,6 +24,7 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuPropriedades;
 		private System.Windows.Forms.MenuItem mnuConfigPLC;
 		private System.Windows.Forms.MenuItem mnuComentarios;
+		private System.Windows.Forms.MenuItem mnuIhm;
 		private System.Windows.Forms.MenuItem mnuRefCruzada;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
@@ -78,6 +79,7 @@ namespace GaltaNex.TALNELIA
 			this.mnuPropriedades = new System.Windows.Forms.MenuItem();
 			this.mnuConfigPLC = new System.Windows.Forms.MenuItem();
 			this.mnuComentarios = new System.Windows.Forms.MenuItem();
+			this.mnuIhm = new System.Windows.Forms.MenuItem();
 			this.mnuRefCruzada = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
@@ -148,6 +150,7 @@ namespace GaltaNex.TALNELIA
 																					   this.mnuPropriedades,
 																					   this.mnuConfigPLC,
 																					   this.mnuComentarios,
+																					   this.mnuIhm,
 																					   this.mnuRefCruzada});
 			this.mnuProjeto.Text = "&Projeto";
 			// 
@@ -169,9 +172,15 @@ namespace GaltaNex.TALNELIA
 			this.mnuComentarios.Text = "&Comentários...";
 			this.mnuComentarios.Click += new System.EventHandler(this.mnuComentarios_Click);
 			// 
+			// mnuIhm
+			// 
+			this.mnuIhm.Index = 3;
+			this.mnuIhm.Text = "&IHM...";
+			this.mnuIhm.Click += new System.EventHandler(this.mnuIhm_Click);
+			// 
 			// mnuRefCruzada
 			// 
-			this.mnuRefCruzada.Index = 3;
+			this.mnuRefCruzada.Index = 4;
 			this.mnuRefCruzada.Text = "&Referência cruzada...";
 			this.mnuRefCruzada.Click += new System.EventHandler(this.mnuRefCruzada_Click);
 			// 
@@ -288,6 +297,7 @@ namespace GaltaNex.TALNELIA
 				(GBL.Prj.fOK ? " - " + GBL.Prj.Nome : "");
 			mnuSalvar.Enabled = GBL.Prj.fOK;
 			mnuSalvarComo.Enabled = GBL.Prj.fOK;
+			mnuIhm.Enabled = GBL.Prj.fOK && GBL.Prj.Cpu.Modelo.fIHM;
 		}
 
 		// redesenha o ladder e atualiza título e status
@@ -522,6 +532,16 @@ namespace GaltaNex.TALNELIA
 			frmConfigPLC frm = new frmConfigPLC();
 			if (frm.ShowDialog(this) == DialogResult.OK)
 				AtualizaTela();
+			frm.Dispose();
+		}
+
+		// ############################################################ menu Projeto: IHM
+
+		// telas da IHM do projeto
+		private void mnuIhm_Click(object sender, System.EventArgs e)
+		{
+			frmIhm frm = new frmIhm(GBL.Prj.Ihm);
+			frm.ShowDialog(this);
 			frm.Dispose();
 		}
 
