@@ -25,6 +25,7 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuConfigPLC;
 		private System.Windows.Forms.MenuItem mnuComentarios;
 		private System.Windows.Forms.MenuItem mnuIhm;
+		private System.Windows.Forms.MenuItem mnuRefCruzada;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -79,6 +80,7 @@ namespace GaltaNex.TALNELIA
 			this.mnuConfigPLC = new System.Windows.Forms.MenuItem();
 			this.mnuComentarios = new System.Windows.Forms.MenuItem();
 			this.mnuIhm = new System.Windows.Forms.MenuItem();
+			this.mnuRefCruzada = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
 			this.stbStatus = new System.Windows.Forms.StatusBar();
@@ -148,7 +150,8 @@ namespace GaltaNex.TALNELIA
 																					   this.mnuPropriedades,
 																					   this.mnuConfigPLC,
 																					   this.mnuComentarios,
-																					   this.mnuIhm});
+																					   this.mnuIhm,
+																					   this.mnuRefCruzada});
 			this.mnuProjeto.Text = "&Projeto";
 			// 
 			// mnuPropriedades
@@ -174,6 +177,12 @@ namespace GaltaNex.TALNELIA
 			this.mnuIhm.Index = 3;
 			this.mnuIhm.Text = "&IHM...";
 			this.mnuIhm.Click += new System.EventHandler(this.mnuIhm_Click);
+			// 
+			// mnuRefCruzada
+			// 
+			this.mnuRefCruzada.Index = 4;
+			this.mnuRefCruzada.Text = "&Referência cruzada...";
+			this.mnuRefCruzada.Click += new System.EventHandler(this.mnuRefCruzada_Click);
 			// 
 			// pnlLadder
 			// 
@@ -534,6 +543,42 @@ namespace GaltaNex.TALNELIA
 			frmIhm frm = new frmIhm(GBL.Prj.Ihm);
 			frm.ShowDialog(this);
 			frm.Dispose();
+		}
+
+		// ############################################################ menu Projeto: Referência cruzada
+
+		private void mnuRefCruzada_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmRefCruzada frm = new frmRefCruzada(this);
+			// no canto de baixo à direita, deixando à vista o ladder com o uso escolhido
+			frm.StartPosition = FormStartPosition.Manual;
+			frm.Location = new Point(Right - frm.Width, Bottom - frm.Height);
+			frm.ShowDialog(this);
+			frm.Dispose();
+			AtualizaTela();
+		}
+
+		// mostra o ladder nlad (índice em GBL.Prj.Ladders) com a linha nlin ativa e o cursor na posição pos
+		public void MostraInstrRefCruzada(int nlad, int nlin, int pos)
+		{
+			MostraLadderRefCruzada(nlad);
+			Ladder lad = GBL.Prj.Ladder;
+			nlinatual = lad.MoveLinha(nlinatual, nlin);
+			lad.Cursor.Move(pos);
+			AtualizaTela();
+			picLadder.Update();
+			MostraCursor();
+		}
+
+		// passa a mostrar o ladder nlad, preparado como o ladder 0
+		private void MostraLadderRefCruzada(int nlad)
+		{
+			Ladder lad = GBL.Prj.GetLadder(nlad);
+			if (lad == GBL.Prj.Ladder) return;
+			GBL.Prj.Ladder = lad;
+			PreparaLadder(lad);
+			nlinatual = 0;
 		}
 	}
 }
