@@ -66,7 +66,7 @@ namespace GaltaNex.TALNELIA
 		public bool fAlterado
 		{
 			get{ return falterado; }
-			// Plain set with no cascade; VerifAlterado recomputes this from every part, so a false
+			// Plain set with no cascade; VerifAlterado ORs every part into this, so a false
 			// written here can be overwritten.
 			set{ falterado = value; }
 		}
@@ -130,13 +130,14 @@ namespace GaltaNex.TALNELIA
             // Returns "not cancelled", so callers proceed to close or open without asking.
             if (!GBL.Prj.fOK) return false;       // projeto não está inicializado.
 
-            // Non-short-circuit OR of every part's flag, the ladders all included.
-            bool fladalterado = false;
-            foreach (LADDER.Ladder lad in GBL.Prj.Ladders)
-                fladalterado |= lad.fAlterado;
-            GBL.Prj.fAlterado = GBL.Prj.CfgPLC.fAlterado | fladalterado | GBL.Prj.ListComentCTTOUT.fAlterado | GBL.Prj.ListComentSEL.fAlterado |
+            // Non-short-circuit OR of every part's flag; this reads Ladder.fAlterado, so Ladder
+            // must be set whenever fOK is true.
+            GBL.Prj.fAlterado |= GBL.Prj.CfgPLC.fAlterado | GBL.Prj.Ladder.fAlterado | GBL.Prj.ListComentCTTOUT.fAlterado | GBL.Prj.ListComentSEL.fAlterado |
                 GBL.Prj.ListComentTMRCTD.fAlterado | GBL.Prj.ListComentINA.fAlterado | GBL.Prj.ListComentOUTA.fAlterado |
                 GBL.Prj.ListComentJMPCALL.fAlterado | GBL.Prj.ListComentREG.fAlterado | GBL.Prj.Ihm.fAlterado | GBL.Prj.Cpu.fAlterado;
+            // os outros ladders também contam, não só o mostrado
+            foreach (LADDER.Ladder lad in GBL.Prj.Ladders)
+                GBL.Prj.fAlterado |= lad.fAlterado;
 			if(GBL.Prj.falterado)
 			{
 				switch (GBL.Msg.MostraMsgSimNaoCancel("O Projeto "+GBL.Prj.Nome+" foi alterado. Deseja Salvá-lo ? "))

@@ -38,6 +38,12 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuEdSep3;
 		private System.Windows.Forms.MenuItem mnuNovoLadder;
 		private System.Windows.Forms.MenuItem mnuLadder;
+		private System.Windows.Forms.MenuItem mnuProjeto;
+		private System.Windows.Forms.MenuItem mnuPropriedades;
+		private System.Windows.Forms.MenuItem mnuConfigPLC;
+		private System.Windows.Forms.MenuItem mnuComentarios;
+		private System.Windows.Forms.MenuItem mnuIhm;
+		private System.Windows.Forms.MenuItem mnuRefCruzada;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -106,6 +112,12 @@ namespace GaltaNex.TALNELIA
 			this.mnuEdSep3 = new System.Windows.Forms.MenuItem();
 			this.mnuNovoLadder = new System.Windows.Forms.MenuItem();
 			this.mnuLadder = new System.Windows.Forms.MenuItem();
+			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuPropriedades = new System.Windows.Forms.MenuItem();
+			this.mnuConfigPLC = new System.Windows.Forms.MenuItem();
+			this.mnuComentarios = new System.Windows.Forms.MenuItem();
+			this.mnuIhm = new System.Windows.Forms.MenuItem();
+			this.mnuRefCruzada = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
 			this.picLadder = new System.Windows.Forms.PictureBox();
 			this.stbStatus = new System.Windows.Forms.StatusBar();
@@ -115,7 +127,8 @@ namespace GaltaNex.TALNELIA
 			// mnuPrincipal
 			// 
 			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																						 this.mnuArquivo});
+																						 this.mnuArquivo,
+																						 this.mnuProjeto});
 			// 
 			// mnuArquivo
 			// 
@@ -298,6 +311,46 @@ namespace GaltaNex.TALNELIA
 			// 
 			this.mnuLadder.Index = 16;
 			this.mnuLadder.Text = "La&dder mostrado";
+			// mnuProjeto
+			// 
+			this.mnuProjeto.Index = 1;
+			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.mnuPropriedades,
+																					   this.mnuConfigPLC,
+																					   this.mnuComentarios,
+																					   this.mnuIhm,
+																					   this.mnuRefCruzada});
+			this.mnuProjeto.Text = "&Projeto";
+			// 
+			// mnuPropriedades
+			// 
+			this.mnuPropriedades.Index = 0;
+			this.mnuPropriedades.Text = "&Propriedades...";
+			this.mnuPropriedades.Click += new System.EventHandler(this.mnuPropriedades_Click);
+			// 
+			// mnuConfigPLC
+			// 
+			this.mnuConfigPLC.Index = 1;
+			this.mnuConfigPLC.Text = "Con&figuração do PLC...";
+			this.mnuConfigPLC.Click += new System.EventHandler(this.mnuConfigPLC_Click);
+			// 
+			// mnuComentarios
+			// 
+			this.mnuComentarios.Index = 2;
+			this.mnuComentarios.Text = "&Comentários...";
+			this.mnuComentarios.Click += new System.EventHandler(this.mnuComentarios_Click);
+			// 
+			// mnuIhm
+			// 
+			this.mnuIhm.Index = 3;
+			this.mnuIhm.Text = "&IHM...";
+			this.mnuIhm.Click += new System.EventHandler(this.mnuIhm_Click);
+			// 
+			// mnuRefCruzada
+			// 
+			this.mnuRefCruzada.Index = 4;
+			this.mnuRefCruzada.Text = "&Referência cruzada...";
+			this.mnuRefCruzada.Click += new System.EventHandler(this.mnuRefCruzada_Click);
 			// 
 			// pnlLadder
 			// 
@@ -416,6 +469,7 @@ namespace GaltaNex.TALNELIA
 				(GBL.Prj.fOK ? " - " + GBL.Prj.Nome : "");
 			mnuSalvar.Enabled = GBL.Prj.fOK;
 			mnuSalvarComo.Enabled = GBL.Prj.fOK;
+			mnuIhm.Enabled = GBL.Prj.fOK && GBL.Prj.Cpu.Modelo.fIHM;
 		}
 
 		// redesenha o ladder e atualiza título e status
@@ -1068,6 +1122,87 @@ namespace GaltaNex.TALNELIA
 					MostraLadder(lad);
 				return true;
 			});
+		}
+
+		// ############################################################ menu Projeto: Comentários
+
+		// edita as listas de comentários; os tags aparecem no ladder e na linha de status
+		private void mnuComentarios_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmComentarios frm = new frmComentarios();
+			frm.ShowDialog(this);
+			frm.Dispose();
+			AtualizaTela();
+		}
+
+		// ############################################################ menu Projeto
+
+		// descrição, modelo e baud rate da CPU, modelo e senha da IHM
+		private void mnuPropriedades_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmPropriedades frm = new frmPropriedades();
+			if (frm.ShowDialog(this) == DialogResult.OK)
+				AtualizaTela();
+			frm.Dispose();
+		}
+
+		// faixas de endereço, quantidades e endereço Modbus da PLC
+		private void mnuConfigPLC_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmConfigPLC frm = new frmConfigPLC();
+			if (frm.ShowDialog(this) == DialogResult.OK)
+				AtualizaTela();
+			frm.Dispose();
+		}
+
+		// ############################################################ menu Projeto: IHM
+
+		// telas da IHM do projeto
+		private void mnuIhm_Click(object sender, System.EventArgs e)
+		{
+			frmIhm frm = new frmIhm(GBL.Prj.Ihm);
+			frm.ShowDialog(this);
+			frm.Dispose();
+		}
+
+		// ############################################################ menu Projeto: Referência cruzada
+
+		private void mnuRefCruzada_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			frmRefCruzada frm = new frmRefCruzada(this);
+			// no canto de baixo à direita, deixando à vista o ladder com o uso escolhido
+			frm.StartPosition = FormStartPosition.Manual;
+			frm.Location = new Point(Right - frm.Width, Bottom - frm.Height);
+			frm.ShowDialog(this);
+			frm.Dispose();
+			AtualizaTela();
+		}
+
+		// mostra o ladder nlad (índice em GBL.Prj.Ladders) com a linha nlin ativa e o cursor na posição pos
+		public void MostraInstrRefCruzada(int nlad, int nlin, int pos)
+		{
+			MostraLadderRefCruzada(nlad);
+			Ladder lad = GBL.Prj.Ladder;
+			nlinatual = lad.MoveLinha(nlinatual, nlin);
+			lad.Cursor.Move(pos);
+			EntraLinha();
+			AtualizaTela();
+			picLadder.Update();
+			MostraCursor();
+		}
+
+		// passa a mostrar o ladder nlad, preparado como o ladder 0
+		private void MostraLadderRefCruzada(int nlad)
+		{
+			Ladder lad = GBL.Prj.GetLadder(nlad);
+			if (lad == GBL.Prj.Ladder) return;
+			GBL.Prj.Ladder = lad;
+			PreparaLadder(lad);
+			nlinatual = 0;
 		}
 	}
 }
