@@ -7,110 +7,92 @@ using LADDER;
 using LADDERDEFS;
 using Xunit;
 
-// Envio do programa ao PLC simulado (SIMULA.SimCommModBus por trás do CommBase).
+// PLC > Enviar programa e Enviar via modem, para o PLC simulado (SIMULA.SimCommModBus por trás do CommBase).
 public class DrvCommTests
 {
-    // Projeto Genérico (com IHM) com uma linha "contato NA 1 -> saída 130", compilado.
-    private static void NovoProjetoCompilado()
+    // Projeto Genérico (com IHM) com uma linha "contato NA 1 -> saída 130"; o simulador é o PLC 1.
+    private static frmPrincipal NovoPrj(string nome)
     {
-        if (GBL.Log == null) GBL.Log = new clsLog();
-        GBL.Msg = new Mensagem(GBL.Log);
-        GBL.Prj = new Projeto();
-        GBL.Prj.Inicializa("teste");
-        Ladder lad = new Ladder(0);
-        GBL.Prj.Ladders.Add(lad);
-        GBL.Prj.Ladder = lad;
-        lad.ComentCTTOUT = GBL.Prj.ListComentCTTOUT;
-        lad.Inicializa(GBL.Prj.CfgPLC.Range);
-        LinhaLadder lin = new LinhaLadder();
-        lin.AddInstr(new Opc_NULL(TTipoNull.INILIN));
-        lad.InsereLinha(lin, 0);
-        lad.InitLinha(lin);
+        frmPrincipal frm = Ambiente.NovoPrj(nome);
+        Ladder lad = GBL.Prj.Ladder;
+        LinhaLadder lin = lad.GetLinhaLadder(0);
         lad.InsereContato(lin, TCTTNANF.NA, 1);
         lad.InsereSaida(lin, TTipoOUT.OUTP, 130);
-        Assert.True(GBL.Prj.Buffer.Preenche());
-    }
-
-    // Abre a porta como o menu Enviar programa: Opcoes.nPortComm, nBaudRate, EndrPLCComm, nTimeout.
-    private static DrvCommModBus AbreDrv(bool fModem)
-    {
-        DrvCommModBus drv = new DrvCommModBus(1);
-        Opcoes op = GBL.Prj.Opcoes;
-        Assert.True(drv.AbrePortComm(op.nPortComm, op.nBaudRate, fModem), drv.MsgErr);
-        drv.SlaveAddr = op.EndrPLCComm;
-        drv.nTimeout = op.nTimeout;
-        return drv;
+        GBL.Prj.Opcoes.EndrPLCComm = 1;
+        GBL.Prj.Opcoes.nTimeout = GBL.KTIMEOUT;
+        return frm;
     }
 
     [Fact]
-    public void EnviaProjetoCompiladoAoSimulador()
+    public void Enviar_programa_escreve_um_quadro_por_nBytesTx_bytes_do_programa_e_da_IHM()
     {
-        NovoProjetoCompilado();
+        frmPrincipal frm = NovoPrj("env1");
         GBL.Prj.Opcoes.nBytesTx = 4;
-        Buffer buf = GBL.Prj.Buffer;
-        Assert.True(buf.NumBytesIHM > 0);
-        DrvCommModBus drv = AbreDrv(false);
         Dictionary<string, int> nmsgs = new Dictionary<string, int>();
         int nbytes = 0;
-        drv.MudouStatusEnviaProg += (msg, nbt) =>
+        DrvCommModBus.MudouStatusEnviaProgHandler conta = (msg, nbt) =>
         {
             nmsgs[msg] = (nmsgs.ContainsKey(msg) ? nmsgs[msg] : 0) + 1;
             nbytes = nbt;
         };
+        GBL.DrvComm.MudouStatusEnviaProg += conta;
+        bool fok = false;
+        var msgs = Ambiente.Responde(() => fok = frm.EnviaPrj(false));
+        GBL.DrvComm.MudouStatusEnviaProg -= conta;
 
-        Assert.True(drv.HabEnviaProg(), drv.MsgErr);
-        Assert.True(drv.EnviaProgPLC(GBL.Prj), drv.MsgErr);
-        Assert.True(drv.EnviaIHMPLC(GBL.Prj), drv.MsgErr);
-        Assert.True(drv.GravaEEPROM(), drv.MsgErr);
-        drv.FechaPortComm();
-
+        Assert.True(fok);
+        Assert.Equal("Programa enviado ao PLC !", Assert.Single(msgs));
+        Buffer buf = GBL.Prj.Buffer;
+        Assert.True(buf.NumBytesIHM > 0);
         Assert.Equal((buf.NumBytesProg + 3) / 4, nmsgs["Enviando Programa Ladder..."]);
         Assert.Equal((buf.NumBytesIHM + 3) / 4, nmsgs["Enviando Telas IHM..."]);
         Assert.Equal(buf.NumBytesProg + buf.NumBytesIHM, nbytes);
     }
 
     [Fact]
-    public void EndrPLCErradoTerminaEmTimeout()
+    public void Endereco_de_PLC_errado_termina_no_timeout_do_driver()
     {
-        NovoProjetoCompilado();
-        GBL.Prj.Opcoes.EndrPLCComm = 2;     // o simulador é o PLC 1
+        frmPrincipal frm = NovoPrj("env2");
+        GBL.Prj.Opcoes.EndrPLCComm = 2;
         GBL.Prj.Opcoes.nTimeout = 100;
-        DrvCommModBus drv = AbreDrv(false);
+        bool fok = true;
+        var msgs = Ambiente.Responde(() => fok = frm.EnviaPrj(false));
+        GBL.Prj.Opcoes.EndrPLCComm = 1;
 
-        Assert.False(drv.HabEnviaProg());
-        Assert.Equal("Não há Resposta do PLC(Timeout) !", drv.MsgErr);
-        drv.FechaPortComm();
+        Assert.False(fok);
+        Assert.Equal("Não há Resposta do PLC(Timeout) !", Assert.Single(msgs));
     }
 
     [Fact]
-    public void DiscagemPeloModemChegaAoCONNECT()
+    public void Enviar_via_modem_disca_ate_o_CONNECT_e_envia()
     {
-        NovoProjetoCompilado();
-        // Clica "Discar e Conectar PLC" no frmModem que o AbrePortComm abre; se não conectar em
-        // 60 s, cancela e fecha, para o teste não ficar preso.
+        frmPrincipal frm = NovoPrj("env3");
+        GBL.Prj.Opcoes.nBytesTx = 16;
+        // Clica "Discar e Conectar PLC" no frmModem que o envio abre; se não conectar em 60 s,
+        // cancela e fecha, para o teste não ficar preso.
         Timer tmrDisca = new Timer { Interval = 100 };
         tmrDisca.Tick += (s, e) =>
         {
-            frmModem frm = Application.OpenForms.OfType<frmModem>().FirstOrDefault();
-            if (frm == null || !frm.Visible) return;
+            frmModem frmm = Application.OpenForms.OfType<frmModem>().FirstOrDefault();
+            if (frmm == null || !frmm.Visible) return;
             tmrDisca.Stop();
-            ((Button)frm.Controls["cmdConectar"]).PerformClick();
+            ((Button)frmm.Controls["cmdConectar"]).PerformClick();
         };
         Timer tmrLimite = new Timer { Interval = 60000 };
         tmrLimite.Tick += (s, e) =>
         {
             tmrLimite.Stop();
-            frmModem frm = Application.OpenForms.OfType<frmModem>().First();
-            ((Button)frm.Controls["cmdCancel"]).PerformClick();
-            frm.Close();
+            frmModem frmm = Application.OpenForms.OfType<frmModem>().First();
+            ((Button)frmm.Controls["cmdCancel"]).PerformClick();
+            frmm.Close();
         };
         tmrDisca.Start();
         tmrLimite.Start();
-        DrvCommModBus drv = AbreDrv(true);
+        bool fok = false;
+        var msgs = Ambiente.Responde(() => fok = frm.EnviaPrj(true));
         tmrLimite.Stop();
 
-        Assert.True(drv.fCommOk);
-        Assert.True(drv.HabEnviaProg(), drv.MsgErr);    // conectado, volta a falar ModBus
-        drv.FechaPortComm();
+        Assert.True(fok);
+        Assert.Equal("Programa enviado ao PLC !", Assert.Single(msgs));
     }
 }

@@ -26,6 +26,11 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuComentarios;
 		private System.Windows.Forms.MenuItem mnuIhm;
 		private System.Windows.Forms.MenuItem mnuRefCruzada;
+		private System.Windows.Forms.MenuItem mnuPLC;
+		private System.Windows.Forms.MenuItem mnuCompilar;
+		private System.Windows.Forms.MenuItem mnuSalvarImagem;
+		private System.Windows.Forms.MenuItem mnuEnviarProg;
+		private System.Windows.Forms.MenuItem mnuEnviarModem;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -34,6 +39,7 @@ namespace GaltaNex.TALNELIA
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 		private int nlinatual;                                  // linha ativa do ladder mostrado
+		private bool fenviando;                                 // enviando o programa ao PLC
 
 		public frmPrincipal()
 		{
@@ -76,6 +82,11 @@ namespace GaltaNex.TALNELIA
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
 			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuPLC = new System.Windows.Forms.MenuItem();
+			this.mnuCompilar = new System.Windows.Forms.MenuItem();
+			this.mnuSalvarImagem = new System.Windows.Forms.MenuItem();
+			this.mnuEnviarProg = new System.Windows.Forms.MenuItem();
+			this.mnuEnviarModem = new System.Windows.Forms.MenuItem();
 			this.mnuPropriedades = new System.Windows.Forms.MenuItem();
 			this.mnuConfigPLC = new System.Windows.Forms.MenuItem();
 			this.mnuComentarios = new System.Windows.Forms.MenuItem();
@@ -91,7 +102,8 @@ namespace GaltaNex.TALNELIA
 			// 
 			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																						 this.mnuArquivo,
-																						 this.mnuProjeto});
+																						 this.mnuProjeto,
+																						 this.mnuPLC});
 			// 
 			// mnuArquivo
 			// 
@@ -153,6 +165,40 @@ namespace GaltaNex.TALNELIA
 																					   this.mnuIhm,
 																					   this.mnuRefCruzada});
 			this.mnuProjeto.Text = "&Projeto";
+			// 
+			// mnuPLC
+			// 
+			this.mnuPLC.Index = 2;
+			this.mnuPLC.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																				   this.mnuCompilar,
+																				   this.mnuSalvarImagem,
+																				   this.mnuEnviarProg,
+																				   this.mnuEnviarModem});
+			this.mnuPLC.Text = "P&LC";
+			// 
+			// mnuCompilar
+			// 
+			this.mnuCompilar.Index = 0;
+			this.mnuCompilar.Text = "&Compilar";
+			this.mnuCompilar.Click += new System.EventHandler(this.mnuCompilar_Click);
+			// 
+			// mnuSalvarImagem
+			// 
+			this.mnuSalvarImagem.Index = 1;
+			this.mnuSalvarImagem.Text = "Salvar &imagem";
+			this.mnuSalvarImagem.Click += new System.EventHandler(this.mnuSalvarImagem_Click);
+			// 
+			// mnuEnviarProg
+			// 
+			this.mnuEnviarProg.Index = 2;
+			this.mnuEnviarProg.Text = "&Enviar programa";
+			this.mnuEnviarProg.Click += new System.EventHandler(this.mnuEnviarProg_Click);
+			// 
+			// mnuEnviarModem
+			// 
+			this.mnuEnviarModem.Index = 3;
+			this.mnuEnviarModem.Text = "Enviar via &modem";
+			this.mnuEnviarModem.Click += new System.EventHandler(this.mnuEnviarModem_Click);
 			// 
 			// mnuPropriedades
 			// 
@@ -375,6 +421,12 @@ namespace GaltaNex.TALNELIA
 
 		private void frmPrincipal_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
+			// Esc durante o envio cancela a comunicação
+			if (fenviando && e.KeyCode == Keys.Escape)
+			{
+				GBL.DrvComm.fCancelComm = true;
+				return;
+			}
 			if (!GBL.Prj.fOK) return;
 			Ladder lad = GBL.Prj.Ladder;
 			switch (e.KeyCode)
@@ -579,6 +631,113 @@ namespace GaltaNex.TALNELIA
 			GBL.Prj.Ladder = lad;
 			PreparaLadder(lad);
 			nlinatual = 0;
+		}
+	
+		// ############################################################ menu PLC
+
+		// verifica as linhas de todos os ladders e compila o projeto no Buffer; false se recusou
+		public bool Compila()
+		{
+			if (!GBL.Prj.fOK) return false;
+			try
+			{
+				for (int nlad = 0; nlad < GBL.Prj.Ladders.Count; nlad++)
+				{
+					Ladder lad = GBL.Prj.GetLadder(nlad);
+					for (int nlin = 0; nlin < lad.NumLinhas; nlin++)
+						if (!lad.VerifLinha(lad.GetLinhaLadder(nlin)))
+						{
+							MostraInstrRefCruzada(nlad, nlin, 0);
+							GBL.Msg.MostraMsgOk("Ladder " + lad.nLad + " Linha " + nlin + ": os ramos da linha não fecham !");
+							return false;
+						}
+				}
+				if (!GBL.Prj.Buffer.Preenche()) return false;
+			}
+			catch (Exception e)
+			{
+				GBL.Msg.MostraMsgOk("Erro ao compilar: " + e.Message);
+				return false;
+			}
+			stbStatus.Text = "Compilado: programa " + GBL.Prj.Buffer.NumBytesProg + " bytes, IHM " + GBL.Prj.Buffer.NumBytesIHM + " bytes";
+			return true;
+		}
+
+		// compila e envia o programa ao PLC (e a IHM, se houver); fmodem: disca antes pelo modem
+		public bool EnviaPrj(bool fmodem)
+		{
+			if (!Compila()) return false;
+			COMMDRIVER.DrvCommModBus drv = GBL.DrvComm;
+			Opcoes opc = GBL.Prj.Opcoes;
+			bool fok = false;
+			fenviando = true;
+			drv.MudouStatusEnviaProg += new COMMDRIVER.DrvCommModBus.MudouStatusEnviaProgHandler(drv_MudouStatusEnviaProg);
+			try
+			{
+				if (drv.AbrePortComm(opc.nPortComm, opc.nBaudRate, fmodem))
+				{
+					drv.SlaveAddr = opc.EndrPLCComm;
+					drv.nTimeout = opc.nTimeout;
+					fok = drv.HabEnviaProg() && drv.EnviaProgPLC(GBL.Prj) &&
+						(!GBL.Prj.Cpu.Modelo.fIHM || GBL.Prj.Buffer.NumBytesIHM == 0 || drv.EnviaIHMPLC(GBL.Prj)) &&
+						drv.GravaEEPROM();
+					drv.FechaPortComm();
+				}
+				if (fok)
+					GBL.Msg.MostraMsgOk("Programa enviado ao PLC !");
+				else
+					GBL.Msg.MostraMsgOk(drv.MsgErr);
+			}
+			catch (Exception e)
+			{
+				drv.FechaPortComm();
+				GBL.Msg.MostraErro("Enviar programa", e);
+			}
+			finally
+			{
+				drv.MudouStatusEnviaProg -= new COMMDRIVER.DrvCommModBus.MudouStatusEnviaProgHandler(drv_MudouStatusEnviaProg);
+				fenviando = false;
+			}
+			return fok;
+		}
+
+		// progresso do envio na linha de status
+		private void drv_MudouStatusEnviaProg(string MsgEnviaProg, int NumBytesEnviado)
+		{
+			stbStatus.Text = MsgEnviaProg + " " + NumBytesEnviado + " bytes (Esc cancela)";
+			stbStatus.Refresh();
+		}
+
+		private void mnuCompilar_Click(object sender, System.EventArgs e)
+		{
+			if (Compila())
+				GBL.Msg.MostraMsgOk(stbStatus.Text);
+		}
+
+		// compila e salva a imagem ao lado do projeto: nome.USU e nome.TXT
+		private void mnuSalvarImagem_Click(object sender, System.EventArgs e)
+		{
+			if (!Compila()) return;
+			string arq = GBL.Prj.Opcoes.DiretorioProjeto + "\\" + GBL.Prj.Nome;
+			try
+			{
+				GBL.Prj.Buffer.SalvaArq(arq);
+				GBL.Msg.MostraMsgOk("Imagem salva em " + arq + ".USU e .TXT");
+			}
+			catch (Exception ex)
+			{
+				GBL.Msg.MostraErro("Salvar imagem", ex);
+			}
+		}
+
+		private void mnuEnviarProg_Click(object sender, System.EventArgs e)
+		{
+			EnviaPrj(false);
+		}
+
+		private void mnuEnviarModem_Click(object sender, System.EventArgs e)
+		{
+			EnviaPrj(true);
 		}
 	}
 }
