@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
 using LADDER;
@@ -18,6 +19,7 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuAbrir;
 		private System.Windows.Forms.MenuItem mnuSalvar;
 		private System.Windows.Forms.MenuItem mnuSalvarComo;
+		private System.Windows.Forms.MenuItem mnuImprimir;
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
 		private System.Windows.Forms.Panel pnlLadder;
@@ -67,6 +69,7 @@ namespace GaltaNex.TALNELIA
 			this.mnuAbrir = new System.Windows.Forms.MenuItem();
 			this.mnuSalvar = new System.Windows.Forms.MenuItem();
 			this.mnuSalvarComo = new System.Windows.Forms.MenuItem();
+			this.mnuImprimir = new System.Windows.Forms.MenuItem();
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
 			this.pnlLadder = new System.Windows.Forms.Panel();
@@ -88,6 +91,7 @@ namespace GaltaNex.TALNELIA
 																					   this.mnuAbrir,
 																					   this.mnuSalvar,
 																					   this.mnuSalvarComo,
+																					   this.mnuImprimir,
 																					   this.mnuSep1,
 																					   this.mnuSair});
 			this.mnuArquivo.Text = "&Arquivo";
@@ -119,14 +123,21 @@ namespace GaltaNex.TALNELIA
 			this.mnuSalvarComo.Text = "Salvar &como...";
 			this.mnuSalvarComo.Click += new System.EventHandler(this.mnuSalvarComo_Click);
 			// 
+			// mnuImprimir
+			// 
+			this.mnuImprimir.Index = 4;
+			this.mnuImprimir.Shortcut = System.Windows.Forms.Shortcut.CtrlP;
+			this.mnuImprimir.Text = "&Imprimir...";
+			this.mnuImprimir.Click += new System.EventHandler(this.mnuImprimir_Click);
+			// 
 			// mnuSep1
 			// 
-			this.mnuSep1.Index = 4;
+			this.mnuSep1.Index = 5;
 			this.mnuSep1.Text = "-";
 			// 
 			// mnuSair
 			// 
-			this.mnuSair.Index = 5;
+			this.mnuSair.Index = 6;
 			this.mnuSair.Text = "Sai&r";
 			this.mnuSair.Click += new System.EventHandler(this.mnuSair_Click);
 			// 
@@ -444,6 +455,80 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Finaliza())
 				e.Cancel = true;
+		}
+
+		// ############################################################ Arquivo: Imprimir
+
+		// origem das linhas na página: o número da linha fica 16 pontos à esquerda da barra
+		private const int KXIMPR = 18;
+		private const int KLARGIMPR = KXIMPR + GBL.KLADDERWIDTH + 2;	// largura do ladder na página
+
+		private DesLadder desimpr;		// desenho da impressão; o da tela fica como está
+		private int nlinimpr;			// próxima linha do ladder a imprimir
+
+		// documento que imprime o ladder mostrado, em cada página as linhas que cabem nela
+		public PrintDocument DocImpressao()
+		{
+			PrintDocument doc = new PrintDocument();
+			doc.DocumentName = GBL.NomApp + " - " + GBL.Prj.Nome;
+			doc.BeginPrint += new PrintEventHandler(this.docImpr_BeginPrint);
+			doc.PrintPage += new PrintPageEventHandler(this.docImpr_PrintPage);
+			doc.EndPrint += new PrintEventHandler(this.docImpr_EndPrint);
+			return doc;
+		}
+
+		// mostra as páginas; a impressão sai da janela de visualização
+		private void mnuImprimir_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			try
+			{
+				using (PrintDocument doc = DocImpressao())
+				using (PrintPreviewDialog dlg = new PrintPreviewDialog())
+				{
+					// sem impressora a visualização falha dentro da janela, com mensagem própria
+					if (!doc.PrinterSettings.IsValid)
+						throw new InvalidPrinterException(doc.PrinterSettings);
+					dlg.Document = doc;
+					dlg.ShowDialog(this);
+				}
+			}
+			catch (Exception ex)
+			{
+				GBL.Msg.MostraErro("Imprimir", ex);
+			}
+		}
+
+		private void docImpr_BeginPrint(object sender, PrintEventArgs e)
+		{
+			desimpr = new DesLadder();
+			nlinimpr = 0;
+		}
+
+		// desenha, em PRT, as linhas a partir de nlinimpr que cabem na área de impressão; o
+		// ladder é reduzido quando é mais largo que ela
+		private void docImpr_PrintPage(object sender, PrintPageEventArgs e)
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			Rectangle area = e.MarginBounds;
+			float escala = Math.Min(1f, (float)area.Width / KLARGIMPR);
+			int altura = (int)(area.Height / escala);
+
+			e.Graphics.TranslateTransform(area.Left, area.Top);
+			e.Graphics.ScaleTransform(escala, escala);
+			desimpr.Inicializa(e.Graphics, Defs.TDvcDes.PRT, new Point(KXIMPR, 49), new Point(KLARGIMPR, altura));
+			// a primeira linha da página vai nela mesmo que não caiba
+			int y = 0;
+			while (nlinimpr < lad.NumLinhas && (y == 0 || y + desimpr.AlturaLinha(lad.GetLinhaLadder(nlinimpr)) <= altura))
+				y = desimpr.DesenhaLinha(lad, nlinimpr++, y);
+			e.HasMorePages = nlinimpr < lad.NumLinhas;
+		}
+
+		// a impressão mudou Defs e as posições das instruções: a tela volta a ser desenhada em VIDEO
+		private void docImpr_EndPrint(object sender, PrintEventArgs e)
+		{
+			AtualizaTela();
+			picLadder.Update();
 		}
 	}
 }
