@@ -61,6 +61,7 @@ public class ImpressaoTests
 			{
 				using (var g = Graphics.FromImage(bmp))
 				{
+					g.Clear(Color.White);			// o papel
 					var e = new PrintPageEventArgs(g, m, Pagina, null);
 					Dispara(doc, "PrintPage", e);
 					mais = e.HasMorePages;
@@ -84,14 +85,17 @@ public class ImpressaoTests
 					}
 			Assert.True(tintas > 0);
 
-			// barra esquerda: a coluna mais à esquerda com um traço vertical comprido
-			int xbarra = -1;
-			for (int x = m.Left; x < m.Right && xbarra < 0; x++)
-				for (int y = m.Top, n = 0; y < Pagina.Height; y++)
-				{
-					n = tinta(x, y) ? n + 1 : 0;
-					if (n >= 15) { xbarra = x; break; }
-				}
+			// as barras: a primeira e a última coluna com um traço vertical comprido; a direita
+			// também está na página, o ladder cabe nela inteiro
+			Func<int, bool> traco = (x) => {
+				for (int y = 0, n = 0; y < Pagina.Height; y++)
+					if ((n = tinta(x, y) ? n + 1 : 0) >= 15) return true;
+				return false;
+			};
+			int xbarra = 0, xdir = Pagina.Width - 1;
+			while (xbarra < xdir && !traco(xbarra)) xbarra++;
+			while (xdir > xbarra && !traco(xdir)) xdir--;
+			Assert.True(xdir - xbarra > m.Width * 3 / 4, "barra direita em " + xdir);
 			var trechos = new List<int>();
 			for (int y = 0, ini = -1; y <= Pagina.Height; y++)
 			{

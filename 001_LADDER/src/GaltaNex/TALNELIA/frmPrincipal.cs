@@ -462,6 +462,7 @@ namespace GaltaNex.TALNELIA
 		// origem das linhas na página: o número da linha fica 16 pontos à esquerda da barra
 		private const int KXIMPR = 18;
 		private const int KLARGIMPR = KXIMPR + GBL.KLADDERWIDTH + 2;	// largura do ladder na página
+		private const int KRESIMPR = 3;			// 300 pontos por polegada na imagem da página
 
 		private DesLadder desimpr;		// desenho da impressão; o da tela fica como está
 		private int nlinimpr;			// próxima linha do ladder a imprimir
@@ -490,12 +491,41 @@ namespace GaltaNex.TALNELIA
 					if (!doc.PrinterSettings.IsValid)
 						throw new InvalidPrinterException(doc.PrinterSettings);
 					dlg.Document = doc;
+					// no Mono o botão de imprimir (o primeiro da barra) só escreve no console:
+					// a impressão é feita aqui
+					foreach (Control ctl in dlg.Controls)
+						if (ctl is ToolBar)
+							((ToolBar)ctl).ButtonClick += delegate(object s, ToolBarButtonClickEventArgs ev)
+							{
+								if (ev.Button == ((ToolBar)s).Buttons[0])
+									ImprimeDoc(doc);
+							};
 					dlg.ShowDialog(this);
 				}
 			}
 			catch (Exception ex)
 			{
 				GBL.Msg.MostraErro("Imprimir", ex);
+			}
+		}
+
+		// manda o documento para a impressora; a visualização deixou no documento o seu
+		// controlador, que desenha nas suas páginas, e o tem de volta depois
+		private static void ImprimeDoc(PrintDocument doc)
+		{
+			PrintController ctlprev = doc.PrintController;
+			try
+			{
+				doc.PrintController = new StandardPrintController();
+				doc.Print();
+			}
+			catch (Exception ex)
+			{
+				GBL.Msg.MostraErro("Imprimir", ex);
+			}
+			finally
+			{
+				doc.PrintController = ctlprev;
 			}
 		}
 
@@ -506,7 +536,9 @@ namespace GaltaNex.TALNELIA
 		}
 
 		// desenha, em PRT, as linhas a partir de nlinimpr que cabem na área de impressão; o
-		// ladder é reduzido quando é mais largo que ela
+		// ladder é reduzido quando é mais largo que ela. O desenho é feito numa imagem, com
+		// KRESIMPR pontos por centésimo de polegada, que vai para a página: na impressora do
+		// Mono os textos desenhados direto na página saem fora do lugar (e os centrados nem saem)
 		private void docImpr_PrintPage(object sender, PrintPageEventArgs e)
 		{
 			Ladder lad = GBL.Prj.Ladder;
@@ -514,13 +546,21 @@ namespace GaltaNex.TALNELIA
 			float escala = Math.Min(1f, (float)area.Width / KLARGIMPR);
 			int altura = (int)(area.Height / escala);
 
-			e.Graphics.TranslateTransform(area.Left, area.Top);
-			e.Graphics.ScaleTransform(escala, escala);
-			desimpr.Inicializa(e.Graphics, Defs.TDvcDes.PRT, new Point(KXIMPR, 49), new Point(KLARGIMPR, altura));
-			// a primeira linha da página vai nela mesmo que não caiba
-			int y = 0;
-			while (nlinimpr < lad.NumLinhas && (y == 0 || y + desimpr.AlturaLinha(lad.GetLinhaLadder(nlinimpr)) <= altura))
-				y = desimpr.DesenhaLinha(lad, nlinimpr++, y);
+			using (Bitmap bmp = new Bitmap(area.Width * KRESIMPR, area.Height * KRESIMPR))
+			{
+				bmp.SetResolution(100, 100);		// fontes do tamanho que teriam na página
+				using (Graphics g = Graphics.FromImage(bmp))
+				{
+					g.ScaleTransform(escala * KRESIMPR, escala * KRESIMPR);
+					desimpr.Inicializa(g, Defs.TDvcDes.PRT, new Point(KXIMPR, 49), new Point(KLARGIMPR, altura));
+					// a primeira linha da página vai nela mesmo que não caiba
+					int y = 0;
+					while (nlinimpr < lad.NumLinhas && (y == 0 || y + desimpr.AlturaLinha(lad.GetLinhaLadder(nlinimpr)) <= altura))
+						y = desimpr.DesenhaLinha(lad, nlinimpr++, y);
+				}
+				e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+				e.Graphics.DrawImage(bmp, area);
+			}
 			e.HasMorePages = nlinimpr < lad.NumLinhas;
 		}
 
