@@ -96,6 +96,7 @@ public class ImpressaoTests
 			while (xbarra < xdir && !traco(xbarra)) xbarra++;
 			while (xdir > xbarra && !traco(xdir)) xdir--;
 			Assert.True(xdir - xbarra > m.Width * 3 / 4, "barra direita em " + xdir);
+
 			var trechos = new List<int>();
 			for (int y = 0, ini = -1; y <= Pagina.Height; y++)
 			{
