@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
 using LADDER;
@@ -18,6 +19,7 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuAbrir;
 		private System.Windows.Forms.MenuItem mnuSalvar;
 		private System.Windows.Forms.MenuItem mnuSalvarComo;
+		private System.Windows.Forms.MenuItem mnuImprimir;
 		private System.Windows.Forms.MenuItem mnuSep1;
 		private System.Windows.Forms.MenuItem mnuSair;
 		private System.Windows.Forms.MenuItem mnuEditar;
@@ -44,6 +46,11 @@ namespace GaltaNex.TALNELIA
 		private System.Windows.Forms.MenuItem mnuComentarios;
 		private System.Windows.Forms.MenuItem mnuIhm;
 		private System.Windows.Forms.MenuItem mnuRefCruzada;
+		private System.Windows.Forms.MenuItem mnuPLC;
+		private System.Windows.Forms.MenuItem mnuCompilar;
+		private System.Windows.Forms.MenuItem mnuSalvarImagem;
+		private System.Windows.Forms.MenuItem mnuEnviarProg;
+		private System.Windows.Forms.MenuItem mnuEnviarModem;
 		private System.Windows.Forms.Panel pnlLadder;
 		private System.Windows.Forms.PictureBox picLadder;
 		private System.Windows.Forms.StatusBar stbStatus;
@@ -53,6 +60,7 @@ namespace GaltaNex.TALNELIA
 		private System.ComponentModel.Container components = null;
 		private int nlinatual;                                  // linha ativa do ladder mostrado
 		private LinhaLadder linbak;                             // cópia da linha ativa tirada ao entrar nela
+		private bool fenviando;                                 // enviando o programa ao PLC
 
 		public frmPrincipal()
 		{
@@ -92,6 +100,7 @@ namespace GaltaNex.TALNELIA
 			this.mnuAbrir = new System.Windows.Forms.MenuItem();
 			this.mnuSalvar = new System.Windows.Forms.MenuItem();
 			this.mnuSalvarComo = new System.Windows.Forms.MenuItem();
+			this.mnuImprimir = new System.Windows.Forms.MenuItem();
 			this.mnuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuSair = new System.Windows.Forms.MenuItem();
 			this.mnuEditar = new System.Windows.Forms.MenuItem();
@@ -113,6 +122,11 @@ namespace GaltaNex.TALNELIA
 			this.mnuNovoLadder = new System.Windows.Forms.MenuItem();
 			this.mnuLadder = new System.Windows.Forms.MenuItem();
 			this.mnuProjeto = new System.Windows.Forms.MenuItem();
+			this.mnuPLC = new System.Windows.Forms.MenuItem();
+			this.mnuCompilar = new System.Windows.Forms.MenuItem();
+			this.mnuSalvarImagem = new System.Windows.Forms.MenuItem();
+			this.mnuEnviarProg = new System.Windows.Forms.MenuItem();
+			this.mnuEnviarModem = new System.Windows.Forms.MenuItem();
 			this.mnuPropriedades = new System.Windows.Forms.MenuItem();
 			this.mnuConfigPLC = new System.Windows.Forms.MenuItem();
 			this.mnuComentarios = new System.Windows.Forms.MenuItem();
@@ -128,7 +142,8 @@ namespace GaltaNex.TALNELIA
 			// 
 			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																						 this.mnuArquivo,
-																						 this.mnuProjeto});
+																						 this.mnuProjeto,
+																						 this.mnuPLC});
 			// 
 			// mnuArquivo
 			// 
@@ -138,6 +153,7 @@ namespace GaltaNex.TALNELIA
 																					   this.mnuAbrir,
 																					   this.mnuSalvar,
 																					   this.mnuSalvarComo,
+																					   this.mnuImprimir,
 																					   this.mnuSep1,
 																					   this.mnuSair});
 			this.mnuArquivo.Text = "&Arquivo";
@@ -169,14 +185,21 @@ namespace GaltaNex.TALNELIA
 			this.mnuSalvarComo.Text = "Salvar &como...";
 			this.mnuSalvarComo.Click += new System.EventHandler(this.mnuSalvarComo_Click);
 			// 
+			// mnuImprimir
+			// 
+			this.mnuImprimir.Index = 4;
+			this.mnuImprimir.Shortcut = System.Windows.Forms.Shortcut.CtrlP;
+			this.mnuImprimir.Text = "&Imprimir...";
+			this.mnuImprimir.Click += new System.EventHandler(this.mnuImprimir_Click);
+			// 
 			// mnuSep1
 			// 
-			this.mnuSep1.Index = 4;
+			this.mnuSep1.Index = 5;
 			this.mnuSep1.Text = "-";
 			// 
 			// mnuSair
 			// 
-			this.mnuSair.Index = 5;
+			this.mnuSair.Index = 6;
 			this.mnuSair.Text = "Sai&r";
 			this.mnuSair.Click += new System.EventHandler(this.mnuSair_Click);
 			// 
@@ -321,6 +344,40 @@ namespace GaltaNex.TALNELIA
 																					   this.mnuIhm,
 																					   this.mnuRefCruzada});
 			this.mnuProjeto.Text = "&Projeto";
+			// 
+			// mnuPLC
+			// 
+			this.mnuPLC.Index = 2;
+			this.mnuPLC.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																				   this.mnuCompilar,
+																				   this.mnuSalvarImagem,
+																				   this.mnuEnviarProg,
+																				   this.mnuEnviarModem});
+			this.mnuPLC.Text = "P&LC";
+			// 
+			// mnuCompilar
+			// 
+			this.mnuCompilar.Index = 0;
+			this.mnuCompilar.Text = "&Compilar";
+			this.mnuCompilar.Click += new System.EventHandler(this.mnuCompilar_Click);
+			// 
+			// mnuSalvarImagem
+			// 
+			this.mnuSalvarImagem.Index = 1;
+			this.mnuSalvarImagem.Text = "Salvar &imagem";
+			this.mnuSalvarImagem.Click += new System.EventHandler(this.mnuSalvarImagem_Click);
+			// 
+			// mnuEnviarProg
+			// 
+			this.mnuEnviarProg.Index = 2;
+			this.mnuEnviarProg.Text = "&Enviar programa";
+			this.mnuEnviarProg.Click += new System.EventHandler(this.mnuEnviarProg_Click);
+			// 
+			// mnuEnviarModem
+			// 
+			this.mnuEnviarModem.Index = 3;
+			this.mnuEnviarModem.Text = "Enviar via &modem";
+			this.mnuEnviarModem.Click += new System.EventHandler(this.mnuEnviarModem_Click);
 			// 
 			// mnuPropriedades
 			// 
@@ -550,6 +607,12 @@ namespace GaltaNex.TALNELIA
 
 		private void frmPrincipal_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
+			// Esc durante o envio cancela a comunicação
+			if (fenviando && e.KeyCode == Keys.Escape)
+			{
+				GBL.DrvComm.fCancelComm = true;
+				return;
+			}
 			if (!GBL.Prj.fOK) return;
 			Ladder lad = GBL.Prj.Ladder;
 			switch (e.KeyCode)
@@ -1203,6 +1266,227 @@ namespace GaltaNex.TALNELIA
 			GBL.Prj.Ladder = lad;
 			PreparaLadder(lad);
 			nlinatual = 0;
+		}
+	
+		// ############################################################ menu PLC
+
+		// verifica as linhas de todos os ladders e compila o projeto no Buffer; false se recusou
+		public bool Compila()
+		{
+			if (!GBL.Prj.fOK) return false;
+			try
+			{
+				for (int nlad = 0; nlad < GBL.Prj.Ladders.Count; nlad++)
+				{
+					Ladder lad = GBL.Prj.GetLadder(nlad);
+					for (int nlin = 0; nlin < lad.NumLinhas; nlin++)
+						if (!lad.VerifLinha(lad.GetLinhaLadder(nlin)))
+						{
+							MostraInstrRefCruzada(nlad, nlin, 0);
+							GBL.Msg.MostraMsgOk("Ladder " + lad.nLad + " Linha " + nlin + ": os ramos da linha não fecham !");
+							return false;
+						}
+				}
+				if (!GBL.Prj.Buffer.Preenche()) return false;
+			}
+			catch (Exception e)
+			{
+				GBL.Msg.MostraMsgOk("Erro ao compilar: " + e.Message);
+				return false;
+			}
+			stbStatus.Text = "Compilado: programa " + GBL.Prj.Buffer.NumBytesProg + " bytes, IHM " + GBL.Prj.Buffer.NumBytesIHM + " bytes";
+			return true;
+		}
+
+		// compila e envia o programa ao PLC (e a IHM, se houver); fmodem: disca antes pelo modem
+		public bool EnviaPrj(bool fmodem)
+		{
+			if (!Compila()) return false;
+			COMMDRIVER.DrvCommModBus drv = GBL.DrvComm;
+			Opcoes opc = GBL.Prj.Opcoes;
+			bool fok = false;
+			fenviando = true;
+			drv.MudouStatusEnviaProg += new COMMDRIVER.DrvCommModBus.MudouStatusEnviaProgHandler(drv_MudouStatusEnviaProg);
+			try
+			{
+				if (drv.AbrePortComm(opc.nPortComm, opc.nBaudRate, fmodem))
+				{
+					drv.SlaveAddr = opc.EndrPLCComm;
+					drv.nTimeout = opc.nTimeout;
+					fok = drv.HabEnviaProg() && drv.EnviaProgPLC(GBL.Prj) &&
+						(!GBL.Prj.Cpu.Modelo.fIHM || GBL.Prj.Buffer.NumBytesIHM == 0 || drv.EnviaIHMPLC(GBL.Prj)) &&
+						drv.GravaEEPROM();
+					drv.FechaPortComm();
+				}
+				if (fok)
+					GBL.Msg.MostraMsgOk("Programa enviado ao PLC !");
+				else
+					GBL.Msg.MostraMsgOk(drv.MsgErr);
+			}
+			catch (Exception e)
+			{
+				drv.FechaPortComm();
+				GBL.Msg.MostraErro("Enviar programa", e);
+			}
+			finally
+			{
+				drv.MudouStatusEnviaProg -= new COMMDRIVER.DrvCommModBus.MudouStatusEnviaProgHandler(drv_MudouStatusEnviaProg);
+				fenviando = false;
+			}
+			return fok;
+		}
+
+		// progresso do envio na linha de status
+		private void drv_MudouStatusEnviaProg(string MsgEnviaProg, int NumBytesEnviado)
+		{
+			stbStatus.Text = MsgEnviaProg + " " + NumBytesEnviado + " bytes (Esc cancela)";
+			stbStatus.Refresh();
+		}
+
+		private void mnuCompilar_Click(object sender, System.EventArgs e)
+		{
+			if (Compila())
+				GBL.Msg.MostraMsgOk(stbStatus.Text);
+		}
+
+		// compila e salva a imagem ao lado do projeto: nome.USU e nome.TXT
+		private void mnuSalvarImagem_Click(object sender, System.EventArgs e)
+		{
+			if (!Compila()) return;
+			string arq = GBL.Prj.Opcoes.DiretorioProjeto + "\\" + GBL.Prj.Nome;
+			try
+			{
+				GBL.Prj.Buffer.SalvaArq(arq);
+				GBL.Msg.MostraMsgOk("Imagem salva em " + arq + ".USU e .TXT");
+			}
+			catch (Exception ex)
+			{
+				GBL.Msg.MostraErro("Salvar imagem", ex);
+			}
+		}
+
+		private void mnuEnviarProg_Click(object sender, System.EventArgs e)
+		{
+			EnviaPrj(false);
+		}
+
+		private void mnuEnviarModem_Click(object sender, System.EventArgs e)
+		{
+			EnviaPrj(true);
+		}
+
+		// ############################################################ Arquivo: Imprimir
+
+		// origem das linhas na página: o número da linha fica 16 pontos à esquerda da barra
+		private const int KXIMPR = 18;
+		private const int KLARGIMPR = KXIMPR + GBL.KLADDERWIDTH + 2;	// largura do ladder na página
+		private const int KRESIMPR = 3;			// 300 pontos por polegada na imagem da página
+
+		private DesLadder desimpr;		// desenho da impressão; o da tela fica como está
+		private int nlinimpr;			// próxima linha do ladder a imprimir
+
+		// documento que imprime o ladder mostrado, em cada página as linhas que cabem nela
+		public PrintDocument DocImpressao()
+		{
+			PrintDocument doc = new PrintDocument();
+			doc.DocumentName = GBL.NomApp + " - " + GBL.Prj.Nome;
+			doc.BeginPrint += new PrintEventHandler(this.docImpr_BeginPrint);
+			doc.PrintPage += new PrintPageEventHandler(this.docImpr_PrintPage);
+			doc.EndPrint += new PrintEventHandler(this.docImpr_EndPrint);
+			return doc;
+		}
+
+		// mostra as páginas; a impressão sai da janela de visualização
+		private void mnuImprimir_Click(object sender, System.EventArgs e)
+		{
+			if (!GBL.Prj.fOK) return;
+			try
+			{
+				using (PrintDocument doc = DocImpressao())
+				using (PrintPreviewDialog dlg = new PrintPreviewDialog())
+				{
+					// sem impressora a visualização falha dentro da janela, com mensagem própria
+					if (!doc.PrinterSettings.IsValid)
+						throw new InvalidPrinterException(doc.PrinterSettings);
+					dlg.Document = doc;
+					// no Mono o botão de imprimir (o primeiro da barra) só escreve no console:
+					// a impressão é feita aqui
+					foreach (Control ctl in dlg.Controls)
+						if (ctl is ToolBar)
+							((ToolBar)ctl).ButtonClick += delegate(object s, ToolBarButtonClickEventArgs ev)
+							{
+								if (ev.Button == ((ToolBar)s).Buttons[0])
+									ImprimeDoc(doc);
+							};
+					dlg.ShowDialog(this);
+				}
+			}
+			catch (Exception ex)
+			{
+				GBL.Msg.MostraErro("Imprimir", ex);
+			}
+		}
+
+		// manda o documento para a impressora; a visualização deixou no documento o seu
+		// controlador, que desenha nas suas páginas, e o tem de volta depois
+		private static void ImprimeDoc(PrintDocument doc)
+		{
+			PrintController ctlprev = doc.PrintController;
+			try
+			{
+				doc.PrintController = new StandardPrintController();
+				doc.Print();
+			}
+			catch (Exception ex)
+			{
+				GBL.Msg.MostraErro("Imprimir", ex);
+			}
+			finally
+			{
+				doc.PrintController = ctlprev;
+			}
+		}
+
+		private void docImpr_BeginPrint(object sender, PrintEventArgs e)
+		{
+			desimpr = new DesLadder();
+			nlinimpr = 0;
+		}
+
+		// desenha, em PRT, as linhas a partir de nlinimpr que cabem na área de impressão; o
+		// ladder é reduzido quando é mais largo que ela. O desenho é feito numa imagem, com
+		// KRESIMPR pontos por centésimo de polegada, que vai para a página: na impressora do
+		// Mono os textos desenhados direto na página saem fora do lugar (e os centrados nem saem)
+		private void docImpr_PrintPage(object sender, PrintPageEventArgs e)
+		{
+			Ladder lad = GBL.Prj.Ladder;
+			Rectangle area = e.MarginBounds;
+			float escala = Math.Min(1f, (float)area.Width / KLARGIMPR);
+			int altura = (int)(area.Height / escala);
+
+			using (Bitmap bmp = new Bitmap(area.Width * KRESIMPR, area.Height * KRESIMPR))
+			{
+				bmp.SetResolution(100, 100);		// fontes do tamanho que teriam na página
+				using (Graphics g = Graphics.FromImage(bmp))
+				{
+					g.ScaleTransform(escala * KRESIMPR, escala * KRESIMPR);
+					desimpr.Inicializa(g, Defs.TDvcDes.PRT, new Point(KXIMPR, 49), new Point(KLARGIMPR, altura));
+					// a primeira linha da página vai nela mesmo que não caiba
+					int y = 0;
+					while (nlinimpr < lad.NumLinhas && (y == 0 || y + desimpr.AlturaLinha(lad.GetLinhaLadder(nlinimpr)) <= altura))
+						y = desimpr.DesenhaLinha(lad, nlinimpr++, y);
+				}
+				e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+				e.Graphics.DrawImage(bmp, area);
+			}
+			e.HasMorePages = nlinimpr < lad.NumLinhas;
+		}
+
+		// a impressão mudou Defs e as posições das instruções: a tela volta a ser desenhada em VIDEO
+		private void docImpr_EndPrint(object sender, PrintEventArgs e)
+		{
+			AtualizaTela();
+			picLadder.Update();
 		}
 	}
 }
