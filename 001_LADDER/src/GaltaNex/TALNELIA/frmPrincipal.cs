@@ -142,6 +142,7 @@ namespace GaltaNex.TALNELIA
 			// 
 			this.mnuPrincipal.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																						 this.mnuArquivo,
+																						 this.mnuEditar,
 																						 this.mnuProjeto,
 																						 this.mnuPLC});
 			// 
@@ -205,7 +206,7 @@ namespace GaltaNex.TALNELIA
 			// 
 			// mnuEditar
 			// 
-			this.mnuPrincipal.MenuItems.Add(this.mnuEditar);
+			this.mnuEditar.Index = 1;
 			this.mnuEditar.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.mnuContatoNA,
 																					  this.mnuContatoNF,
@@ -336,7 +337,7 @@ namespace GaltaNex.TALNELIA
 			this.mnuLadder.Text = "La&dder mostrado";
 			// mnuProjeto
 			// 
-			this.mnuProjeto.Index = 1;
+			this.mnuProjeto.Index = 2;
 			this.mnuProjeto.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					   this.mnuPropriedades,
 																					   this.mnuConfigPLC,
@@ -347,7 +348,7 @@ namespace GaltaNex.TALNELIA
 			// 
 			// mnuPLC
 			// 
-			this.mnuPLC.Index = 2;
+			this.mnuPLC.Index = 3;
 			this.mnuPLC.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																				   this.mnuCompilar,
 																				   this.mnuSalvarImagem,
@@ -1246,26 +1247,17 @@ namespace GaltaNex.TALNELIA
 		}
 
 		// mostra o ladder nlad (índice em GBL.Prj.Ladders) com a linha nlin ativa e o cursor na posição pos
-		public void MostraInstrRefCruzada(int nlad, int nlin, int pos)
+		public void MostraInstr(int nlad, int nlin, int pos)
 		{
-			MostraLadderRefCruzada(nlad);
-			Ladder lad = GBL.Prj.Ladder;
+			Ladder lad = GBL.Prj.GetLadder(nlad);
+			if (lad != GBL.Prj.Ladder)
+				MostraLadder(lad);
 			nlinatual = lad.MoveLinha(nlinatual, nlin);
 			lad.Cursor.Move(pos);
 			EntraLinha();
 			AtualizaTela();
 			picLadder.Update();
 			MostraCursor();
-		}
-
-		// passa a mostrar o ladder nlad, preparado como o ladder 0
-		private void MostraLadderRefCruzada(int nlad)
-		{
-			Ladder lad = GBL.Prj.GetLadder(nlad);
-			if (lad == GBL.Prj.Ladder) return;
-			GBL.Prj.Ladder = lad;
-			PreparaLadder(lad);
-			nlinatual = 0;
 		}
 	
 		// ############################################################ menu PLC
@@ -1282,7 +1274,7 @@ namespace GaltaNex.TALNELIA
 					for (int nlin = 0; nlin < lad.NumLinhas; nlin++)
 						if (!lad.VerifLinha(lad.GetLinhaLadder(nlin)))
 						{
-							MostraInstrRefCruzada(nlad, nlin, 0);
+							MostraInstr(nlad, nlin, 0);
 							GBL.Msg.MostraMsgOk("Ladder " + lad.nLad + " Linha " + nlin + ": os ramos da linha não fecham !");
 							return false;
 						}

@@ -292,7 +292,7 @@ namespace GaltaNex.TALNELIA
 		{
 			if (lstUsos.SelectedItems.Count == 0) return;
 			int[] uso = (int[])lstUsos.SelectedItems[0].Tag;
-			frmprincipal.MostraInstrRefCruzada(uso[0], uso[1], uso[2]);
+			frmprincipal.MostraInstr(uso[0], uso[1], uso[2]);
 		}
 
 		// troca o endereço pelo novo em todas as linhas; temporizadores e contadores juntos, como listados
