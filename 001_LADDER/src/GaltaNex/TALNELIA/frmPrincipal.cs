@@ -528,6 +528,8 @@ namespace GaltaNex.TALNELIA
 			mnuSalvar.Enabled = GBL.Prj.fOK;
 			mnuSalvarComo.Enabled = GBL.Prj.fOK;
 			mnuIhm.Enabled = GBL.Prj.fOK && GBL.Prj.Cpu.Modelo.fIHM;
+			// depois dos comandos e diálogos o teclado volta a esta janela, o que o Mono não faz
+			Focus();
 		}
 
 		// redesenha o ladder e atualiza título e status
