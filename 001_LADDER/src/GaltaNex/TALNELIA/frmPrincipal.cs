@@ -1403,6 +1403,9 @@ namespace GaltaNex.TALNELIA
 					if (!doc.PrinterSettings.IsValid)
 						throw new InvalidPrinterException(doc.PrinterSettings);
 					dlg.Document = doc;
+					// do tamanho da janela principal, sobre ela
+					dlg.StartPosition = FormStartPosition.Manual;
+					dlg.Bounds = Bounds;
 					// no Mono o botão de imprimir (o primeiro da barra) só escreve no console:
 					// a impressão é feita aqui
 					foreach (Control ctl in dlg.Controls)
