@@ -16,15 +16,13 @@ namespace GaltaNex.TALNELIA
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		// fSobre: janela "sobre", fecha com um clique na mensagem
+		// a tela é a mesma para qualquer fSobre; o início (TalneLia.Main) passa false
 		public frmApresentacao(bool fSobre)
 		{
 			//
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-			if (fSobre)
-				lblMsg.Click += new System.EventHandler(this.lblMsg_Click);
 		}
 
 		/// <summary>
@@ -113,11 +111,6 @@ namespace GaltaNex.TALNELIA
 				lblMsg.Text = value;
 				Refresh();
 			}
-		}
-
-		private void lblMsg_Click(object sender, System.EventArgs e)
-		{
-			Close();
 		}
 	}
 }

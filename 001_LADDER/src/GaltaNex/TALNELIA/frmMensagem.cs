@@ -163,6 +163,8 @@ namespace GaltaNex.TALNELIA
 			txtMsg.Text = msg.Replace("\r\n", "\n").Replace("\n", "\r\n");
 			txtMsg.Select(0, 0);
 			DialogResult res = ShowDialog();
+			// o teclado volta à janela principal, o que o Mono não faz ao fechar um diálogo
+			if (GBL.frmOrig != null) GBL.frmOrig.Focus();
 			if (!fSim && !fNao && res != DialogResult.OK) fCancel = true;
 			log.Msg = "Resposta: " + (fSim ? "Sim" : fNao ? "Não" : res == DialogResult.OK ? "OK" : "Cancela");
 			return res;

@@ -470,7 +470,7 @@ namespace GaltaNex.TALNELIA
 			lad.InitLinha(lad.GetLinhaLadder(0));
 		}
 
-		// cria o projeto nome na pasta dir, com o ladder 0 holding uma linha vazia
+		// cria o projeto nome na pasta dir, com o ladder 0 tendo uma linha vazia
 		public void NovoPrj(string dir, string nome)
 		{
 			GBL.Prj.Inicializa(nome);
@@ -775,9 +775,6 @@ namespace GaltaNex.TALNELIA
 				stbStatus.Text += "  -  a instrução não cabe nesta posição";
 			picLadder.Update();
 			MostraCursor();
-			// fechado um diálogo, o Mono não devolve o teclado a esta janela, que não tem controle
-			// que aceite o foco
-			Focus();
 		}
 
 		// guarda a cópia da linha ativa, que SaiLinha pode restaurar
@@ -802,7 +799,6 @@ namespace GaltaNex.TALNELIA
 				"Sim: volta a linha como estava ao entrar nela.\n" +
 				"Não: deixa a linha como está.\n" +
 				"Cancela: continua na linha.");
-			Focus();
 			switch (resp)
 			{
 				case Mensagem.TMsgResp.SIM:
@@ -1209,9 +1205,9 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Prj.fOK) return;
 			frmPropriedades frm = new frmPropriedades();
-			if (frm.ShowDialog(this) == DialogResult.OK)
-				AtualizaTela();
+			frm.ShowDialog(this);
 			frm.Dispose();
+			AtualizaTela();
 		}
 
 		// faixas de endereço, quantidades e endereço Modbus da PLC
@@ -1219,9 +1215,9 @@ namespace GaltaNex.TALNELIA
 		{
 			if (!GBL.Prj.fOK) return;
 			frmConfigPLC frm = new frmConfigPLC();
-			if (frm.ShowDialog(this) == DialogResult.OK)
-				AtualizaTela();
+			frm.ShowDialog(this);
 			frm.Dispose();
+			AtualizaTela();
 		}
 
 		// ############################################################ menu Projeto: IHM
@@ -1232,6 +1228,7 @@ namespace GaltaNex.TALNELIA
 			frmIhm frm = new frmIhm(GBL.Prj.Ihm);
 			frm.ShowDialog(this);
 			frm.Dispose();
+			AtualizaTela();
 		}
 
 		// ############################################################ menu Projeto: Referência cruzada
