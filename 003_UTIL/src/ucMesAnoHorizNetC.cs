@@ -70,6 +70,7 @@ namespace UTIL {
             // dtpDataFim
             // 
             this.dtpDataFim.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.dtpDataFim.CalendarFont = new System.Drawing.Font("Verdana", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.dtpDataFim.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.dtpDataFim.Location = new System.Drawing.Point(398, 10);
             this.dtpDataFim.Name = "dtpDataFim";
@@ -93,6 +94,7 @@ namespace UTIL {
             // dtpDataIni
             // 
             this.dtpDataIni.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.dtpDataIni.CalendarFont = new System.Drawing.Font("Verdana", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.dtpDataIni.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.dtpDataIni.Location = new System.Drawing.Point(308, 10);
             this.dtpDataIni.Name = "dtpDataIni";

@@ -103,6 +103,7 @@ namespace UTIL
 			// dtpDataFim
 			// 
 			this.dtpDataFim.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.dtpDataFim.CalendarFont = new System.Drawing.Font("Verdana", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.dtpDataFim.Format = System.Windows.Forms.DateTimePickerFormat.Short;
 			this.dtpDataFim.Location = new System.Drawing.Point(5, 150);
 			this.dtpDataFim.Name = "dtpDataFim";
@@ -137,6 +138,7 @@ namespace UTIL
 			// dtpDataIni
 			// 
 			this.dtpDataIni.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.dtpDataIni.CalendarFont = new System.Drawing.Font("Verdana", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.dtpDataIni.Format = System.Windows.Forms.DateTimePickerFormat.Short;
 			this.dtpDataIni.Location = new System.Drawing.Point(5, 120);
 			this.dtpDataIni.Name = "dtpDataIni";
