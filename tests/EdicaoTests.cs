@@ -305,7 +305,8 @@ public class EdicaoTests
 		Ladder lad = GBL.Prj.Ladder;
 		Assert.Equal(0, lad.nLad);
 		Responde(() => Menu(frm, "Contato NA"), Ops(f => Endr(f, 0x001)));
-		Responde(() => Menu(frm, "Jump"), Ops(f => { Tipo(f, TJmpCall.CALL); Valor(f, "nudLabel", 1); }));
+		// o número do ladder digitado na caixa, como o usuário o escreve
+		Responde(() => Menu(frm, "Jump"), Ops(f => { Tipo(f, TJmpCall.CALL); Campo<NumericUpDown>(f, "nudLabel").Text = "1"; }));
 		Assert.True(lad.VerifLinha(lad.GetLinhaLadder(0)));
 		// CALLC com o endereço do ladder 1, que vem depois do fim do ladder 0 e acaba em RET
 		string cod = Compila();

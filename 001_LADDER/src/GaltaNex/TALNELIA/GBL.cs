@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -67,6 +69,16 @@ namespace GaltaNex.TALNELIA
 				if (Projeto.VerifAlterado()) return false;
             ArqCFG.Salva();
 			return true;
+		}
+
+		// valor que a caixa mostra, entre Minimum e Maximum: no Mono o Value nem sempre segue o que
+		// foi digitado (a primeira tecla não conta como edição, e o Tab nem sempre a confirma)
+		public static int ValorNud(NumericUpDown nud)
+		{
+			int v;
+			if (!int.TryParse(nud.Text, nud.Hexadecimal ? NumberStyles.HexNumber : NumberStyles.Integer, null, out v))
+				v = (int)nud.Value;
+			return (int)Math.Min(Math.Max(v, nud.Minimum), nud.Maximum);
 		}
 
 		// **************************************************** cCfg

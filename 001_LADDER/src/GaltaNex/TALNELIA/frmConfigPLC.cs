@@ -370,17 +370,17 @@ namespace GaltaNex.TALNELIA
 		private void cmdOk_Click(object sender, System.EventArgs e)
 		{
 			ConfigPLC cfg = GBL.Prj.CfgPLC;
-			cfg.ED_Ini = (short)nudEDIni.Value;
-			cfg.ED_Fim = (short)nudEDFim.Value;
-			cfg.SD_Ini = (short)nudSDIni.Value;
-			cfg.SD_Fim = (short)nudSDFim.Value;
-			cfg.INTERNO_Ini = (short)nudITIni.Value;
-			cfg.INTERNO_Fim = (short)nudITFim.Value;
-			cfg.TMRCTD = (short)nudTMRCTD.Value;
-			cfg.SEL = (short)nudSEL.Value;
-			cfg.EA = (short)nudEA.Value;
-			cfg.SA = (short)nudSA.Value;
-			cfg.SlaveAddr = (int)nudSlaveAddr.Value;
+			cfg.ED_Ini = (short)GBL.ValorNud(nudEDIni);
+			cfg.ED_Fim = (short)GBL.ValorNud(nudEDFim);
+			cfg.SD_Ini = (short)GBL.ValorNud(nudSDIni);
+			cfg.SD_Fim = (short)GBL.ValorNud(nudSDFim);
+			cfg.INTERNO_Ini = (short)GBL.ValorNud(nudITIni);
+			cfg.INTERNO_Fim = (short)GBL.ValorNud(nudITFim);
+			cfg.TMRCTD = (short)GBL.ValorNud(nudTMRCTD);
+			cfg.SEL = (short)GBL.ValorNud(nudSEL);
+			cfg.EA = (short)GBL.ValorNud(nudEA);
+			cfg.SA = (short)GBL.ValorNud(nudSA);
+			cfg.SlaveAddr = GBL.ValorNud(nudSlaveAddr);
 			foreach (Ladder lad in GBL.Prj.Ladders)
 				lad.Inicializa(GBL.Prj.CfgPLC.Range);
 			DialogResult = DialogResult.OK;

@@ -772,8 +772,8 @@ namespace GaltaNex.TALNELIA
 		private void cmdAddCampo_Click(object sender, System.EventArgs e)
 		{
 			Tela tl = TelaSel;
-			tl.AddCampo(new Campo(lstFuncao.CodSel, (Campo.TModo)cboModo.SelectedIndex, (int)nudNFunc.Value,
-				(int)nudLinha.Value, (int)nudColuna.Value));
+			tl.AddCampo(new Campo(lstFuncao.CodSel, (Campo.TModo)cboModo.SelectedIndex, GBL.ValorNud(nudNFunc),
+				GBL.ValorNud(nudLinha), GBL.ValorNud(nudColuna)));
 			MostraCampos(tl);
 			lstCampos.SelectedIndex = tl.NumCampos - 1;
 		}

@@ -329,11 +329,11 @@ namespace GaltaNex.TALNELIA
 			Tipo = (cboTipo.SelectedItem == null ? (short)0 : Convert.ToInt16(cboTipo.SelectedItem));
 			Endr = txtEndr.ValHex;
 			EndrDest = txtEndrDest.ValHex;
-			VConst = (int)nudConst.Value;
-			NumPontos = (int)nudPontos.Value;
-			Preset = (int)nudPreset.Value;
-			Efetivo = (int)nudEfetivo.Value;
-			NLabel = (int)nudLabel.Value;
+			VConst = GBL.ValorNud(nudConst);
+			NumPontos = GBL.ValorNud(nudPontos);
+			Preset = GBL.ValorNud(nudPreset);
+			Efetivo = GBL.ValorNud(nudEfetivo);
+			NLabel = GBL.ValorNud(nudLabel);
 			Descr = txtDescr.Text;
 			return true;
 		}

@@ -232,7 +232,7 @@ namespace GaltaNex.TALNELIA
 			if (cboBaudRate.SelectedIndex >= 0)
 				GBL.Prj.Cpu.BaudRate = CommDefs.KBaudRate[cboBaudRate.SelectedIndex];
 			GBL.Prj.Ihm.CodModelo = lstModeloIHM.CodSel;
-			GBL.Prj.Ihm.Senha = (int)nudSenha.Value;
+			GBL.Prj.Ihm.Senha = GBL.ValorNud(nudSenha);
 			DialogResult = DialogResult.OK;
 		}
 	}
