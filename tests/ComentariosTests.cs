@@ -216,4 +216,18 @@ public class ComentariosTests
 		}
 		Assert.Equal("BOTAO MOTOR ", tags);
 	}
+
+	[Fact]
+	public void O_status_mostra_o_tag_do_timer_do_cursor_da_lista_de_timers()
+	{
+		frmPrincipal frm = Ambiente.NovoPrj("cmttimer");
+		Ladder lad = GBL.Prj.Ladder;
+		lad.InsereTimer(lad.GetLinhaLadder(0), TTmrCtd.TMRUP100, 1, 5, 0);
+		NoDialogo(frm, dlg =>
+		{
+			Adiciona(dlg, 0, 1, "Botao liga");
+			Adiciona(dlg, 1, 1, "Tempo 1");
+		});
+		Assert.Equal("Ladder 0  Linha 0  TMRUP100  T01  Tempo 1", Ctl<StatusBar>(frm, "stbStatus").Text);
+	}
 }

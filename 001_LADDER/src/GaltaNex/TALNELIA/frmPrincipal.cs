@@ -559,11 +559,24 @@ namespace GaltaNex.TALNELIA
 				s += InstrGeral.NomeInstr(instr);
 				int endr = EndrInstr(instr);
 				if (endr != int.MinValue)
-					s += "  " + InstrGeral.StrLetraEndr(endr, instr.OpCode) + "  " + lad.ComentCTTOUT.GetTag(endr);
+					s += "  " + InstrGeral.StrLetraEndr(endr, instr.OpCode) + "  " + ListComentInstr(instr).GetTag(endr);
 			}
 			if (lad.Paralelo.fAtivo)
 				s += "  -  Paralelo aberto: F6 fecha, Esc cancela";
 			stbStatus.Text = s;
+		}
+
+		// lista de comentários do tipo da instrução
+		private static ListComentarios ListComentInstr(ObjInstr instr)
+		{
+			switch (instr.OpCode)
+			{
+				case LADDERDEFS.TOpCode.TMRCTD: return GBL.Prj.ListComentTMRCTD;
+				case LADDERDEFS.TOpCode.SEL: return GBL.Prj.ListComentSEL;
+				case LADDERDEFS.TOpCode.INA: return GBL.Prj.ListComentINA;
+				case LADDERDEFS.TOpCode.OUTA: return GBL.Prj.ListComentOUTA;
+				default: return GBL.Prj.ListComentCTTOUT;
+			}
 		}
 
 		// endereço da instrução com endereço; int.MinValue se não tem
@@ -698,7 +711,9 @@ namespace GaltaNex.TALNELIA
 			dlg.Filter = "Projetos " + GBL.NomApp + " (*." + GBL.KEXTARQPRJ + ")|*." + GBL.KEXTARQPRJ;
 			dlg.DefaultExt = GBL.KEXTARQPRJ;
 			dlg.InitialDirectory = GBL.Prj.Opcoes.DiretorioProjeto;
-			return (dlg.ShowDialog(this) == DialogResult.OK) ? dlg.FileName : null;
+			string arq = (dlg.ShowDialog(this) == DialogResult.OK) ? dlg.FileName : null;
+			AtualizaTitulo();
+			return arq;
 		}
 
 		private void mnuNovo_Click(object sender, System.EventArgs e)
@@ -1414,6 +1429,7 @@ namespace GaltaNex.TALNELIA
 							};
 					dlg.ShowDialog(this);
 				}
+				AtualizaTitulo();
 			}
 			catch (Exception ex)
 			{
