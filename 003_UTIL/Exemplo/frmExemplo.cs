@@ -55,8 +55,8 @@ namespace UTILExemplo
 			// 
 			// ucDia
 			// 
-			// Arial no calendario: no Mono, com a fonte padrao (DejaVu Sans) ele nao desenha os dias
-			this.ucDia.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			// Verdana 8 no calendario, como nos seletores: no Mono a linha de texto a 8.25 e mais alta que a celula do dia e ele nao desenha os dias
+			this.ucDia.Font = new System.Drawing.Font("Verdana", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.ucDia.Location = new System.Drawing.Point(120, 56);
 			this.ucDia.Name = "ucDia";
 			this.ucDia.TabIndex = 2;
