@@ -17,7 +17,10 @@ public class IhmTests
 			NovaTela(dlg, Tela.TTipoTela.Funcao, "Tempos", "cmdAdicionaTela");
 			Ctl<TextBox>(dlg, "txtLin1").Text = "TEMPO 1:";
 			Ctl<TextBox>(dlg, "txtLin2").Text = "TOTAL:";
-			Ctl<NumericUpDown>(dlg, "nudCarSinc").Value = 7;
+			// digitado e deixado com Tab
+			dlg.ActiveControl = Ctl<NumericUpDown>(dlg, "nudCarSinc");
+			dlg.ActiveControl.Text = "7";
+			dlg.ActiveControl = Ctl<TextBox>(dlg, "txtLin1");
 			NovoCampo(dlg, FuncaoCampo.TCodFuncCampo.TEMPOS, Campo.TModo.WRITE, 1, 0, 9);
 			NovoCampo(dlg, FuncaoCampo.TCodFuncCampo.CONTAD, Campo.TModo.READ, 2, 1, 9);
 			Clica(dlg, "cmdMostraCampos");

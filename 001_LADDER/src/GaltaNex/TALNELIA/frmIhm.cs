@@ -384,6 +384,7 @@ namespace GaltaNex.TALNELIA
 			this.nudCarSinc.Size = new System.Drawing.Size(60, 21);
 			this.nudCarSinc.TabIndex = 14;
 			this.nudCarSinc.ValueChanged += new System.EventHandler(this.nudCarSinc_ValueChanged);
+			this.nudCarSinc.Leave += new System.EventHandler(this.nudCarSinc_Leave);
 			// 
 			// grpCampos
 			// 
@@ -731,6 +732,12 @@ namespace GaltaNex.TALNELIA
 		private void nudCarSinc_ValueChanged(object sender, System.EventArgs e)
 		{
 			if (!fcarrega) TelaSel.CarSinc = (int)nudCarSinc.Value;
+		}
+
+		// no Mono o Value não segue um dígito digitado e deixado com Tab: passa para ele o que a caixa mostra
+		private void nudCarSinc_Leave(object sender, System.EventArgs e)
+		{
+			nudCarSinc.Value = GBL.ValorNud(nudCarSinc);
 		}
 
 		private void chkHabLin_CheckedChanged(object sender, System.EventArgs e)
