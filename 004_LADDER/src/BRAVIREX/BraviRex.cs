@@ -78,7 +78,7 @@ namespace BRAVIREX {
     
     /// <summary>
     /// Returns false when the program must not start: another copy is running, or an option file
-    /// failed and Finaliza allowed the exit.
+    /// failed.
     /// </summary>
     bool Inicializa() {
       //Verifica se já está executando
@@ -100,15 +100,14 @@ namespace BRAVIREX {
       ArqINI ini = new ArqINI(KNOMEARQINI);
       if (!ini.Verifica(Prj.Opcoes)) {
         MessageBox.Show(ini.MsgErr, "BRAVIREX");      
-        // If Finaliza returns false the user cancelled, and startup goes on despite the failed
-        // read.
-        if (Finaliza()) return false;
+        // Sai sem Finaliza, que gravaria as opções padrão sobre o arquivo CFG ainda não lido.
+        return false;
       }
       ini = null;
        ArqCFG cfg = new ArqCFG(KNOMEARQCFG);
       if (!cfg.Verifica(Prj.Opcoes)) {
         MessageBox.Show(cfg.MsgErr);      
-        if (Finaliza()) return false;
+        return false;
       }
       cfg = null;        
  

@@ -235,19 +235,18 @@ namespace COMMDRIVER
                 default:
                         // Register data is big-endian and the CRC is little-endian. So the same
                         // fbtl toggle pairs bytes in opposite roles: the first byte of a register
-                        // is stored in btl, then becomes the high byte once bth is combined with
-                        // it.
+                        // is stored in bth, and the first byte of the CRC in btl.
                         if (cregread < ADU_Rx.nRegs)
                         {
-                            if (fbtl)   // tem btl
+                            if (fbtl)   // tem bth
                             {
-                                bth = btrx;
+                                btl = btrx;
                                 ADU_Rx.Val_Regs[cregread++] = (bth << 8) + btl;
                                 fbtl = false;
                             }
                             else
                             {
-                                btl = btrx;
+                                bth = btrx;
                                 fbtl = true;
                             }
                         }
@@ -459,14 +458,13 @@ namespace COMMDRIVER
          public bool WriteMultipleRegisters(int reg_address, int[] regs_value, bool fWaitResp)
          {
             fwaitresp = fWaitResp;
-            // Each array element is written to Buff as one byte, truncated by the cast, and the
-            // count is declared as qtderegs registers with a byte count of 2*qtderegs. The frame
-            // length is qtderegs + 9, so 16 elements give 25 bytes.
+            // Each array element is written to Buff as one register of two bytes, high byte first,
+            // with a byte count of 2*qtderegs. The frame length is 2*qtderegs + 9, so 16 elements
+            // give 41 bytes.
             qtderegs = regs_value.Length;
             if ((reg_address < 0) || (reg_address > 65535))
                 return false;
-            // The upper limit of 120 keeps qtderegs + 9 within a 256-byte buffer even though only
-            // one byte is written per element.
+            // The upper limit of 120 keeps 2*qtderegs + 9 within a 256-byte buffer.
             if ((qtderegs < 1) || (qtderegs > 120))
                 return false;
             // Encapsula ADU de Transmissão
@@ -483,11 +481,14 @@ namespace COMMDRIVER
             ADU_Tx.Buff[5] = Util.Lsb(qtderegs);
             ADU_Tx.Buff[6] = (byte)(2*qtderegs);                // byte count
             for (int i = 0; i < qtderegs; i++)                  // valor dos registros
-                ADU_Tx.Buff[i + 7] = (byte)regs_value[i];
-            ADU_Tx.nBytesBuff = qtderegs + 9;
+            {
+                ADU_Tx.Buff[2*i + 7] = Util.Msb(regs_value[i]);
+                ADU_Tx.Buff[2*i + 8] = Util.Lsb(regs_value[i]);
+            }
+            ADU_Tx.nBytesBuff = 2*qtderegs + 9;
             ADU_Tx.CRC = ADU_Tx.CalcCRC();                      // Calcula CRC
-            ADU_Tx.Buff[7 + qtderegs] = Util.Lsb(ADU_Tx.CRC);   // LSB primeiro
-            ADU_Tx.Buff[8 + qtderegs] = Util.Msb(ADU_Tx.CRC);   // MSB depois
+            ADU_Tx.Buff[7 + 2*qtderegs] = Util.Lsb(ADU_Tx.CRC);   // LSB primeiro
+            ADU_Tx.Buff[8 + 2*qtderegs] = Util.Msb(ADU_Tx.CRC);   // MSB depois
             return TransmiteADU();
          }
          public bool WriteSingleRegister(int reg_address, int reg_value, bool fWaitResp)
@@ -552,6 +553,7 @@ namespace COMMDRIVER
                     // fbroadcast is derived from address 0, but SlaveAddr only accepts 1 to 255
                     // and nothing in this class reads the flag.
                     fbroadcast = (ADU_Tx.Address == 0);
+                    nbtrx = 0;      // a resposta de cada tentativa começa no primeiro byte
                     fcommon = true;
                     fcommerr = false;
                     // The interval is refreshed on every attempt so that a change to nTimeout is

@@ -74,13 +74,13 @@ namespace LADDER
         /// <summary>
         /// Adds an empty rung made only of its INILIN marker and makes it current. For example,
         /// with 5 rungs and nlin = 2 it goes to index 3. With 5 rungs and nlin = 5 it goes to index
-        /// 4.
+        /// 5, after the last rung, and with no rungs to index 0.
         /// </summary>
         public void InsereLinhaApos(int nlin)
         {
             this.linlad = new LinhaLadder();
             linlad.AddInstr(new LADDER.Opc_NULL(LADDERDEFS.TTipoNull.INILIN));
-            this.lin_atual = (nlin >= this.NumLinhas) ? (nlin - 1) : (nlin + 1);
+            this.lin_atual = (nlin >= this.NumLinhas) ? this.NumLinhas : (nlin + 1);
             this.InsereLinha(linlad, this.lin_atual);
             InitLinha();
         }
@@ -95,14 +95,14 @@ namespace LADDER
             this.Paralelo = new LADDER.Paralelo(linlad);
         }
         /// <summary>
-        /// Replaces linbak's contents with the current rung's instructions. RestoreLinha does the
-        /// reverse.
+        /// Replaces linbak's contents with copies of the current rung's instructions, so later
+        /// edits of the rung do not reach the backup. RestoreLinha does the reverse.
         /// </summary>
         public void BackLinha(LinhaLadder linbak)
         {
             linbak.Clear();
             foreach (ObjInstr instr in linlad)
-                linbak.AddInstr(instr);
+                linbak.AddInstr(instr.Copia());
         }
         public void RestoreLinha(LinhaLadder linbak)
         {
@@ -1158,18 +1158,19 @@ namespace LADDER
                                         case LADDERDEFS.TTipoCTT.LDC:
                                             // t > 0 means there is something before the IPAR
                                             // besides INILIN. That earlier instruction is retyped
-                                            // instead of the branch's first contact.
+                                            // instead of the branch's first contact, if it is a
+                                            // contact; a marker has no contact type to retype.
                                             if (t > 0)
                                             {
                                                 instr0 = (ObjInstr)linlad.GetInstr(t);
                                                 switch (instr0.OpCode)
                                                 {
-                                                    case LADDERDEFS.TOpCode.IPAR:
-                                                    case LADDERDEFS.TOpCode.FPAR:
                                                     case LADDERDEFS.TOpCode.CTT:
                                                         instrinc = (LADDER.Opc_CTT)instr0;
                                                         instrinc.Tipo = LADDERDEFS.TTipoCTT.ANDC;
                                                         break;
+                                                    case LADDERDEFS.TOpCode.IPAR:
+                                                    case LADDERDEFS.TOpCode.FPAR:
                                                     case LADDERDEFS.TOpCode.PPAR:
                                                         break;
                                                     default:

@@ -168,14 +168,17 @@ namespace LADDER
                                                 break;
 
                                             // When another branch follows, the end jumps to the
-                                            // FPAR of the enclosing IPAR so the new branch spans
+                                            // FPAR of the enclosing paralelo, read from the IPAR or
+                                            // PPAR before the contact, so the new branch spans
                                             // that whole block.
                                             case LADDERDEFS.TOpCode.PPAR:
 
                                                 posini = crs.PosLin - 2;
 
-                                                Opc_IPAR opc_ipar = (Opc_IPAR)objinstr1;
-                                                crs.PosLin = opc_ipar.PosFPAR;
+                                                if (objinstr1.OpCode == LADDERDEFS.TOpCode.IPAR)
+                                                    crs.PosLin = ((Opc_IPAR)objinstr1).PosFPAR;
+                                                else
+                                                    crs.PosLin = ((Opc_PPAR)objinstr1).PosFPAR;
                                                 break;
 
                                             default:
@@ -1342,13 +1345,16 @@ namespace LADDER
         }
 
         /// <summary>
-        /// Drops a pending start by clearing the flag on its slot; this expects an Opc_NULL at
-        /// posini, so a start made on a marker fails the cast.
+        /// Drops a pending start by clearing the flag on its slot: a NULL or a PPAR. A start made
+        /// on an IPAR carries no flag.
         /// </summary>
         public void Cancela()
         {
-            Opc_NULL opc_null = (Opc_NULL)linlad.GetInstr(posini);
-            opc_null.RESParalelo();
+            ObjInstr instr = (ObjInstr)linlad.GetInstr(posini);
+            if (instr.OpCode == LADDERDEFS.TOpCode.NULL)
+                ((Opc_NULL)instr).RESParalelo();
+            else if (instr.OpCode == LADDERDEFS.TOpCode.PPAR)
+                ((Opc_PPAR)instr).RESParalelo();
             fativo = false;
         }
     }

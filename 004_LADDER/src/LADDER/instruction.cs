@@ -10,6 +10,9 @@ public class ObjInstr {
 	public int Width;
 	public int Height;
 	public Rectangle CursorRect;
+
+	// copia da instrucao, para o backup da linha (BackLinha)
+	public ObjInstr Copia() { return (ObjInstr)MemberwiseClone(); }
 }
 //---------------------------------------------------------------
 public class InstrBitSimples : ObjInstr 

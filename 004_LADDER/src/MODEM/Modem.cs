@@ -114,9 +114,10 @@ namespace MODEM
 
 			// Inicializa flag de conexão em curso
 			fconectando = true;
-			// Cleared at the start so a cancel left over from an earlier call does not abort this
-			// one.
+			// Cleared at the start so a cancel or connection left over from an earlier call does
+			// not end this one.
 			fcancel		= false;
+			fconectado	= false;
 
 			if ( fdrv ) 
 			{
@@ -167,11 +168,16 @@ namespace MODEM
 						{
 							OnMsg("Sem Sinal de Linha");
 						}
+						else if (rx.IndexOf("CONNECT") > 0)
+						{
+							OnMsg("Conexão Efetuada !!!");
+							fconectado = true;
+						}
 						else 
 						{
 							OnMsg("Resposta: "+rx);
-							// Any reply that is not OK, RING or NO DIALTONE ends the call loop
-							// through the cancel flag, so the method returns false.
+							// Any reply that is not OK, RING, NO DIALTONE or CONNECT ends the call
+							// loop through the cancel flag, so the method returns false.
 							fcancel = true; 
 						}
 
@@ -215,9 +221,10 @@ namespace MODEM
 
 			// Inicializa flag de conexão em curso
 			fconectando = true;
-			// Cleared at the start so a cancel left over from an earlier call does not abort this
-			// one.
+			// Cleared at the start so a cancel or connection left over from an earlier call does
+			// not end this one.
 			fcancel		= false;
+			fconectado	= false;
 
 			if ( fdrv ) 
 			{
@@ -245,11 +252,16 @@ namespace MODEM
 						{
 							OnMsg("Sem Sinal de Linha");
 						}
+						else if (rx.IndexOf("CONNECT") > 0)
+						{
+							OnMsg("Conexão Efetuada !!!");
+							fconectado = true;
+						}
 						else 
 						{
 							OnMsg("Resposta: "+rx);
-							// Any reply that is not OK, RING or NO DIALTONE ends the wait through
-							// the cancel flag, so the method returns false.
+							// Any reply that is not OK, RING, NO DIALTONE or CONNECT ends the wait
+							// through the cancel flag, so the method returns false.
 							fcancel = true; 
 						}
 

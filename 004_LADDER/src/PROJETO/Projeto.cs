@@ -109,7 +109,7 @@ namespace PROJETO {
       if (!pgl.Prj.fOK) return false;
       // Non-short-circuit OR checks every flag. It reads Ladder, so Ladder must be assigned
       // whenever fOK is true.
-      pgl.Prj.fAlterado = pgl.Prj.CfgPLC.fAlterado | pgl.Prj.Ladder.fAlterado | pgl.Prj.ListComentCTTOUT.fAlterado |
+      pgl.Prj.fAlterado |= pgl.Prj.CfgPLC.fAlterado | pgl.Prj.Ladder.fAlterado | pgl.Prj.ListComentCTTOUT.fAlterado |
                           pgl.Prj.ListComentSEL.fAlterado | pgl.Prj.ListComentTMRCTD.fAlterado | pgl.Prj.ListComentINA.fAlterado |
                           pgl.Prj.ListComentOUTA.fAlterado | pgl.Prj.ListComentJMPCALL.fAlterado | pgl.Prj.Ihm.fAlterado |
                           pgl.Prj.Cpu.fAlterado;

@@ -54,9 +54,9 @@ namespace UTIL {
                 opc.nBaudRate = idx < 0 ? COMMDRIVER.CommDefs.KBaudRate[4] : baud;
                 break;
               case "ENDRPLCCOMM":
-                // The leading '0' lets a one-digit value still give two characters, so "A" becomes
-                // "0A", which is 10.
-                valor = "0" + valor;
+                // The leading "00" lets a one-digit or empty value still give two characters, so
+                // "A" becomes "0A", which is 10, and "" becomes "00", which falls back to 1.
+                valor = "00" + valor;
                 int endr = Util.CHexVal(valor.Substring(valor.Length - 2));
                 opc.EndrPLCComm = (endr >= 1 && endr <= 255) ? endr : 1;
                 break;
@@ -95,6 +95,7 @@ namespace UTIL {
       }
       catch (Exception ex) {
         msgerr = "Erro SalvaArqCFG: " + ex.Message;
+        if (fs != null) fs.Close();
         return false;
       }
     }
@@ -202,11 +203,11 @@ namespace UTIL {
     }
 
     /// <summary>
-    /// Runs on the finalizer thread. If the constructor failed, wr is null here.
+    /// Runs on the finalizer thread. If the constructor failed, wr (and maybe fs) is null here.
     /// </summary>
     ~clsLog() {
-      wr.Close();
-      fs.Close();
+      if (wr != null) wr.Close();
+      if (fs != null) fs.Close();
     }
 
     public bool Err {
@@ -221,7 +222,7 @@ namespace UTIL {
       }
       set {
         slogd = value;
-        wr.WriteLine(DateTime.Now.ToString("dd/MM/yy-hh:mm:ss") + ">> " + slogd);
+        if (wr != null) wr.WriteLine(DateTime.Now.ToString("dd/MM/yy-HH:mm:ss") + ">> " + slogd);
       }
     }
 
@@ -233,7 +234,7 @@ namespace UTIL {
       }
       set {
         slog = value;
-        wr.WriteLine(slog);
+        if (wr != null) wr.WriteLine(slog);
       }
     }
   }
@@ -342,13 +343,13 @@ namespace UTIL {
     }
 
     public static int CInt(string str) {
-      // Accepts '.', so "1.5" passes IsNumeric and int.Parse then throws FormatException.
-      if (IsNumeric(str)) return int.Parse(str);
+      // IsNumeric accepts '.', which int.Parse does not, so "1.5" gives 0.
+      if (IsNumeric(str) && str.IndexOf('.') < 0) return int.Parse(str);
       return 0;
     }
 
     public static short CShort(string str) {
-      if (IsNumeric(str)) return short.Parse(str);
+      if (IsNumeric(str) && str.IndexOf('.') < 0) return short.Parse(str);
       return 0;
     }
 

@@ -25,7 +25,7 @@ public enum TDvcDes : short
 
     /// <summary>
     /// Shared drawing resources used by every Des* class; Inicializa refills them for the chosen
-    /// device, replacing earlier objects without disposing them.
+    /// device, disposing the earlier objects first.
     /// </summary>
     public static Pen mPen_Des;
     public static Font mFont_Des;
@@ -55,6 +55,7 @@ public enum TDvcDes : short
     /// </summary>
     public static void InitParamDesVideo()
     {
+        LiberaParamDes();
         mFont_Endr = new Font("Verdana", 8F, FontStyle.Regular);
         mBrush_Endr = new SolidBrush(Color.White);
 
@@ -77,6 +78,7 @@ public enum TDvcDes : short
     /// </summary>
     public static void InitParamDesPRT()
     {
+        LiberaParamDes();
         mFont_Endr = new Font("Courier new", 6F, FontStyle.Bold);
         mBrush_Endr = new SolidBrush(Color.Black);
 
@@ -92,6 +94,14 @@ public enum TDvcDes : short
         mBrush_M = new SolidBrush(Color.Black);
 
         BackCor = Color.White;
+    }
+
+    // libera pens, fontes e pincéis da paleta anterior
+    static void LiberaParamDes()
+    {
+        foreach (System.IDisposable obj in new System.IDisposable[] { mPen_Des, mFont_Des, mBrush_Des,
+                 mFont_Endr, mBrush_Endr, mFont_Tag, mBrush_Tag, mPen_M, mFont_M, mBrush_M })
+            if (obj != null) obj.Dispose();
     }
 }
 //----------------------------------------------------------
