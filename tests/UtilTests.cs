@@ -39,6 +39,7 @@ namespace UtilTestes
         {
             EscolheAno("2024");
             Ctrl<ComboBox>("lstMes").SelectedIndex = 2;
+            Assert.Equal("MAR", Ctrl<ComboBox>("lstMes").Text);
             Assert.Equal("MONTH(data) = MONTH('2024/03/01')  AND YEAR(data) = YEAR('2024/03/01') ", sel.SqlMesAno("data"));
         }
 
@@ -51,12 +52,31 @@ namespace UtilTestes
         }
 
         [Fact]
+        public void Data()
+        {
+            Ctrl<DateTimePicker>("dtpDataIni").Value = new DateTime(2024, 3, 15);
+            Ctrl<RadioButton>("opcData").Checked = true;
+            Assert.Equal("DAY(data) = 15 AND MONTH(data) = 3 AND YEAR(data) = 2024 ", sel.SqlMesAno("data"));
+        }
+
+        // O dia final entra inteiro, com qualquer hora.
+        [Fact]
         public void Faixa()
         {
             Ctrl<DateTimePicker>("dtpDataIni").Value = new DateTime(2024, 3, 15);
             Ctrl<DateTimePicker>("dtpDataFim").Value = new DateTime(2024, 4, 20);
             Ctrl<RadioButton>("opcFaixa").Checked = true;
-            Assert.Equal("data BETWEEN '2024/03/15' AND '2024/04/20' ", sel.SqlMesAno("data"));
+            Assert.Equal("data >= '2024/03/15' AND data < '2024/04/21' ", sel.SqlMesAno("data"));
+        }
+
+        [Fact]
+        public void FaixaHoriz()
+        {
+            ucMesAnoHorizNetC h = new ucMesAnoHorizNetC();
+            ((DateTimePicker)h.Controls.Find("dtpDataIni", true)[0]).Value = new DateTime(2024, 3, 15);
+            ((DateTimePicker)h.Controls.Find("dtpDataFim", true)[0]).Value = new DateTime(2024, 4, 20);
+            ((RadioButton)h.Controls.Find("opcFaixa", true)[0]).Checked = true;
+            Assert.Equal("data >= '2024/03/15' AND data < '2024/04/21' ", h.SqlMesAno("data"));
         }
 
         [Fact]
@@ -123,6 +143,26 @@ namespace UtilTestes
             Assert.True(b.GetBit(2));
             Assert.False(b.GetBit(3));
             Assert.True(b.GetBit(31));
+        }
+    }
+
+    // Texto que nao e numero e corte de texto em linhas.
+    public class cUtilTestes
+    {
+        [Fact]
+        public void CStrDouble_so_sinal()
+        {
+            Assert.Equal(0, Conv.CStrDouble("-"));
+            Assert.Equal(0, Conv.CStrDouble(","));
+        }
+
+        [Fact]
+        public void SeparaString_resto_do_tamanho_maximo()
+        {
+            int prox;
+            Assert.Equal("abc", cUtil.SeparaString("abc defgh", 5, 0, out prox));
+            Assert.Equal("defgh", cUtil.SeparaString("abc defgh", 5, prox, out prox));
+            Assert.Equal(-1, prox);
         }
     }
 

@@ -24,14 +24,12 @@ namespace UTIL {
         public const char vbTab = '\t';
         public const int KNUMDIASLOG = 30;
 
-        private static System.Timers.Timer tmrDelay;
         /// <summary>
         /// Blocks the calling thread by spinning until the timer's Elapsed handler turns the timer
-        /// off. The timer lives in one static field, so overlapping calls replace each other's
-        /// timer.
+        /// off. Each call has its own timer, so overlapping calls do not touch each other's.
         /// </summary>
         public static void Delay(int tp_miliseg) {
-            tmrDelay = new System.Timers.Timer();
+            System.Timers.Timer tmrDelay = new System.Timers.Timer();
             tmrDelay.Elapsed += new ElapsedEventHandler(tmrDelay_Elapsed);
             tmrDelay.Interval = tp_miliseg;
             tmrDelay.Enabled = true;
@@ -39,7 +37,7 @@ namespace UTIL {
             tmrDelay.Close();
         }
         private static void tmrDelay_Elapsed(object obj, ElapsedEventArgs e) {
-            tmrDelay.Enabled = false;
+            ((System.Timers.Timer)obj).Enabled = false;
         }
 
         /*
@@ -79,6 +77,7 @@ namespace UTIL {
             int strlen = str.Length;
             bool deci = false;
             bool sg = false;
+            bool dig = false;
             for (int p = 0; p < strlen; p++) {
                 char ch = str[p];
                 if (ch == ',') {
@@ -94,9 +93,10 @@ namespace UTIL {
                     }
                     else return false;
                 }
-                if (!Char.IsDigit(ch) && ch != '.') return false;
+                if (Char.IsDigit(ch)) dig = true;
+                else if (ch != '.') return false;
             }
-            return (strlen > 0);
+            return dig;
         }
 
 
@@ -181,9 +181,9 @@ namespace UTIL {
         }
         public static DateTime UltDataMes(int mes, int ano) {
             string strdt = "/" + mes.ToString().Trim() + "/" + ano.ToString().Trim();
-            // Builds the text "day/month/year" for the last day of the month, so it relies on a
-            // day-first current culture. Month 2 of 2024 gives "29/2/2024".
-            return DateTime.Parse(DateTime.DaysInMonth(ano, mes).ToString().Trim() + strdt);
+            // Builds the text "day/month/year" for the last day of the month and reads it day
+            // first in any culture. Month 2 of 2024 gives "29/2/2024".
+            return DateTime.ParseExact(DateTime.DaysInMonth(ano, mes).ToString().Trim() + strdt, "d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /*
@@ -357,7 +357,7 @@ namespace UTIL {
             string strsaida = "";
             int posfim;
             posfim = posini + num_max_carac_ret - 1;
-            if (posfim < strorigem.Length) {
+            if (posfim < strorigem.Length - 1) {
                 char cchar;
                 bool achou = false;
 

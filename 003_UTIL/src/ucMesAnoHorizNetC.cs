@@ -203,6 +203,8 @@ namespace UTIL {
         public ucMesAnoHorizNetC(string MesSel, string AnoSel) {
             InitializeComponent();
             Inicializa();
+            lstAno.SelectedIndex = lstAno.Items.IndexOf(AnoSel);
+            lstMes.SelectedIndex = Convert.ToInt32(MesSel) - 1;
         }
 
         public TipoSelData SelecaoData {
@@ -413,10 +415,10 @@ namespace UTIL {
                     vardt1 = DateTime.ParseExact(varfaixa1, "dd/MM/yy", CultureInfo.InvariantCulture);
                     vardt2 = DateTime.ParseExact(varfaixa2, "dd/MM/yy", CultureInfo.InvariantCulture);
                     varfaixastr1 = "'" + vardt1.ToString("yyyy/MM/dd") + "'";
-                    varfaixastr2 = "'" + vardt2.ToString("yyyy/MM/dd") + "'";
-                    // BETWEEN is inclusive at both ends. Stored values with a time later than
-                    // midnight on the end day fall outside the range.
-                    return campo_data + " BETWEEN " + varfaixastr1 + " AND " + varfaixastr2 + " ";
+                    varfaixastr2 = "'" + vardt2.AddDays(1).ToString("yyyy/MM/dd") + "'";
+                    // Up to the day after the end day, left out, so any time of day on the end day
+                    // is inside the range.
+                    return campo_data + " >= " + varfaixastr1 + " AND " + campo_data + " < " + varfaixastr2 + " ";
 
                 default:
                     return "";

@@ -216,12 +216,14 @@ namespace UTIL
 		#endregion
 
 		/// <summary>
-		/// The arguments are not used; this builds the same state as the parameterless constructor.
+		/// Starts on the month (1 to 12) and four-digit year given.
 		/// </summary>
 		public ucMesAnoNetC(string MesSel, string AnoSel)
 		{
 			InitializeComponent();
 			this.Inicializa();
+			lstAno.SelectedIndex = lstAno.Items.IndexOf(AnoSel);
+			lstMes.SelectedIndex = Convert.ToInt32(MesSel) - 1;
 		}
 
 		public TipoSelData SelecaoData
@@ -411,10 +413,10 @@ namespace UTIL
 					dtmes2 = DateTime.ParseExact(mes2, "dd/MM/yy", CultureInfo.InvariantCulture);
 
 					mes1sql = "'" + dtmes1.ToString("yyyy/MM/dd") + "'";
-					mes2sql = "'" + dtmes2.ToString("yyyy/MM/dd") + "'";
-					// BETWEEN is inclusive at both ends, and the literals carry no time. The end
-					// day can then be cut at midnight when the field stores times.
-					return(campo_data + " BETWEEN " + mes1sql + " AND " + mes2sql + " ");
+					mes2sql = "'" + dtmes2.AddDays(1).ToString("yyyy/MM/dd") + "'";
+					// Up to the day after the end day, left out, so any time of day on the end day
+					// is inside the range.
+					return(campo_data + " >= " + mes1sql + " AND " + campo_data + " < " + mes2sql + " ");
 				default:
 					return ("");
 			}
