@@ -95,4 +95,33 @@ public class DrvCommTests
         Assert.True(fok);
         Assert.Equal("Programa enviado ao PLC !", Assert.Single(msgs));
     }
+
+    // O PLC simulado guarda o que recebe, e a leitura devolve cada registrador com o byte alto
+    // primeiro, como o driver o escreveu.
+    [Fact]
+    public void Registradores_escritos_no_PLC_sao_lidos_de_volta()
+    {
+        Ambiente.Inicia();
+        DrvCommModBus drv = GBL.DrvComm;
+        Assert.True(drv.AbrePortComm(GBL.Prj.Opcoes.nPortComm, GBL.Prj.Opcoes.nBaudRate, false));
+        drv.SlaveAddr = 1;
+        drv.nTimeout = GBL.KTIMEOUT;
+        bool fescr = drv.WriteMultipleRegisters(0x0100, new int[] { 0x1234, 0x5678 });
+        bool fleu = drv.ReadMultipleRegisters(0x0100, 2);
+        drv.FechaPortComm();
+
+        Assert.True(fescr && fleu, drv.MsgErr);
+        Assert.Equal(new[] { 0x1234, 0x5678 }, drv.ADU_Rx.Val_Regs.Take(2));
+    }
+
+    // Endereço 0 é broadcast: nenhum escravo responde, e a escrita termina sem esperar resposta.
+    [Fact]
+    public void Escrita_em_broadcast_nao_espera_resposta()
+    {
+        DrvCommModBus drv = new DrvCommModBus(0);
+        drv.nTimeout = 100;
+        Assert.True(drv.AbrePortComm(1, 9600, false));
+        Assert.True(drv.WriteSingleRegister(0x0100, 5), drv.MsgErr);
+        drv.FechaPortComm();
+    }
 }

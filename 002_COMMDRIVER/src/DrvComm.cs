@@ -62,6 +62,7 @@ namespace COMMDRIVER
 			try
 			{
 				fcommok=Open();
+				if(!fcommok)msgerr="Erro Abre Porta de Comunicação COMM"+nPort.ToString()+"!";
 			}
 			catch(CommPortException e)
 			{
@@ -70,7 +71,7 @@ namespace COMMDRIVER
 				msgerr=msgerr+"!";
 				return false;
 			}
-			return true;
+			return fcommok;
 		}
 		public void FechaPortComm()
 		{

@@ -256,13 +256,13 @@ namespace COMMDRIVER {
 				break;
 			default:
 				if(cregread < ADU_Rx.nRegs) { // Se for vlr Registrador . . . 
-					if(fbtl) { // Byte Hi
-						bth=btrx;
+					if(fbtl) { // Byte Low
+						btl=btrx;
 						ADU_Rx.Val_Regs[cregread++]=(bth << 8)+btl;
 						fbtl=false;
 					}
-					else { // Byte Low
-						btl=btrx;
+					else { // Byte Hi, que vem primeiro
+						bth=btrx;
 						fbtl=true;						
 					}
 				}
@@ -330,6 +330,7 @@ namespace COMMDRIVER {
 			frmModem frm=new frmModem(modem,nportcomm,true);
 			frm.ShowDialog();
 			finitmodem=commset.fInitModem=false;
+			frm.Dispose();
 			return frm.fModemOk;
 		}
 		//
@@ -358,6 +359,7 @@ namespace COMMDRIVER {
 						}
 					}
 				}
+				else msgerr="Erro Abre Porta de Comunicação COMM"+nPort+"!";
 			}
 			catch(CommPortException e){
 				msgerr="Erro Abre Porta de Comunicação COMM"+nPort; 
@@ -365,7 +367,7 @@ namespace COMMDRIVER {
 				msgerr+="!";
 				return false;
 			}
-			return true;
+			return fcommok;
 		}
 		//
 		// Fecha Porta de Comunicação
@@ -494,6 +496,7 @@ namespace COMMDRIVER {
 					// OnFinalComm clears fcommon, a decode check or CommTimeout sets fcommerr, or
 					// the caller sets fCancelComm. The call blocks but the UI stays responsive.
 					Send(txbuff); // Transmite os Bytes da Mensagem . . . 
+					if(fbroadcast&&(ADU_Tx.FunctionCode!=TFunction.READ_MULTIPLE_REGISTERS)) OnFinalComm(); // BroadCast: escrita sem resposta
 					while(fcommon&&(!fcancelcomm)&&(!fcommerr)) Application.DoEvents();
 					// A frame is sent at most three times. It is repeated only when the try ended
 					// in error and was not cancelled, so a good reply on any try ends the loop.
@@ -576,6 +579,7 @@ namespace COMMDRIVER {
 			// This only flags the error. It runs on a timer thread, and the wait loop in
 			// TransmiteADU sees fcommerr and decides whether to retry.
 			tmrCommTimeout.Enabled=false;
+			if(!fcommon) return; // Tick atrasado de troca já terminada por OnFinalComm
 			fcommerr=true;
 			if(frunning) msgerr="Perda de Comunicação com o PLC"; 
 			else msgerr="Não há Resposta do PLC";
@@ -614,6 +618,7 @@ namespace COMMDRIVER {
 		//
 		private void DecodModBus(byte BtRx){
 			btrx=BtRx;
+			if(nbtrx>=ADU_Rx.Buff.Length) return; // Ruído além do buffer: descartado até o próximo TransmiteADU
 			ADU_Rx.Buff[nbtrx++]=btrx;
 			switch(nbtrx) {
 			case 1: // Endereço do Slave

@@ -132,15 +132,16 @@ namespace COMMDRIVER
 				if (msg != "")
 				{
 
-					if (msg.IndexOf("BUSY") > 0) OnMsg("Linha Ocupada !!!");
+					// BUSY, NO DIALTONE, NO CARRIER e NO ANSWER são finais: a chamada acabou sem conectar
+					if (msg.IndexOf("BUSY") > 0) { OnMsg("Linha Ocupada !!!"); break; }
 					else if (msg.IndexOf("RING") > 0) 
 					{ 
 						tentativas++; 
 						OnMsg("Chamando Destino["+tentativas+"]");
 					}
-					else if (msg.IndexOf("NO DIALTONE") > 0) OnMsg("Sem Sinal de Linha");
-					else if (msg.IndexOf("NO CARRIER") > 0) OnMsg("Sem Portadora");
-					else if (msg.IndexOf("NO ANSWER") > 0) OnMsg("Sem Resposta !!");
+					else if (msg.IndexOf("NO DIALTONE") > 0) { OnMsg("Sem Sinal de Linha"); break; }
+					else if (msg.IndexOf("NO CARRIER") > 0) { OnMsg("Sem Portadora"); break; }
+					else if (msg.IndexOf("NO ANSWER") > 0) { OnMsg("Sem Resposta !!"); break; }
 					else if (msg.IndexOf("CONNECT") > 0) 
 					{
 						OnMsg("Confirmando Conexão...");
@@ -158,7 +159,7 @@ namespace COMMDRIVER
 					// next poll.
 					drvmodbus.ClearRxModem();
 				}
-			} while (!fcancel && !fconectado); // Fica preso até conectar OU cancelar
+			} while (!fcancel && !fconectado); // Fica preso até conectar, cancelar ou resultado final
 			
 			if (fcancel)
             {

@@ -239,10 +239,9 @@ namespace COMMDRIVER
 		}
 
 		private void cmdConectar_Click(object sender, System.EventArgs e) {
-			// An empty phone number does nothing. Non-numeric port text makes Int32.Parse throw
-			// FormatException.
+			// An empty phone number does nothing. Non-numeric port text leaves nportmodem at 0.
 			if(txtNumTel.Text.Trim() != ""){
-				nportmodem=Int32.Parse(txtModemPort.Text.Trim());
+				Int32.TryParse(txtModemPort.Text.Trim(),out nportmodem);
 				// ConectaModem reads this through fModemOk after ShowDialog returns.
 				fmodemok=modem.Conectar(txtCmdDiscar.Text.Trim(),txtNumTel.Text.Trim());
 				if(fmodemok) { // Se Conectar Pô no Modem
@@ -261,7 +260,7 @@ namespace COMMDRIVER
 		}
 
 		private void cmdAguardar_Click(object sender, System.EventArgs e) {
-			nportmodem=Int32.Parse(txtModemPort.Text.Trim());
+			Int32.TryParse(txtModemPort.Text.Trim(),out nportmodem);
 			// After a successful Aguardar, a counter is sent every 500 ms: "1", "2" and so on.
 			if(modem.Aguardar(nportmodem)) {// Se Retornou positivo
 				tmrEscrModem.Enabled=true;

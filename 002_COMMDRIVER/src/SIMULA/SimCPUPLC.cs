@@ -10,6 +10,15 @@ namespace COMMDRIVER.SIMULA
         {
         }
 
+        private int[] mem = new int[0x10000];   // Registradores escritos pelo mestre
+
+        // Metodo de escrita de numreg registradores a partir de addr
+        public void WriteMem(int addr, int numreg, int[] regs_value)
+        {
+            for (int i = 0; i < numreg; i++)
+                mem[(addr + i) & 0xFFFF] = regs_value[i];
+        }
+
         // Metodo de leitura de registradores
         // Parametros de entrada:
         //  addr - Endereco do registrador inicial
@@ -30,8 +39,9 @@ namespace COMMDRIVER.SIMULA
                     regs_value[1] = 0;
                     break;
                 default:
+                    // Dois bytes por registrador, o alto primeiro
                     for (int i = 0; i < nBytes; i++)
-                        regs_value[i] = 0;
+                        regs_value[i] = (mem[(addr + i / 2) & 0xFFFF] >> (i % 2 == 0 ? 8 : 0)) & 0xFF;
                     break;
             }
         }

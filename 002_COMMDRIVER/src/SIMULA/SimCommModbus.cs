@@ -452,9 +452,11 @@ namespace COMMDRIVER.SIMULA
           TxReadMultipleRegisters();
           break;
         case DrvCommModBus.TFunction.WRITE_MULTIPLE_REGISTERS:
+          simdev.WriteMem(ADU_Rx.Reg_Addr, ADU_Rx.nRegs, ADU_Rx.Val_Regs);
           TxWriteMultipleRegisters();
           break;
         case DrvCommModBus.TFunction.WRITE_SINGLE_REGISTER:
+          simdev.WriteMem(ADU_Rx.Reg_Addr, 1, ADU_Rx.Val_Regs);
           TxWriteSingleRegister();
           break;
         default:
