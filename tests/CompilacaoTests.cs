@@ -47,6 +47,20 @@ public class CompilacaoTests
 	}
 
 	[Fact]
+	public void Saida_analogica_acima_de_FFh_leva_o_bloco_no_opcode()
+	{
+		frmPrincipal frm = Ambiente.NovoPrj("cmp4");
+		Ladder lad = GBL.Prj.Ladder;
+		LinhaLadder lin = lad.GetLinhaLadder(0);
+		lad.InsereSaidaAnalog(lin, 1, 0x1A5);
+		((Opc_CTT)lin.GetInstr(1)).Endr = 1;
+
+		Assert.True(frm.Compila());
+		// LDC 001; OUTA 1A5h: A5h, 32h com o bloco 1 nos bits altos (72h), 00h e 1 ponto
+		Assert.Equal(new byte[] { 0x01, 0x0A, 0xA5, 0x72, 0x00, 0x01, 0xAA, 0x3F }, Imagem(8));
+	}
+
+	[Fact]
 	public void Linha_aberta_bobina_indefinida_e_label_inexistente_sao_recusadas_com_mensagem()
 	{
 		frmPrincipal frm = Ambiente.NovoPrj("cmp3");

@@ -26,6 +26,17 @@ public class ProgramaTests
 	}
 
 	[Fact]
+	public void Cfg_com_EndrPLCComm_vazio_le_endereco_1_e_as_linhas_seguintes()
+	{
+		Ambiente.Inicia();
+		File.WriteAllLines(GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg", new[] { "EndrPLCComm=", "Timeout=700" });
+		bool fok = false;
+		Assert.Empty(Ambiente.Responde(() => fok = ArqCFG.Verifica()));
+		Assert.True(fok);
+		Assert.Equal(new[] { 1, 700 }, new[] { GBL.Prj.Opcoes.EndrPLCComm, GBL.Prj.Opcoes.nTimeout });
+	}
+
+	[Fact]
 	public void Projeto_novo_com_contato_e_bobina_salvo_e_aberto_tem_a_mesma_linha()
 	{
 		frmPrincipal frm = Ambiente.NovoPrj("prjnovo");
@@ -47,6 +58,19 @@ public class ProgramaTests
 	}
 
 	[Fact]
+	public void Salvar_numa_pasta_que_sumiu_avisa_o_erro_sem_dizer_salvo()
+	{
+		frmPrincipal frm = Ambiente.NovoPrj("prjsumiu");
+		string dir = Path.Combine(Ambiente.Dir, "sumiu");
+		Directory.CreateDirectory(dir);
+		frm.NovoPrj(dir, "prjsumiu");
+		Directory.Delete(dir);
+		var msgs = Ambiente.Responde(frm.SalvaPrj);
+		// só o erro: nada de "Projeto Salvo !"
+		Assert.StartsWith("***Erro Salva PGL", Assert.Single(msgs));
+	}
+
+	[Fact]
 	public void Abrir_um_arquivo_que_nao_e_projeto_avisa_sem_abrir()
 	{
 		frmPrincipal frm = Ambiente.NovoPrj("valido");
@@ -57,6 +81,23 @@ public class ProgramaTests
 		Assert.False(fok);
 		Assert.False(GBL.Prj.fOK);
 		Assert.StartsWith("Este não é um Arquivo PGL válido", Assert.Single(msgs));
+	}
+
+	[Fact]
+	public void Abrir_um_projeto_com_parte_que_falha_na_leitura_nao_o_abre()
+	{
+		frmPrincipal frm = Ambiente.NovoPrj("cpuruim");
+		Ambiente.Responde(frm.SalvaPrj);
+		string arq = Path.Combine(Ambiente.Dir, "cpuruim.PGL");
+		byte[] b = File.ReadAllBytes(arq);
+		// o fim da CPU (999) vira 998, que a CPU não conhece; depois dele vem o fim do projeto
+		b[b.Length - 4] = 0xE6;
+		File.WriteAllBytes(arq, b);
+		bool fok = true;
+		var msgs = Ambiente.Responde(() => fok = frm.AbrePrj(arq));
+		Assert.False(fok);
+		Assert.False(GBL.Prj.fOK);
+		Assert.Equal("Comando PRJ Desconhecido em CPU", Assert.Single(msgs));
 	}
 
 	[Fact]

@@ -14,11 +14,12 @@ namespace GaltaNex.TALNELIA
             // Path relative to the current directory captured in Cfg.Inicializa, not the
             // executable's folder.
             string _nomeprj= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
+			FileStream fs1 = null;
 			try
 			{
 				string sl1,var,val;
 				int k;
-				FileStream fs1 = new FileStream(_nomeprj,FileMode.Open);
+				fs1 = new FileStream(_nomeprj,FileMode.Open);
 				StreamReader sr1 = new StreamReader(fs1);        
 				sl1 = sr1.ReadLine();
 				while(sl1 != null)
@@ -70,9 +71,9 @@ namespace GaltaNex.TALNELIA
 								GBL.Prj.Opcoes.nBytesTx = nbytestx;
 								break;
 							case "ENDRPLCCOMM":
-								// The leading "0" makes an empty value parse to 0, which the range
+								// The leading "00" makes an empty value parse to 0, which the range
 								// check turns into address 1.
-								val= "0"+val;
+								val= "00"+val;
 								// The last two hex digits are parsed, so e.g. "C8" reads as 200.
 								int iendrplccomm= Conv.CHexVal(val.Substring(val.Length-2));
 								GBL.Prj.Opcoes.EndrPLCComm = (iendrplccomm < 1 || iendrplccomm > 255 ? 1 : iendrplccomm);
@@ -99,6 +100,7 @@ namespace GaltaNex.TALNELIA
 			}
 			catch	(Exception e)
             {
+				if (fs1 != null) fs1.Close();
 				GBL.Msg.MostraErro("Verifica AbreArqCFG",e);
 				return false; 
 			}

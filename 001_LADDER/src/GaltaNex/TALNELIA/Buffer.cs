@@ -131,7 +131,7 @@ namespace GaltaNex.TALNELIA
             byte            b1 = 0, b2 = 0;
             byte            np = 0;
             byte            nblocos = 0;
-            byte            endr;
+            int             endr;
 
             switch(instr.OpCode)
             {
@@ -139,21 +139,21 @@ namespace GaltaNex.TALNELIA
                     selinstr = (Opc_SEL)instr;
                     np = (byte)(selinstr.numPontos);
                     b1 = 0x10;                          // Instrução 10h
-                    endr = (byte)selinstr.Endr;         // Pega Endereço
+                    endr = selinstr.Endr;               // Pega Endereço
                     break;
 
                 case LADDERDEFS.TOpCode.INA :
                     inainstr = (Opc_INA)instr;
                     np = (byte)(inainstr.numPontos);
                     b1 = 0x31;                          // Instrução 31h
-                    endr = (byte)inainstr.Endr;         // Pega Endereço
+                    endr = inainstr.Endr;               // Pega Endereço
                     break;
 
                 case LADDERDEFS.TOpCode.OUTA :
                     outainstr = (Opc_OUTA)instr;
                     np = (byte)(outainstr.numPontos);
                     b1 = 0x32;                          // Instrução 32h
-                    endr = (byte)outainstr.Endr;        // Pega Endereço
+                    endr = outainstr.Endr;              // Pega Endereço
                     break;
 
                 default:
@@ -161,8 +161,8 @@ namespace GaltaNex.TALNELIA
                     break;
             }
 
-            // endr is a byte here, so this test always passes and nblocos is always 0; the operand
-            // only carries its low 8 bits.
+            // As in InsInstr2Bytes: bits 8-9 of the address go to nblocos, and a negative address
+            // is encoded as block 3 with low byte FFh.
             if (endr >= 0)
             {
                 nblocos = (byte)(endr >> 8);
@@ -899,6 +899,12 @@ namespace GaltaNex.TALNELIA
                 catch (System.IO.EndOfStreamException)
                 {
                     fre = false;
+                }
+                catch
+                {
+                    // outro erro (arquivo maior que o Buffer): fecha o arquivo e repassa o erro
+                    rd.Close();
+                    throw;
                 }
             }
 

@@ -113,11 +113,12 @@ namespace GaltaNex.TALNELIA
 				// err holds the step that was running when the failure happened, so the message
 				// says where the save stopped.
 				GBL.Msg.MostraErro("Salva PGL - " + err, erro);
+				return;
 			}//try
 			wr = null;
 			fw = null;
 
-			// The changed flag is cleared even when the save has failed.
+			// Only a save that worked clears the changed flag and says so.
 			GBL.Prj.fAlterado = false;
 			if (fmostramsgfinal)
 				GBL.Msg.MostraMsgOk("Projeto Salvo !");
@@ -211,7 +212,7 @@ namespace GaltaNex.TALNELIA
 							GBL.Msg.MostraMsgOk("Comando PRJ desconhecido[" + cmd + "].");
 							return false;
 					}//switch
-				} while (!ffim | !fok);
+				} while (!ffim && fok);
 
 				//close the Binary Reader
 				//and the FileStream object.
@@ -230,6 +231,10 @@ namespace GaltaNex.TALNELIA
 				GBL.Msg.MostraMsgOk("Este não é um Arquivo PGL válido...Erro: " + e.Message);
 				return false;
 			}//catch
+			finally
+			{
+				rd.Close();
+			}
 			if (fok)
 				return true;
 			return false;

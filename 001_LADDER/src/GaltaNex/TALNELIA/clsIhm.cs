@@ -20,6 +20,8 @@ namespace GaltaNex.TALNELIA
 		{
 			falterado = false;
 			senha = 0;
+			// sem modelo até o primeiro CodModelo, que então sempre procura o modelo (FR005 é 0)
+			codmodelo = clsModeloIHM.TCodModeloIHM.NULO;
 		}
 
 		// Propriedades
