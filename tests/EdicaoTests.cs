@@ -32,6 +32,10 @@ public class EdicaoTests
 		lad.Cursor.Move(3);
 		Responde(() => Menu(frm, "Contato NA"), "cmdCancel");
 		Assert.Equal(7, lin.Count);
+		// nem bobina no início da linha
+		lad.Cursor.Move(0);
+		Assert.Empty(Responde(() => Menu(frm, "Bobina"), Ops(f => Endr(f, 0x101))));
+		Assert.Contains("não cabe", Status(frm));
 	}
 
 	[Fact]
@@ -233,6 +237,81 @@ public class EdicaoTests
 		Assert.False(lad.Paralelo.fAtivo);
 		Assert.False(ppar.IsParalelo);
 		Assert.DoesNotContain("Paralelo aberto", Status(frm));
+	}
+
+	[Fact]
+	public void F6_no_contato_de_uma_linha_do_meio_e_fim_recusado_antes_do_inicio()
+	{
+		frmPrincipal frm = Ambiente.NovoPrj("parmeio");
+		Ladder lad = GBL.Prj.Ladder;
+		LinhaLadder lin = lad.GetLinhaLadder(0);
+		Responde(() => Menu(frm, "Contato NA"), Ops(f => Endr(f, 0x001)));
+		Responde(() => Menu(frm, "Bobina"), Ops(f => Endr(f, 0x100)));
+		Action<int> f6 = pos =>
+		{
+			lad.Cursor.Move(pos);
+			Assert.Empty(Responde(() => Menu(frm, "Paralelo")));
+		};
+		f6(1);
+		f6(1);
+		f6(4);
+		// o cursor no contato da linha nova, entre dois PPAR: F6 põe mais uma linha no paralelo
+		f6(7);
+		Assert.Equal(3, ((Opc_FPAR)lin.GetInstr(17)).nORP);
+		Assert.True(lad.VerifLinha(lin));
+
+		// início depois do contato 1, fim antes do IPAR: recusado; Esc tira a marca do início
+		f6(4);
+		f6(0);
+		Tecla(frm, Keys.Escape);
+		Assert.False(((Opc_NULL)lin.GetInstr(4)).IsParalelo);
+	}
+
+	[Fact]
+	public void Delete_tira_a_linha_vazia_do_meio_e_a_linha_OR_de_um_paralelo()
+	{
+		frmPrincipal frm = Ambiente.NovoPrj("apagapar");
+		Ladder lad = GBL.Prj.Ladder;
+		LinhaLadder lin = lad.GetLinhaLadder(0);
+		Action<int, string, int> ed = (pos, menu, endr) =>
+		{
+			lad.Cursor.Move(pos);
+			Assert.Empty(endr < 0 ? Responde(() => Menu(frm, menu)) : Responde(() => Menu(frm, menu), Ops(f => Endr(f, endr))));
+		};
+		ed(0, "Contato NA", 0x001);
+		ed(1, "Bobina", 0x100);
+		// F6 na bobina da última linha põe outra abaixo dela
+		ed(3, "Paralelo", -1);
+		ed(9, "Alterar", 0x101);
+		ed(9, "Paralelo", -1);
+		ed(13, "Alterar", 0x102);
+		string antes = Descreve(lin) + Compila();
+		Assert.EndsWith("AA 3F", antes);
+		// quarta linha igual à terceira; a terceira apagada: sua bobina, depois seu PPAR
+		ed(13, "Paralelo", -1);
+		ed(17, "Alterar", 0x102);
+		ed(13, "Apagar instrução", -1);
+		ed(11, "Apagar instrução", -1);
+		Assert.Equal(antes, Descreve(lin) + Compila());
+
+		// linha OR de um só contato num paralelo que segue outro: o paralelo se desfaz
+		Menu(frm, "Inserir linha");
+		lin = lad.GetLinhaLadder(1);
+		ed(0, "Contato NA", 0x001);
+		ed(1, "Contato NA", 0x005);
+		ed(3, "Contato NA", 0x00A);
+		ed(5, "Contato NA", 0x00B);
+		ed(7, "Bobina", 0x103);
+		ed(1, "Paralelo", -1);
+		ed(7, "Alterar", 0x002);
+		antes = Descreve(lin) + Compila();
+		Assert.EndsWith("AA 3F", antes);
+		ed(12, "Paralelo", -1);
+		ed(16, "Paralelo", -1);
+		ed(21, "Contato NA", 0x00C);
+		ed(23, "Apagar instrução", -1);
+		ed(21, "Apagar instrução", -1);
+		Assert.Equal(antes, Descreve(lin) + Compila());
 	}
 
 	[Fact]

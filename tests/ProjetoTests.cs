@@ -55,7 +55,7 @@ public class ProjetoTests
 		// o mesmo modelo mantém a configuração do PLC
 		Dialogo<frmPropriedades>(frm, "&Propriedades...", dlg => Controle<TextBox>(dlg, "txtDescr").Text = "mesmo modelo");
 		Assert.Equal(7, GBL.Prj.CfgPLC.SlaveAddr);
-		Assert.Equal("I100", InstrGeral.StrLetraEndr(0x100, TOpCode.CTT));
+		Assert.Equal("B100", InstrGeral.StrLetraEndr(0x100, TOpCode.CTT));
 
 		// no DALROLIO as entradas começam em 100h
 		Dialogo<frmPropriedades>(frm, "&Propriedades...", dlg =>

@@ -35,8 +35,7 @@ namespace LADDER
                     // endr da SD ...
                     s = "S";
                 }
-                else if( endr_cttout >= Ladder.Range.INTERNO_Ini && endr_cttout <= Ladder.Range.INTERNO_Fim && Ladder.Range.INTERNO_Ini != Ladder.Range.INTERNO_Fim ||
-                    endr_cttout <= Ladder.Range.INTERNO_Ini)
+                else if( endr_cttout >= Ladder.Range.INTERNO_Ini && endr_cttout <= Ladder.Range.INTERNO_Fim && Ladder.Range.INTERNO_Ini != Ladder.Range.INTERNO_Fim)
                 {
                     // endr da MEM INTERNA ...
                     s = "I";

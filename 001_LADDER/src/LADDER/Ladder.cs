@@ -1135,6 +1135,8 @@ namespace LADDER
                     {   // CASO ANTES SEJA TMR, TEM Q TER NULL APOS, OU NAO PODE INSERIR
                         // A NULL in the middle of the rung is allowed only right after a timer
                         // that has a free NULL behind it; the coil then goes into that slot.
+                        if ( pos_atual == 0 )
+                            return;
                         instr_ant = (ObjInstr)linlad.GetInstr(pos_atual - 1);
                         switch ( instr_ant.OpCode )
                         {
@@ -1550,9 +1552,8 @@ namespace LADDER
                                         switch ( instrcon1.Tipo )
                                         {
                                             case LADDERDEFS.TTipoCTT.LDC:
-                                                // When there is logic four slots before the IPAR,
-                                                // the instruction there takes the series role;
-                                                // otherwise the branch's first load becomes series.
+                                                // The branch's first load becomes series, unless
+                                                // a PPAR sits four slots before the IPAR.
                                                 if ( playerdeles > 0 )
                                                 {
                                                     ObjInstr playerdele = (ObjInstr)linlad.GetInstr( playerdeles );
@@ -1561,8 +1562,7 @@ namespace LADDER
                                                         case LADDERDEFS.TOpCode.IPAR:
                                                         case LADDERDEFS.TOpCode.FPAR:
                                                         case LADDERDEFS.TOpCode.CTT:
-                                                            instrcon = (Opc_CTT)playerdele;
-                                                            instrcon.Tipo = LADDERDEFS.TTipoCTT.ANDC;
+                                                            instrcon1.Tipo = LADDERDEFS.TTipoCTT.ANDC;
                                                             break;
                                                         case LADDERDEFS.TOpCode.PPAR:
                                                             break;
@@ -2343,12 +2343,13 @@ namespace LADDER
                 case LADDERDEFS.TOpCode.PPAR:
                     ppar = (Opc_PPAR)instr_atual;
 
-                    // A PPAR can be deleted only when an FPAR follows it, so the row is empty;
-                    // rows that still hold a contact or an output are left alone.
+                    // A PPAR can be deleted only when an FPAR or the next PPAR follows it, so the
+                    // row is empty; rows that still hold a contact or an output are left alone.
                     instr_prox = (ObjInstr)linlad.GetInstr( pos_ativ_2p );
                     switch ( instr_prox.OpCode )
                     {
                         case LADDERDEFS.TOpCode.FPAR:
+                        case LADDERDEFS.TOpCode.PPAR:
                             break;
 
                         case LADDERDEFS.TOpCode.CTT:
@@ -2396,10 +2397,12 @@ namespace LADDER
 
                         // The next PPAR links back to the previous PPAR, or to the IPAR when this
                         // was the first row.
-                        if ( pos > 0 )
-                            ppar2.PosPPAR = pos;
-                        else
-                            ppar2.PosPPAR = posi;
+                        ppar2.PosPPAI = pos;
+                        if ( pos <= 0 )
+                        {
+                            ppar2.PosIPAR = posi;
+                            ((Opc_IPAR)linlad.GetInstr( posi )).PosPPAR = posini_par;
+                        }
 
                         flipar = true;
                     }

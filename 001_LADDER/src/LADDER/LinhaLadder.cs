@@ -307,7 +307,8 @@ namespace LADDER
 
                       switch (pCTT.Tipo)
                       {
-                         case TTipoCTT.ANDC : fxldc = false;
+                         case TTipoCTT.ANDC :
+                         case TTipoCTT.ORC  : fxldc = false;
                                               bix = true;break;
                          
                          case TTipoCTT.LDC  : fxldc = true;

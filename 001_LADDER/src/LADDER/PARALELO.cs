@@ -175,13 +175,12 @@ namespace LADDER
                                                 crs.PosLin++;
                                                 break;
                                             case TOpCode.PPAR:
-                                                // For a contact right after a PPAR, the branch
-                                                // starts at that PPAR and the cursor jumps to the
-                                                // FPAR the enclosing IPAR points to, so the new
-                                                // branch covers the whole existing one.
+                                                // For a contact followed by a PPAR, the branch
+                                                // starts at the IPAR or PPAR before it and the
+                                                // cursor jumps to the FPAR that marker points to,
+                                                // so the new branch covers the whole existing one.
                                                 posini = crs.PosLin-2;
-                                                Opc_IPAR optIPAR = (Opc_IPAR) instr2;
-                                                crs.PosLin = optIPAR.PosFPAR;
+                                                crs.PosLin = (instr2.OpCode == TOpCode.IPAR) ? ((Opc_IPAR) instr2).PosFPAR : ((Opc_PPAR) instr2).PosFPAR;
                                                 break;
                                             default:
                                                 throw new Exception("INSTR APOS ??...");
@@ -393,6 +392,7 @@ namespace LADDER
             // The call returns with fativo still set, so the user can pick another end.
             if( VerifParInternos(posini,posfim) == false)
             {
+                if( fimAntesIni) posini = posfim;
                 return;
             }
             ObjInstr instr = (ObjInstr) linlad.GetInstr(posini);
