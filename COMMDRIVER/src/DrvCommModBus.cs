@@ -67,14 +67,14 @@ namespace COMMDRIVER {
 		public event MudouStatusEnviaProgHandler MudouStatusEnviaProg;
 
 		public delegate void FinalCommHandler();
-		private FinalCommHandler f; // Campo Privado global p/ chamadores de evento
+		private FinalCommHandler finalcomm; // Campo Privado global p/ chamadores de evento
 
 		// Property to manage event
 		public event FinalCommHandler FinalComm {
 			[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] 
-			add { f += value; }
+			add { finalcomm += value; }
 			[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] 
-			remove { f -= value;}
+			remove { finalcomm -= value;}
 		}
 
 		// Origina Evento FinalComm
@@ -83,7 +83,7 @@ namespace COMMDRIVER {
 			// the wait loop in TransmiteADU.
 			tmrCommTimeout.Enabled=false;
 			fcommon=false;
-			if(f != null) f();
+			if(finalcomm != null) finalcomm();
 		}
 		private void OnMudouStatusEnviaProg() {
 			if(MudouStatusEnviaProg != null) MudouStatusEnviaProg(msgenviaprog,numbytesenviado);
