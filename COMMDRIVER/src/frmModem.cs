@@ -203,7 +203,7 @@ namespace COMMDRIVER
 			this.Name = "frmModem";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Verifica Conexão Via-Modem";
-			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmPrincipal_KeyDown);
+			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmModem_KeyDown);
 			this.ResumeLayout(false);
 
 		}
@@ -229,7 +229,7 @@ namespace COMMDRIVER
 		//
 		private void modem_Msg(string msg){lblMsg.Text=msg;}
 
-		private void frmPrincipal_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e) {
+		private void frmModem_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e) {
 			Keys code=e.KeyCode;
 			// Escape cancels the modem operation and closes, leaving fModemOk as last set.
 			if(code==Keys.Escape){
