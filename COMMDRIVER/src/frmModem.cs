@@ -219,7 +219,7 @@ namespace COMMDRIVER
 			fmodemok=false; // Inicialmente Conectou Mas Modem não Conectado
 			// ConectaModem passes true, so the dialog closes itself on a successful connection.
 			ffechaconectado=fFechaConectado; // Fecha Após Conexão com Modem
-			txtCmdDiscar.Text="ATS7=100S11=150DTW"; // Padrão TeleMecanique ??
+			txtCmdDiscar.Text=Modem.KCMD_DISCAR; // Padrão TeleMecanique ??
 		}
 		public bool fModemOk { 
 			get { return fmodemok; } 
