@@ -316,7 +316,6 @@ namespace COMMDRIVER.SIMULA
 
     private void Tx(string strtx)
     {
-      byte[] bttx = new byte[strtx.Length];
       for(int i=0;i<strtx.Length;i++)
         OnRxChar((byte)txmodem[i]);
     }
