@@ -268,17 +268,17 @@ namespace UTIL {
             int idxsel_ano = 0;
 
             int iniano;
-            int W_j = 0;
+            int cnt_ano = 0;
             iniano = 2000;
             lstAno.BeginUpdate();
             // Lists the years from 2000 through three years past the current one. If the current
             // year is 2024, that is 28 entries and the current year sits at index 24.
             for (i = iniano; (i <= (DateTime.Now.Year + 3)); i += 1) {
                 if ((i == DateTime.Now.Year)) {
-                    idxsel_ano = W_j;
+                    idxsel_ano = cnt_ano;
                 }
                 lstAno.Items.Add(i.ToString());
-                W_j += 1;
+                cnt_ano += 1;
             }
             lstAno.EndUpdate();
             lstAno.SelectedIndex = idxsel_ano;
