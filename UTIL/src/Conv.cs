@@ -168,32 +168,28 @@ namespace UTIL
 			// Four characters, high byte first.
 			byte hi = (byte)(vl >> 8);
 			byte lo = (byte)(vl % 256);
-			string st = CHex(hi)+CHex(lo);
-			return st; 
+			return CHex(hi)+CHex(lo);
 		}
 		public static string CHex(int vl) 
 		{
 			// Eight characters, high half first.
 			short hi = (short)(vl >> 16);
 			short lo = (short)(vl % 65536);
-			string st = CHex(hi)+CHex(lo);
-			return st;
+			return CHex(hi)+CHex(lo);
 		}
 		public static int CBcdInt(byte vlBCD) 
 		{
 			// Packed decimal byte: 0x45 gives 45.
 			int dezenas = vlBCD >> 4;
 			int unidades = vlBCD & 0x0F;
-			int vl = dezenas * 10 + unidades;
-			return vl;
+			return dezenas * 10 + unidades;
 		}
 		public static int CBcdInt(int vlBCD) 
 		{
 			// The high byte holds the hundreds: 0x1234 gives 1234.
 			byte hi = (byte)(vlBCD >> 8);
 			byte lo = (byte)(vlBCD & 0x0FF);
-			int vl = CBcdInt(lo) + CBcdInt(hi) *100;
-			return vl;
+			return CBcdInt(lo) + CBcdInt(hi) *100;
 		}
 		//**************************************************************
 		//									CBinStr							
@@ -229,8 +225,7 @@ namespace UTIL
 			// Meant for 0 to 99: 45 gives 0x45.
 			int hi = vl / 10;
 			int lo = vl % 10;
-			int vlBCD = (hi << 4) + lo;
-			return vlBCD;
+			return (hi << 4) + lo;
 		}
 		public static int CIntBCD(int vl) 
 		{
@@ -239,8 +234,7 @@ namespace UTIL
 			int lo = vl % 100;
 			int vlBHi = CIntBCD((byte)hi);
 			int vlBLo = CIntBCD((byte)lo);
-			int vlBCD = (vlBHi << 8) + vlBLo;
-			return vlBCD;
+			return (vlBHi << 8) + vlBLo;
 		}
 		public static string CIntBin(int vl, int nbits) 
 		{
@@ -259,8 +253,7 @@ namespace UTIL
 		{
 			int lo = bt & 0x0F;
 			int hi = bt >> 4;
-			string sASCII = string.Concat(chex[hi].ToString(),chex[lo].ToString());
-			return sASCII;
+			return string.Concat(chex[hi].ToString(),chex[lo].ToString());
 		}
 		public static bool CStrBoolean(string sbool)
 		{

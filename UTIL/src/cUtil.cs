@@ -354,7 +354,6 @@ namespace UTIL {
             // window, and the cut excludes that character. pos_prox points at the character after
             // it, or is -1 when the rest of the text fits. For example, "abc def" with a maximum
             // of 5 from position 0 returns "abc" and pos_prox 4.
-            string strsaida = "";
             int posfim;
             posfim = posini + num_max_carac_ret - 1;
             if (posfim < strorigem.Length - 1) {
@@ -388,8 +387,7 @@ namespace UTIL {
             }
             // Throws when no break character is found within the window after posini.
             if ((posfim == posini) && (strorigem.Length > 0)) throw new Exception("Não foi possivel separar string: palavra muito longa...");
-            strsaida = strorigem.Substring(posini, posfim - posini);
-            return strsaida;
+            return strorigem.Substring(posini, posfim - posini);
         }
     }
 }

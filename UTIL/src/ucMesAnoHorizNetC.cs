@@ -250,9 +250,7 @@ namespace UTIL {
                     return dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture);
                 }
                 else if (opcFaixa.Checked) {
-                    string varfaixa;
-                    varfaixa = dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture) + ";" + dtpDataFim.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture);
-                    return varfaixa;
+                    return dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture) + ";" + dtpDataFim.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture);
                 }
                 else {
                     return "";

@@ -260,9 +260,7 @@ namespace UTIL
 					return(dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture));
 				else if (opcFaixa.Checked == true)
 				{
-					string datafaixa;
-					datafaixa = dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture) + ";" + dtpDataFim.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture);
-					return(datafaixa);
+					return(dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture) + ";" + dtpDataFim.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture));
 				}
 				else
 					return(""); 
