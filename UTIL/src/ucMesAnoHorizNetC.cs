@@ -289,7 +289,7 @@ namespace UTIL {
                 // The month abbreviations come from the current culture.
                 datames = new DateTime(DateTime.Now.Year, i, 1);
                 varmesext = datames.ToString("MMM");
-                lstMes.Items.Add(varmesext.ToString().ToUpper());
+                lstMes.Items.Add(varmesext.ToUpper());
             }
             lstMes.EndUpdate();
             lstMes.SelectedIndex = idxsel_mes;

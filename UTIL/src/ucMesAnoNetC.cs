@@ -305,7 +305,7 @@ namespace UTIL
 				// Day 1 of month i; the month names follow the current culture.
 				dtMes = new DateTime(System.DateTime.Now.Year, i, 1);
 				strMes = dtMes.ToString("MMM");
-				lstMes.Items.Add(strMes.ToString().ToUpper());
+				lstMes.Items.Add(strMes.ToUpper());
 			}
 			lstMes.EndUpdate();
 			lstMes.SelectedIndex = index_mes;
