@@ -260,9 +260,7 @@ namespace UTIL
 					return(dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture));
 				else if (opcFaixa.Checked == true)
 				{
-					string datafaixa;
-					datafaixa = dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture) + ";" + dtpDataFim.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture);
-					return(datafaixa);
+					return(dtpDataIni.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture) + ";" + dtpDataFim.Value.ToString("dd/MM/yy", CultureInfo.InvariantCulture));
 				}
 				else
 					return(""); 
@@ -307,7 +305,7 @@ namespace UTIL
 				// Day 1 of month i; the month names follow the current culture.
 				dtMes = new DateTime(System.DateTime.Now.Year, i, 1);
 				strMes = dtMes.ToString("MMM");
-				lstMes.Items.Add(strMes.ToString().ToUpper());
+				lstMes.Items.Add(strMes.ToUpper());
 			}
 			lstMes.EndUpdate();
 			lstMes.SelectedIndex = index_mes;
