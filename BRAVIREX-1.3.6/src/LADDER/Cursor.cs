@@ -160,7 +160,7 @@ Opc_CTT opc_ctt;
 
     //Se é CTT/ORC
     case LADDERDEFS.TOpCode.CTT:
-        ObjInstr o;
+        ObjInstr instrant;
         Opc_CTT ctt;
         Opc_NULL nul;
         Opc_PPAR ppar;
@@ -186,8 +186,8 @@ Opc_CTT opc_ctt;
                         }
                         else
         			{
-                        	o = (ObjInstr)linlad.GetInstr(poslin_ctt_ant - 1);
-        				switch (o.OpCode)
+                        	instrant = (ObjInstr)linlad.GetInstr(poslin_ctt_ant - 1);
+        				switch (instrant.OpCode)
         				{
         				case LADDERDEFS.TOpCode.NULL:
         					pos = linlad.ProcIniLinApos(poslin_ctt_pos, linlad);
@@ -196,7 +196,7 @@ Opc_CTT opc_ctt;
 
      				    //CTT aponta para IPAR
         				case LADDERDEFS.TOpCode.IPAR:
-        					ipar = (Opc_IPAR)o;
+        					ipar = (Opc_IPAR)instrant;
         					// Two past the sibling PPAR is the first contact of the lower branch
         					// row.
         					PosLin = ipar.PosPPAR + 2;
@@ -205,7 +205,7 @@ Opc_CTT opc_ctt;
         				//Antes é PPAR
 				
         				case LADDERDEFS.TOpCode.PPAR:
-        					ppar = (Opc_PPAR)o;
+        					ppar = (Opc_PPAR)instrant;
         					// Only moves when a further PPAR exists (PosPPAR > 0).
         					if (ppar.PosPPAR > 0)
         						PosLin = ppar.PosPPAR + 2;
@@ -255,11 +255,11 @@ Opc_CTT opc_ctt;
 
 public void MoveUp()
 {
-int poslin, posfpar, auxpos, auxpos_xld, poslin_ctt_ant;
+int poslin, posppai, auxpos, auxpos_xld, poslin_ctt_ant;
 Opc_PPAR opc_ppar;
 Opc_NULL opc_null;
 Opc_CTT opc_ctt;
-ObjInstr obj;
+ObjInstr instrant;
 
 	// Nothing is above the instruction block.
 	if (PosLin == -1) return;
@@ -331,9 +331,9 @@ ObjInstr obj;
                     }
 					else
 					{
-                        obj = (ObjInstr)linlad.GetInstr(poslin_ctt_ant - 1);
+                        instrant = (ObjInstr)linlad.GetInstr(poslin_ctt_ant - 1);
 
-						switch(obj.OpCode)
+						switch(instrant.OpCode)
 						{
 						case LADDERDEFS.TOpCode.NULL:
 							auxpos = linlad.ProcIniLinAntes(poslin_ctt_ant);
@@ -349,7 +349,7 @@ ObjInstr obj;
 						
 						case LADDERDEFS.TOpCode.PPAR:
 
-							opc_ppar = (Opc_PPAR)obj;
+							opc_ppar = (Opc_PPAR)instrant;
 							// Prefer the branch's IPAR; otherwise go two past the previous
 							// parallel node.
 							if (opc_ppar.PosIPAR > 0)
@@ -378,11 +378,10 @@ ObjInstr obj;
     //Se é PPAR
     case LADDERDEFS.TOpCode.PPAR:
         opc_ppar = (Opc_PPAR)instrlin;
-        // Despite the name, holds the previous parallel node; negative means this is the first
-        // PPAR, so go to the IPAR.
-        posfpar = opc_ppar.PosPPAI;
-        if (posfpar >= 0) 
-            PosLin = posfpar;
+        // Previous parallel node; negative means this is the first PPAR, so go to the IPAR.
+        posppai = opc_ppar.PosPPAI;
+        if (posppai >= 0) 
+            PosLin = posppai;
         else
         {
             auxpos = opc_ppar.PosIPAR;

@@ -236,7 +236,7 @@ public void SalvaPGL(BinaryWriter wr)
 
 public bool LePGL(BinaryReader rd)
 {
-bool flagCONT = false;
+bool fFim = false;
 short cmdpgl;
 
 	do
@@ -250,7 +250,7 @@ short cmdpgl;
             Tipo = (LADDERDEFS.TTipoNull)rd.ReadInt16();
             break;
         case TCmdPGL.ENDCMDPGL:
-            flagCONT = true;
+            fFim = true;
             break;
         // Any unknown tag shows an error box and returns false, leaving the reader mid-record.
         default:
@@ -260,7 +260,7 @@ short cmdpgl;
 			return false;
 		}
 
-	} while (flagCONT == false);
+	} while (fFim == false);
 
     return true;
 }
