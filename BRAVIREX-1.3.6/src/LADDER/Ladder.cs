@@ -1318,7 +1318,7 @@ namespace LADDER
             int posprox;
             int posppar, posppai, posipar;
             int posantipar, posaposipar;
-            int iii = -1;
+            int posnova = -1;
             ObjInstr instratual, instr, instrp, instrp0, instrh, instrh0, instrant, instrant2, instrv, instrR;
             Opc_CTT instr0, instri2, instrctt, instrc4;
             Opc_IPAR instripari;
@@ -1326,8 +1326,8 @@ namespace LADDER
             Opc_FPAR optfpar;
             Opc_NULL rnull;
             bool achou = false;
-            bool booleano;
-            bool booleano2;
+            bool fcont;
+            bool fserie;
 
             poscurs = this.Cursor.PosLin;
             // posprox2 is the next instruction after the current one's NULL. posO is the previous
@@ -1446,14 +1446,14 @@ namespace LADDER
                                                 instripari.DecrANDP(linlad);
                                             }
                                             instripari = (Opc_IPAR)instr;
-                                            booleano = true;
+                                            fcont = true;
                                             posppar = instripari.PosPPAR;
                                             // nPSP is never taken below 0.
                                             if (instripari.nPSP > 0)
                                                 instripari.nPSP--;
-                                            while (booleano)
+                                            while (fcont)
                                             {
-                                                booleano = false;
+                                                fcont = false;
                                                 instrR = (ObjInstr)linlad.GetInstr(posprox);
                                                 switch (instrR.OpCode)
                                                 {
@@ -1485,7 +1485,7 @@ namespace LADDER
                                                     posppar = instrppar.PosPPAR;
                                                     if (instrppar.nPSP > 0)
                                                         instrppar.nPSP--;
-                                                    booleano = posppar > 0;
+                                                    fcont = posppar > 0;
                                                 }
                                             }
                                         }
@@ -1651,39 +1651,39 @@ namespace LADDER
                                         case LADDERDEFS.TOpCode.TMRCTD:
                                         case LADDERDEFS.TOpCode.CTT:
                                         case LADDERDEFS.TOpCode.OUTA:
-                                            booleano2 = false;
+                                            fserie = false;
                                             switch (instr.OpCode)
                                             {
                                                 case LADDERDEFS.TOpCode.NULL:
                                                     rnull = (LADDER.Opc_NULL)instr;
                                                     if (rnull.Tipo == LADDERDEFS.TTipoNull.NOTINILIN)
                                                         throw new Exception("INSTR NULL !INILIN...");
-                                                    booleano2 = true;
+                                                    fserie = true;
                                                     break;
                                                 case LADDERDEFS.TOpCode.CTT:
                                                     instri2 = (LADDER.Opc_CTT)instr;
                                                     switch (instri2.Tipo)
                                                     {
                                                         case LADDERDEFS.TTipoCTT.LDC:
-                                                            booleano2 = false;
+                                                            fserie = false;
                                                             break;
                                                         case LADDERDEFS.TTipoCTT.ORC:
-                                                            booleano2 = false;
+                                                            fserie = false;
                                                             break;
                                                         case LADDERDEFS.TTipoCTT.ANDC:
-                                                            booleano2 = true;
+                                                            fserie = true;
                                                             break;
                                                     }
                                                     break;
                                                 case LADDERDEFS.TOpCode.TMRCTD:
                                                 case LADDERDEFS.TOpCode.OUTA:
-                                                    booleano2 = true;
+                                                    fserie = true;
                                                     break;
                                             }
                                             // Only when the next instruction continues the series
                                             // (a NULL, an ANDC or a block) does the contact before
                                             // the paralelo need rechecking.
-                                            if (booleano2 && posantipar > 0)
+                                            if (fserie && posantipar > 0)
                                             {
                                                 instrant = (ObjInstr)linlad.GetInstr(posantipar);
                                                 switch (instrant.OpCode)
@@ -1891,10 +1891,10 @@ namespace LADDER
                                 // Paralelo.Remove returns the new cursor position, or a negative
                                 // value when nothing was removed. A value >= 0 also means the
                                 // paralelo has to be redrawn.
-                                iii = this.Paralelo.Remove(posO);
-                                if (iii >= 0)
+                                posnova = this.Paralelo.Remove(posO);
+                                if (posnova >= 0)
                                 {
-                                    this.Cursor.Move(iii);
+                                    this.Cursor.Move(posnova);
                                     fDesFimPar = true;
                                 }
                             }
@@ -1988,7 +1988,7 @@ namespace LADDER
 
             // After a normal deletion the cursor steps left onto the preceding entry. When
             // Paralelo.Remove placed the cursor, it is left there.
-            if (iii < 0)
+            if (posnova < 0)
                 this.Cursor.MoveLeft();
 
             falterado = true;
