@@ -207,13 +207,11 @@ namespace BRAVIREX {
 		}
 
 		private int ConvertSendrVal()	{
-			int val;
 			char[] ahex = new char[numcendr];
 			// Skips the letter prefix. With numletra 1, numcendr 3 and text "X1A2" this parses
 			// "1A2" to 418.
 			Array.Copy(sendr, numletra, ahex, 0, numcendr);
-			val = Util.CHexVal(ahex);
-			return val;
+			return Util.CHexVal(ahex);
 		}
 
 		private void TextEndrHexa_KeyDown(object sender, KeyEventArgs e)	{

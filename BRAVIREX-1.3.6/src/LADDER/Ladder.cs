@@ -133,7 +133,7 @@ namespace LADDER
 
             foreach (ObjInstr oinstr in linlad)
             {
-                instr = (ObjInstr)oinstr;
+                instr = oinstr;
                 switch (instr.OpCode)
                 {
                     case LADDERDEFS.TOpCode.NULL:
@@ -416,7 +416,7 @@ namespace LADDER
             }
 
             achou = false;
-            instr = (ObjInstr)this.Cursor.Instr;
+            instr = this.Cursor.Instr;
             // An ORC cursor position is skipped by one entry, so the decision below is made on the
             // entry that follows the ORC contact.
             if (instr.OpCode == LADDERDEFS.TOpCode.CTT) // CTT-ORC?...
@@ -430,9 +430,7 @@ namespace LADDER
                 }
             }
 
-            LADDERDEFS.TOpCode vv = instr.OpCode;
-
-            switch (vv)
+            switch (instr.OpCode)
             {
                 // Cursor on a NULL: the new contact goes after it. Its type depends on what
                 // already follows, since that entry may need retyping.
@@ -1334,7 +1332,7 @@ namespace LADDER
             // instruction before its NULL.
             posprox2 = poscurs + 2;
             posO = poscurs - 2;
-            instratual = (ObjInstr)this.Cursor.Instr;
+            instratual = this.Cursor.Instr;
             
             switch (instratual.OpCode)
             {
