@@ -109,7 +109,7 @@ public enum TDvcDes : short
 public class DesLadder
 {
 	/// <summary>
-	/// Row height in pixels of a rung line; declared but not referenced in the shown code.
+	/// Row height in pixels of a rung line; declared but not referenced.
 	/// </summary>
 	private const int KHLIN = 46;
 
