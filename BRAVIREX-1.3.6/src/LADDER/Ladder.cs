@@ -133,7 +133,7 @@ namespace LADDER
 
             foreach (ObjInstr oinstr in linlad)
             {
-                instr = (ObjInstr)oinstr;
+                instr = oinstr;
                 switch (instr.OpCode)
                 {
                     case LADDERDEFS.TOpCode.NULL:
@@ -416,7 +416,7 @@ namespace LADDER
             }
 
             achou = false;
-            instr = (ObjInstr)this.Cursor.Instr;
+            instr = this.Cursor.Instr;
             // An ORC cursor position is skipped by one entry, so the decision below is made on the
             // entry that follows the ORC contact.
             if (instr.OpCode == LADDERDEFS.TOpCode.CTT) // CTT-ORC?...
@@ -430,9 +430,7 @@ namespace LADDER
                 }
             }
 
-            LADDERDEFS.TOpCode vv = instr.OpCode;
-
-            switch (vv)
+            switch (instr.OpCode)
             {
                 // Cursor on a NULL: the new contact goes after it. Its type depends on what
                 // already follows, since that entry may need retyping.
@@ -1318,7 +1316,7 @@ namespace LADDER
             int posprox;
             int posppar, posppai, posipar;
             int posantipar, posaposipar;
-            int iii = -1;
+            int posnova = -1;
             ObjInstr instratual, instr, instrp, instrp0, instrh, instrh0, instrant, instrant2, instrv, instrR;
             Opc_CTT instr0, instri2, instrctt, instrc4;
             Opc_IPAR instripari;
@@ -1326,15 +1324,15 @@ namespace LADDER
             Opc_FPAR optfpar;
             Opc_NULL rnull;
             bool achou = false;
-            bool booleano;
-            bool booleano2;
+            bool fcont;
+            bool fserie;
 
             poscurs = this.Cursor.PosLin;
             // posprox2 is the next instruction after the current one's NULL. posO is the previous
             // instruction before its NULL.
             posprox2 = poscurs + 2;
             posO = poscurs - 2;
-            instratual = (ObjInstr)this.Cursor.Instr;
+            instratual = this.Cursor.Instr;
             
             switch (instratual.OpCode)
             {
@@ -1446,14 +1444,14 @@ namespace LADDER
                                                 instripari.DecrANDP(linlad);
                                             }
                                             instripari = (Opc_IPAR)instr;
-                                            booleano = true;
+                                            fcont = true;
                                             posppar = instripari.PosPPAR;
                                             // nPSP is never taken below 0.
                                             if (instripari.nPSP > 0)
                                                 instripari.nPSP--;
-                                            while (booleano)
+                                            while (fcont)
                                             {
-                                                booleano = false;
+                                                fcont = false;
                                                 instrR = (ObjInstr)linlad.GetInstr(posprox);
                                                 switch (instrR.OpCode)
                                                 {
@@ -1485,7 +1483,7 @@ namespace LADDER
                                                     posppar = instrppar.PosPPAR;
                                                     if (instrppar.nPSP > 0)
                                                         instrppar.nPSP--;
-                                                    booleano = posppar > 0;
+                                                    fcont = posppar > 0;
                                                 }
                                             }
                                         }
@@ -1651,39 +1649,39 @@ namespace LADDER
                                         case LADDERDEFS.TOpCode.TMRCTD:
                                         case LADDERDEFS.TOpCode.CTT:
                                         case LADDERDEFS.TOpCode.OUTA:
-                                            booleano2 = false;
+                                            fserie = false;
                                             switch (instr.OpCode)
                                             {
                                                 case LADDERDEFS.TOpCode.NULL:
                                                     rnull = (LADDER.Opc_NULL)instr;
                                                     if (rnull.Tipo == LADDERDEFS.TTipoNull.NOTINILIN)
                                                         throw new Exception("INSTR NULL !INILIN...");
-                                                    booleano2 = true;
+                                                    fserie = true;
                                                     break;
                                                 case LADDERDEFS.TOpCode.CTT:
                                                     instri2 = (LADDER.Opc_CTT)instr;
                                                     switch (instri2.Tipo)
                                                     {
                                                         case LADDERDEFS.TTipoCTT.LDC:
-                                                            booleano2 = false;
+                                                            fserie = false;
                                                             break;
                                                         case LADDERDEFS.TTipoCTT.ORC:
-                                                            booleano2 = false;
+                                                            fserie = false;
                                                             break;
                                                         case LADDERDEFS.TTipoCTT.ANDC:
-                                                            booleano2 = true;
+                                                            fserie = true;
                                                             break;
                                                     }
                                                     break;
                                                 case LADDERDEFS.TOpCode.TMRCTD:
                                                 case LADDERDEFS.TOpCode.OUTA:
-                                                    booleano2 = true;
+                                                    fserie = true;
                                                     break;
                                             }
                                             // Only when the next instruction continues the series
                                             // (a NULL, an ANDC or a block) does the contact before
                                             // the paralelo need rechecking.
-                                            if (booleano2 && posantipar > 0)
+                                            if (fserie && posantipar > 0)
                                             {
                                                 instrant = (ObjInstr)linlad.GetInstr(posantipar);
                                                 switch (instrant.OpCode)
@@ -1891,10 +1889,10 @@ namespace LADDER
                                 // Paralelo.Remove returns the new cursor position, or a negative
                                 // value when nothing was removed. A value >= 0 also means the
                                 // paralelo has to be redrawn.
-                                iii = this.Paralelo.Remove(posO);
-                                if (iii >= 0)
+                                posnova = this.Paralelo.Remove(posO);
+                                if (posnova >= 0)
                                 {
-                                    this.Cursor.Move(iii);
+                                    this.Cursor.Move(posnova);
                                     fDesFimPar = true;
                                 }
                             }
@@ -1988,7 +1986,7 @@ namespace LADDER
 
             // After a normal deletion the cursor steps left onto the preceding entry. When
             // Paralelo.Remove placed the cursor, it is left there.
-            if (iii < 0)
+            if (posnova < 0)
                 this.Cursor.MoveLeft();
 
             falterado = true;
