@@ -437,7 +437,7 @@ namespace LADDER
             if ( lin_atual < NumLinhas - 1 )
             {
                 lin_atual++;
-                LinhaLadder linlad = (LinhaLadder)GetLinhaLadder( lin_atual );
+                LinhaLadder linlad = GetLinhaLadder( lin_atual );
                 
                 InitLinha( linlad );
             }

@@ -244,7 +244,7 @@ namespace LADDER
             {
                ObjInstr pInstrg   = (ObjInstr) GetInstr (pi);
 
-               switch ((TOpCode) pInstrg.OpCode)
+               switch (pInstrg.OpCode)
                {
                    case TOpCode.CTT:
 
@@ -299,7 +299,7 @@ namespace LADDER
             {
                ObjInstr pInstrg   = (ObjInstr) GetInstr (pi);
 
-               switch ((TOpCode) pInstrg.OpCode)
+               switch (pInstrg.OpCode)
                {
                    case TOpCode.CTT:
 
@@ -652,7 +652,7 @@ namespace LADDER
                switch ((TCmdPrj) rd.ReadInt16 ())
                {
                   case TCmdPrj.DESCR: Descr = rd.ReadString(); break;
-                  case TCmdPrj.LABEL: nLabel = (int) rd.ReadInt16 (); break;
+                  case TCmdPrj.LABEL: nLabel = rd.ReadInt16 (); break;
                   // If reading fails, the list is left partly loaded.
                   case TCmdPrj.INSTR: if (! LePrjInstrLinLad(rd)) return(false); break;
                   // A stream that ends before ENDCMDPRJ throws EndOfStreamException from

@@ -109,16 +109,16 @@ namespace LADDER
 				switch( t_cmdprj)
 				{
 					case TCmdPrj.TIPO:
-						this.Tipo = (Int16) rd.ReadInt16();
+						this.Tipo = rd.ReadInt16();
 						break;
 					case TCmdPrj.POSPPAR:
-						this.PosPPAR = (Int16) rd.ReadInt16();
+						this.PosPPAR = rd.ReadInt16();
 						break;
 					case TCmdPrj.POSFPAR:
-						this.PosFPAR = (Int16) rd.ReadInt16();
+						this.PosFPAR = rd.ReadInt16();
 						break;
 					case TCmdPrj.NPSP:
-						this.nPSP = (Int16) rd.ReadInt16();
+						this.nPSP = rd.ReadInt16();
 						break;
 					case TCmdPrj.ENDCMDPRJ:
 						fsai = true;
