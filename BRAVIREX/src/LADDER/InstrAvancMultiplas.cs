@@ -9,7 +9,7 @@ namespace LADDER
         /// <summary>
         /// Fixed room for 16 points; setting numPontos above 16 would index past the end.
         /// </summary>
-        public int[] posYPontos = new int[16];
+        public int[] posYPontos = new int[LADDERDEFS.CONST.KMAXPONTOS];
 
         public InstrAvancMultiplas()
         {
@@ -18,7 +18,7 @@ namespace LADDER
             Width = 70;
 
             NumCEndr = 2;
-            NumLetra = 2;
+            NumLetra = LADDERDEFS.CONST.INSTRAVM_NUMLETRA;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace LADDER
             Width = 40;
             Height = 20;
             NumCEndr = 3;
-            NumLetra = 1;
+            NumLetra = LADDERDEFS.CONST.INSTRBITS_NUMLETRA;
             fMonitON = false;
         }
     }

@@ -10,8 +10,8 @@ namespace LADDER
         public InstrParalelo()
         {
             Tipo = 0;
-            Width = 6;
-            Height = 20;
+            Width = LADDERDEFS.CONST.KINSTRPAR_WIDTH;
+            Height = LADDERDEFS.CONST.KINSTRPAR_HEIGHT;
         }
     }
 }

@@ -36,8 +36,8 @@ namespace LADDER
 
         private void InitOpc( LADDERDEFS.TTipoNull tipo)
         {
-            Width = 5;
-            Height = 20;
+            Width = LADDERDEFS.CONST.KINSTRNULL_WIDTH;
+            Height = LADDERDEFS.CONST.KINSTRNULL_HEIGHT;
             OpCode = LADDERDEFS.TOpCode.NULL;
             fdespar = false;
         

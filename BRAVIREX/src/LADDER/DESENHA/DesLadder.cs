@@ -236,7 +236,7 @@ namespace LADDER.DESENHA
 						Opc_NULL opcnull = (Opc_NULL)instr;
 						if (opcnull.Tipo == LADDERDEFS.TTipoNull.INILIN && i != iini)
 							return ult;
-						PoeInstr(instr, x, y, 5, KHCEL);
+						PoeInstr(instr, x, y, LADDERDEFS.CONST.KINSTRNULL_WIDTH, KHCEL);
 						// início de paralelo marcado: a ligação desce até a fileira de baixo
 						if (opcnull.fDesPar) opcnull.ParHeight = Ladder.KHLIN;
 						break;
@@ -284,7 +284,7 @@ namespace LADDER.DESENHA
 			List<int> yvias = new List<int>();
 			int xipar = x, xf = x, yvia = y, ylivrepar = y + Ladder.KHLIN;
 
-			PoeInstr(ipar, x, y, 6, KHCEL);
+			PoeInstr(ipar, x, y, LADDERDEFS.CONST.KINSTRPAR_WIDTH, KHCEL);
 			int xvia = x + ipar.Width;
 			i++;
 			while (true)
@@ -298,7 +298,7 @@ namespace LADDER.DESENHA
 				Opc_PPAR ppar = (Opc_PPAR)linlad.GetInstr(i);
 				yvia = ylivrepar;
 				ylivrepar = yvia + Ladder.KHLIN;
-				PoeInstr(ppar, xipar, yvia, 6, KHCEL);
+				PoeInstr(ppar, xipar, yvia, LADDERDEFS.CONST.KINSTRPAR_WIDTH, KHCEL);
 				ppars.Add(ppar);
 				xvia = xipar + ppar.Width;
 				i++;
@@ -312,7 +312,7 @@ namespace LADDER.DESENHA
 			if (i < linlad.Count && ((ObjInstr)linlad.GetInstr(i)).OpCode == LADDERDEFS.TOpCode.FPAR)
 			{
 				Opc_FPAR fpar = (Opc_FPAR)linlad.GetInstr(i);
-				PoeInstr(fpar, xf, y, 6, KHCEL);
+				PoeInstr(fpar, xf, y, LADDERDEFS.CONST.KINSTRPAR_WIDTH, KHCEL);
 				fpar.ParHeight = yvia - y;
 				// a via de cima chega na borda do FPAR, as de baixo no meio, onde desce a ligação
 				for (int k = 0; k < ultvias.Count; k++)
@@ -515,8 +515,8 @@ namespace LADDER.DESENHA
 			if (ladder.Cursor.PosLin != -1)
 				Defs.grpLadder.DrawRectangle(cursor_pen, ladder.Cursor.Instr.CursorRect);
 			else
-				Defs.grpLadder.DrawRectangle(cursor_pen, pinilindes.X - 18, pinilindes.Y - 49,
-					pmax.X - 2, 14);
+				Defs.grpLadder.DrawRectangle(cursor_pen, pinilindes.X - 18, pinilindes.Y - KTOPOCAB,
+					pmax.X - 2, KALTCAB);
 		}
 	}
 }
