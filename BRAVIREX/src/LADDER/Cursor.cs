@@ -37,10 +37,10 @@ namespace LADDER {
 			switch (instr.OpCode) {
 				case LADDERDEFS.TOpCode.FPAR:
 					Opc_FPAR opc_fpar = (Opc_FPAR)instr;
-					int posfpar = opc_fpar.PosPPAR;
+					int posppar = opc_fpar.PosPPAR;
 					// From a branch end the cursor jumps to just before the matching PPAR,
 					// skipping the branch body.
-					PosLin = posfpar -1;
+					PosLin = posppar -1;
 					break;
 				case LADDERDEFS.TOpCode.PPAR:
 					Opc_PPAR opc_ppar = (Opc_PPAR)instr;
@@ -84,7 +84,7 @@ namespace LADDER {
 			Opc_NULL opc_null;
 			Opc_PPAR opc_ppar;
 			Opc_IPAR opc_ipar;
-			int posfinal, posipar, posfinalprx; 
+			int posfinal, posppar, posfinalprx; 
 			int poscur = PosLin;
 
 			// From the header, moving down enters the rung at position 0.
@@ -171,14 +171,14 @@ namespace LADDER {
 					break;
 				case LADDERDEFS.TOpCode.IPAR:
 					opc_ipar = (Opc_IPAR)pinstr;
-					posipar = opc_ipar.PosPPAR;
-					PosLin = posipar;
+					posppar = opc_ipar.PosPPAR;
+					PosLin = posppar;
 					break;
 				case LADDERDEFS.TOpCode.PPAR:
 					opc_ppar = (Opc_PPAR)pinstr;
-					posipar = opc_ppar.PosPPAR;
-					if (posipar >= 0)
-						PosLin = posipar;
+					posppar = opc_ppar.PosPPAR;
+					if (posppar >= 0)
+						PosLin = posppar;
 					break;
 				case LADDERDEFS.TOpCode.FPAR:
 					PosLin--;
