@@ -1526,7 +1526,7 @@ namespace LADDER
             Opc_FPAR  fpar = (Opc_FPAR)linlad.GetInstr( ppar.PosFPAR );
             ObjInstr instr_atual, instr_ant, instr_antppar;
             Opc_CTT instrcon, instrcon1;
-            int pos_inst_atual = 0, pos_apos = 0, playerdeles = 0;
+            int pos_inst_atual = 0, pos_apos = 0, pos_antipar = 0;
             // The instruction just before the PPAR is the last one of the row above.
             int posant = posPPAR - 2;
             instr_atual = (ObjInstr)linlad.GetInstr( posant );
@@ -1542,22 +1542,22 @@ namespace LADDER
                             // The first instruction inside the branch comes two slots after the
                             // IPAR linked to the FPAR.
                             pos_inst_atual = fpar.PosIPAR + 2;
-                            playerdeles = ppar.PosIPAR - 4;
-                            ObjInstr instrdele = (ObjInstr)linlad.GetInstr( pos_inst_atual );
+                            pos_antipar = ppar.PosIPAR - 4;
+                            ObjInstr instr_aposipar = (ObjInstr)linlad.GetInstr( pos_inst_atual );
 
-                                switch ( instrdele.OpCode )
+                                switch ( instr_aposipar.OpCode )
                                 {
                                     case LADDERDEFS.TOpCode.CTT:
-                                        instrcon1 = (Opc_CTT)instrdele;
+                                        instrcon1 = (Opc_CTT)instr_aposipar;
                                         switch ( instrcon1.Tipo )
                                         {
                                             case LADDERDEFS.TTipoCTT.LDC:
                                                 // The branch's first load becomes series, unless
                                                 // a PPAR sits four slots before the IPAR.
-                                                if ( playerdeles > 0 )
+                                                if ( pos_antipar > 0 )
                                                 {
-                                                    ObjInstr playerdele = (ObjInstr)linlad.GetInstr( playerdeles );
-                                                    switch ( playerdele.OpCode )
+                                                    ObjInstr instr_antipar = (ObjInstr)linlad.GetInstr( pos_antipar );
+                                                    switch ( instr_antipar.OpCode )
                                                     {
                                                         case LADDERDEFS.TOpCode.IPAR:
                                                         case LADDERDEFS.TOpCode.FPAR:
@@ -1594,16 +1594,16 @@ namespace LADDER
                         case LADDERDEFS.TTipoCTT.LDC:
                             // Looks at the instruction two slots before the IPAR to decide whether
                             // a chain is already open there.
-                            playerdeles = ppar.PosIPAR - 2;
+                            pos_antipar = ppar.PosIPAR - 2;
 
-                            if ( playerdeles > 0 )
+                            if ( pos_antipar > 0 )
                             {
-                                instr_ant = (ObjInstr)linlad.GetInstr( playerdeles );
+                                instr_ant = (ObjInstr)linlad.GetInstr( pos_antipar );
                                 switch ( instr_ant.OpCode )
                                 {
                                     case LADDERDEFS.TOpCode.NULL:
                                         // VERIFICA A INST. ANTERIOR AO NULL
-                                        pos_apos = playerdeles - 1;
+                                        pos_apos = pos_antipar - 1;
                                         instr_ant = (ObjInstr)linlad.GetInstr(pos_apos);
 
                                         switch (instr_ant.OpCode)
@@ -1663,7 +1663,7 @@ namespace LADDER
                                         break;
                                     case LADDERDEFS.TOpCode.PPAR:
                                         // VERIF O QUE EXISTE ANTES DO PPAR
-                                        instr_antppar = (ObjInstr)linlad.GetInstr( playerdeles - 2 );
+                                        instr_antppar = (ObjInstr)linlad.GetInstr( pos_antipar - 2 );
                                         switch ( instr_antppar.OpCode )
                                         {
                                             case LADDERDEFS.TOpCode.CTT:
@@ -1727,7 +1727,7 @@ namespace LADDER
             // the end.
             int pospar = -1;
             bool fmexipar, fbefdelorc, flipar;
-            int posalfmant, posalfpos;
+            int pos_antipar, pos_aposipar;
 
             ObjInstr instria;
 
@@ -2056,8 +2056,8 @@ namespace LADDER
                             ppar = (Opc_PPAR)instr;
                             // Positions two slots before and after the branch's IPAR, used to
                             // check the logic around the opening.
-                            posalfmant = ppar.PosIPAR - 2;  // POS ANTES DO IPAR
-                            posalfpos = ppar.PosIPAR + 2;   // POS APOS O IPAR
+                            pos_antipar = ppar.PosIPAR - 2;   // POS ANTES DO IPAR
+                            pos_aposipar = ppar.PosIPAR + 2;  // POS APOS O IPAR
                                 
                             if ( pos_ativ_2p < linlad.Count )
                             {
@@ -2106,13 +2106,13 @@ namespace LADDER
                                         // Only when the next instruction carries logic on and
                                         // something comes before the IPAR are the types before the
                                         // PPAR fixed.
-                                        if ( fbefdelorc == true && posalfmant > 0 )
+                                        if ( fbefdelorc == true && pos_antipar > 0 )
                                         {
-                                            instria = (ObjInstr)linlad.GetInstr( posalfmant );
+                                            instria = (ObjInstr)linlad.GetInstr( pos_antipar );
                                             switch ( instria.OpCode )
                                             {
                                                 case LADDERDEFS.TOpCode.NULL:
-                                                    instr = (ObjInstr)linlad.GetInstr( posalfmant - 1 );
+                                                    instr = (ObjInstr)linlad.GetInstr( pos_antipar - 1 );
                                                     
                                                     switch ( instr.OpCode )
                                                     {
@@ -2164,9 +2164,9 @@ namespace LADDER
                                     case LADDERDEFS.TOpCode.MOVKW:
                                     case LADDERDEFS.TOpCode.MOVKB:
                                     case LADDERDEFS.TOpCode.MOV:
-                                        if ( posalfmant > 0 )
+                                        if ( pos_antipar > 0 )
                                         {
-                                            instria = (ObjInstr)linlad.GetInstr( posalfmant );
+                                            instria = (ObjInstr)linlad.GetInstr( pos_antipar );
                                             switch ( instria.OpCode )
                                             {
                                                 case LADDERDEFS.TOpCode.NULL:
@@ -2201,9 +2201,9 @@ namespace LADDER
                                         break;
 
                                     case LADDERDEFS.TOpCode.IPAR:
-                                        if ( posalfmant > 0 )
+                                        if ( pos_antipar > 0 )
                                         {
-                                            instria = (ObjInstr)linlad.GetInstr( posalfmant );
+                                            instria = (ObjInstr)linlad.GetInstr( pos_antipar );
                                             switch ( instria.OpCode )
                                             {
                                                 case LADDERDEFS.TOpCode.NULL:
@@ -2237,9 +2237,9 @@ namespace LADDER
                                         break;
 
                                     case LADDERDEFS.TOpCode.PPAR:
-                                        if ( posalfmant > 0 )
+                                        if ( pos_antipar > 0 )
                                         {
-                                            instria = (ObjInstr)linlad.GetInstr( posalfmant );
+                                            instria = (ObjInstr)linlad.GetInstr( pos_antipar );
                                             switch ( instria.OpCode )
                                             {
                                                 case LADDERDEFS.TOpCode.CTT:
@@ -2271,9 +2271,9 @@ namespace LADDER
                                         // load in front of the IPAR may become an OR contact of an
                                         // enclosing PPAR.
                                         VerifInstrPosAntesPPAR( linlad, posant );
-                                        if ( posalfmant > 0 )
+                                        if ( pos_antipar > 0 )
                                         {
-                                            instria = (ObjInstr)linlad.GetInstr( posalfmant );
+                                            instria = (ObjInstr)linlad.GetInstr( pos_antipar );
                                             switch ( instria.OpCode )
                                             {
                                                 case LADDERDEFS.TOpCode.CTT:
@@ -2281,7 +2281,7 @@ namespace LADDER
                                                     switch ( instrcon.Tipo )
                                                     {
                                                         case LADDERDEFS.TTipoCTT.LDC:
-                                                            instr2 = (ObjInstr)linlad.GetInstr( posalfpos );
+                                                            instr2 = (ObjInstr)linlad.GetInstr( pos_aposipar );
                                                             switch ( instr2.OpCode )
                                                             {
                                                                 case LADDERDEFS.TOpCode.CTT:
@@ -2290,7 +2290,7 @@ namespace LADDER
                                                                     break;
                                                                 case LADDERDEFS.TOpCode.PPAR:
                                                                     instrcon.Tipo = LADDERDEFS.TTipoCTT.ORC;
-                                                                    ppar = (Opc_PPAR)linlad.GetInstr( posalfmant - 2 );
+                                                                    ppar = (Opc_PPAR)linlad.GetInstr( pos_antipar - 2 );
                                                                     ppar.DecrORP( linlad );
                                                                     break;
                                                                 default:
