@@ -401,7 +401,7 @@ namespace LADDER
             Opc_PPAR optPPAR;
             Opc_IPAR optIPAR;
             Opc_FPAR optFPAR;
-            ObjInstr instrAider;
+            ObjInstr instrIniA;
             // pega FIMPAR
             ObjInstr InstrFim = (ObjInstr) linlad.GetInstr(posfim);
             ObjInstr instrF, instrI;
@@ -596,7 +596,7 @@ namespace LADDER
             int pposini = posini;
             int pposfim = posfim;
             int posfimmem = posfim;
-            int aIDER = 0;
+            int ninseridas = 0;
             int nPPAREMAND = 0;
             int nPPAROUTA = 0;
             // nPSP is set only when the path before the end closes with an output and the branch
@@ -606,13 +606,13 @@ namespace LADDER
             int posacerta, poscursor;
 
             //pega instr1
-            instrAider = new ObjInstr();
+            instrIniA = new ObjInstr();
             // At rung index 0 nothing comes before the start, so an empty ObjInstr is compared in
             // its place.
             if (posini>0)
             {
                 int posinimenosum = posini-1;
-                instrAider = (ObjInstr) linlad.GetInstr(posinimenosum);
+                instrIniA = (ObjInstr) linlad.GetInstr(posinimenosum);
             }
             //pegar instr2
             int posiniex = posini+1;
@@ -722,7 +722,7 @@ namespace LADDER
                             }
                             break;
                         case TTipoCTT.ORC:
-                            switch( instrAider.OpCode)
+                            switch( instrIniA.OpCode)
                             {
                                 case TOpCode.NULL:
                                     opttr = new Opc_CTT(TTipoCTT.LDC, endr);
@@ -734,7 +734,7 @@ namespace LADDER
                                     opttr = new Opc_CTT(TTipoCTT.LDC, endr);
                                     break;
                                 case TOpCode.PPAR:
-                                    optPPAR=(Opc_PPAR)instrAider;
+                                    optPPAR=(Opc_PPAR)instrIniA;
                                     // Before the ORC is turned into LDC, the enclosing PPAR is
                                     // told through IncrORP.
                                     optPPAR.IncrORP(linlad);
@@ -776,7 +776,7 @@ namespace LADDER
                     // A new branch from a blank start inserts eight entries: IPAR, blank, PPAR,
                     // blank, placeholder, blank, FPAR, blank. The other starts add only a PPAR
                     // alternative of four entries.
-                    aIDER = 8;
+                    ninseridas = 8;
                     switch( instrI_ex.OpCode)
                     {
                         case TOpCode.CTT:
@@ -842,7 +842,7 @@ namespace LADDER
                     linlad.InsertInstr(new Opc_FPAR(pposini, pposfim, nPPAREMAND, nPPAROUTA), poslin3);
                     linlad.InsertInstr(new Opc_NULL(), poslin3+1);
                     // Only the markers enclosed between the new IPAR and PPAR are shifted by 2
-                    // here; the later shift by aIDER uses posacerta.
+                    // here; the later shift by ninseridas uses posacerta.
                     AcertaIndices(poslin1+1, poslin3-4, 2);
                     posacerta = poslin3+1;
                     poscursor = poslin2+2;
@@ -851,7 +851,7 @@ namespace LADDER
                     // Starting on an existing IPAR adds one more alternative. The new PPAR goes
                     // where the old first PPAR was, so the old one moves back and links to it
                     // through PosPPAI.
-                    aIDER = 4;
+                    ninseridas = 4;
                     optIPAR = (Opc_IPAR) instr;
                     if( nPSP > 0)
                         optIPAR.nPSP = (short)(optIPAR.nPSP + nPSP);
@@ -881,7 +881,7 @@ namespace LADDER
                     posacerta = pposfim+1;
                     break;
                 case TOpCode.PPAR:
-                    aIDER = 4;
+                    ninseridas = 4;
                     // If an FPAR follows the end, the end moves onto it so the new alternative
                     // ends at the same FPAR.
                     if (posfimpossum < linlad.Count)
@@ -932,14 +932,14 @@ namespace LADDER
                     else
                     {
                         optPPAR.fInsere = true;
-                        optPPAR.PosFPAR = (short) (optPPAR.PosFPAR + aIDER);
-                        par.PosPPAR = (short) (optPPAR.PosPPAR + aIDER);
+                        optPPAR.PosFPAR = (short) (optPPAR.PosFPAR + ninseridas);
+                        par.PosPPAR = (short) (optPPAR.PosPPAR + ninseridas);
                         par.PosFPAR = optPPAR.PosFPAR;
                         par.fInsere = true;
                         par.SETParalelo(50);
                         poslin2 = optPPAR.PosPPAR;
                         Opc_PPAR optPPARprox = (Opc_PPAR) linlad.GetInstr(optPPAR.PosPPAR);
-                        optPPARprox.PosPPAI = (short) (optPPARprox.PosPPAI + aIDER);
+                        optPPARprox.PosPPAI = (short) (optPPARprox.PosPPAI + ninseridas);
                     }
                     posacerta = poslin2+1;
                     linlad.InsertInstr(par, poslin2);
@@ -951,11 +951,11 @@ namespace LADDER
                 default:
                     throw new Exception("INSTR INI PAR??...");
             }
-            if (aIDER > 0)
+            if (ninseridas > 0)
             {
                 // Shifts every link from the insertion point to the end of the rung by the number
                 // of inserted entries.
-                AcertaIndices(posacerta, linlad.Count, aIDER);
+                AcertaIndices(posacerta, linlad.Count, ninseridas);
                 crs.PosLin = poscursor;
                 if( fimAntesIni)
                 {
