@@ -611,12 +611,10 @@ namespace LADDER
             // its place.
             if (posini>0)
             {
-                int posinimenosum = posini-1;
-                instrIniA = (ObjInstr) linlad.GetInstr(posinimenosum);
+                instrIniA = (ObjInstr) linlad.GetInstr(posini-1);
             }
             //pegar instr2
-            int posiniex = posini+1;
-            ObjInstr instrI_ex = (ObjInstr) linlad.GetInstr(posiniex);
+            ObjInstr instrI_ex = (ObjInstr) linlad.GetInstr(posini+1);
             // pega fim
             InstrFim = (ObjInstr) linlad.GetInstr(posfim);
             // pega fim anterior
