@@ -13,13 +13,13 @@ namespace GaltaNex.TALNELIA
 		{
             // Path relative to the current directory captured in Cfg.Inicializa, not the
             // executable's folder.
-            string _nomeprj= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
+            string nomearqcfg= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
 			FileStream fs1 = null;
 			try
 			{
 				string sl1,var,val;
 				int k;
-				fs1 = new FileStream(_nomeprj,FileMode.Open);
+				fs1 = new FileStream(nomearqcfg,FileMode.Open);
 				StreamReader sr1 = new StreamReader(fs1);        
 				sl1 = sr1.ReadLine();
 				while(sl1 != null)
@@ -112,10 +112,10 @@ namespace GaltaNex.TALNELIA
         {
             try
             {                
-                string _nomeprj= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
+                string nomearqcfg= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
                 // FileMode.Create truncates, so the file holds exactly these eight keys after each
                 // save.
-                FileStream fs1 = new FileStream(_nomeprj,FileMode.Create);
+                FileStream fs1 = new FileStream(nomearqcfg,FileMode.Create);
                 StreamWriter sw1 = new StreamWriter(fs1);
                 sw1.WriteLine("PathProjeto="+ GBL.Prj.Opcoes.DiretorioProjeto);
                 sw1.WriteLine("CommPort="+GBL.Prj.Opcoes.nPortComm);

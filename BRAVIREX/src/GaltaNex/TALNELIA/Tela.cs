@@ -255,12 +255,12 @@ namespace GaltaNex.TALNELIA
 		// cola o texto dos campos nos lugares desta tela
 		public void MostraCampos()
 		{
-			string texto;
+			string formato;
 			foreach (Campo campo in base.List)
 			{
-				texto = Projeto.FuncoesCampos.GetFormato(campo.Funcao);
-				this.Texto = this.texto.Remove(PosicaoCampo(campo), texto.Length);
-				this.Texto = this.texto.Insert(PosicaoCampo(campo), texto);
+				formato = Projeto.FuncoesCampos.GetFormato(campo.Funcao);
+				this.Texto = this.texto.Remove(PosicaoCampo(campo), formato.Length);
+				this.Texto = this.texto.Insert(PosicaoCampo(campo), formato);
 			}//for
 		}
 

@@ -129,9 +129,9 @@ namespace GaltaNex.TALNELIA
 		#endregion
 
 		// mostra a mensagem; fok: com botão OK
-		public void Mostra(string msg, bool f)
+		public void Mostra(string msg, bool fok)
 		{
-			Mostra(msg, f, false);
+			Mostra(msg, fok, false);
 		}
 
 		// retorna TRUE se OK
