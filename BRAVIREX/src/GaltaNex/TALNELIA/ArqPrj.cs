@@ -281,7 +281,7 @@ namespace GaltaNex.TALNELIA
 				switch ((TCmdPrj)rd.ReadInt16())
 				{
 					case TCmdPrj.VERARQPRJ:
-						a_verarqprj = (int)rd.ReadInt16();
+						a_verarqprj = rd.ReadInt16();
 						break;
 					case TCmdPrj.DESCRPRJ:
 						GBL.Prj.Descr = rd.ReadString();

@@ -92,7 +92,7 @@ namespace GaltaNex.TALNELIA
                     case TCmdPrj.BAUDRATE:
                         // The baud rate is stored as unsigned 16-bit, so up to 65535 (57600) reads
                         // back correctly.
-                        BaudRate = (int)rd.ReadUInt16();
+                        BaudRate = rd.ReadUInt16();
                         break;
                     case TCmdPrj.ENDCMDPRJ:
                         ffim = true;

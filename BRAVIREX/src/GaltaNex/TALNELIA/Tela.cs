@@ -358,7 +358,7 @@ namespace GaltaNex.TALNELIA
 						nome = rd.ReadString();
 						break;
 					case TCmdPrj.ENDR:
-						endr = (int)rd.ReadInt16();
+						endr = rd.ReadInt16();
 						break;
 					case TCmdPrj.CAMPO:
 						cpo = new Campo();
@@ -380,7 +380,7 @@ namespace GaltaNex.TALNELIA
 						HabLin[3] = rd.ReadBoolean();
 						break;
 					case TCmdPrj.CARSINC:
-						carsinc = (int)rd.ReadInt16();
+						carsinc = rd.ReadInt16();
 						break;
 					case TCmdPrj.ENDTELA:
 						ffim = true;
