@@ -59,16 +59,13 @@ namespace GaltaNex.TALNELIA
 								GBL.Prj.Opcoes.nBaudRate = (indBaudRate < 0 ? CommDefs.KBaudRate[4] : nbaudrate);
 								break;
 							case "TIMEOUT":
-								int ntimeout = Conv.CInt(val);
-								GBL.Prj.Opcoes.nTimeout = ntimeout;
+								GBL.Prj.Opcoes.nTimeout = Conv.CInt(val);
 								break;
                             case "TEMPOLINHAMUDA":
-                                int ntlm = Conv.CInt(val);
-                                GBL.Prj.Opcoes.nTempoLinhaMuda = ntlm;
+                                GBL.Prj.Opcoes.nTempoLinhaMuda = Conv.CInt(val);
                                 break;
 							case "NUMBYTESTX":
-								int nbytestx= Conv.CInt(val);
-								GBL.Prj.Opcoes.nBytesTx = nbytestx;
+								GBL.Prj.Opcoes.nBytesTx = Conv.CInt(val);
 								break;
 							case "ENDRPLCCOMM":
 								// The leading "00" makes an empty value parse to 0, which the range
@@ -79,8 +76,7 @@ namespace GaltaNex.TALNELIA
 								GBL.Prj.Opcoes.EndrPLCComm = (iendrplccomm < 1 || iendrplccomm > 255 ? 1 : iendrplccomm);
 								break;
 							case "FHABMANUT":
-								bool fhab = Conv.CStrBoolean(val);
-								GBL.Prj.Opcoes.fHabManut = fhab;
+								GBL.Prj.Opcoes.fHabManut = Conv.CStrBoolean(val);
 								break;
                             default:
 								break;

@@ -860,8 +860,7 @@ namespace GaltaNex.TALNELIA
 
                 for (int j = endrIni; j < endrFim; j++)
                 {
-                    byte tmp = Buff[j];
-                    string stmp = Conv.CHex(tmp);
+                    string stmp = Conv.CHex(Buff[j]);
 
                     // Each byte is printed with a leading 0 and an h suffix, as an assembler DB
                     // list.
@@ -893,8 +892,7 @@ namespace GaltaNex.TALNELIA
             {
                 try
                 {
-                    byte b = rd.ReadByte();
-                    InsByte(b);
+                    InsByte(rd.ReadByte());
                 }
                 catch (System.IO.EndOfStreamException)
                 {

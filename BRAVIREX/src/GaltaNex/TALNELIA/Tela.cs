@@ -346,7 +346,7 @@ namespace GaltaNex.TALNELIA
 					// The ID value is read and dropped. It still has to be read so the stream
 					// stays in step.
 					case TCmdPrj.ID:
-						short id = rd.ReadInt16();
+						rd.ReadInt16();
 						break;
 					case TCmdPrj.TIPOTELA:
 						tipotela = (TTipoTela)rd.ReadInt16();
