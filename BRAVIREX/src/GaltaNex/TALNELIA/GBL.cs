@@ -27,8 +27,8 @@ namespace GaltaNex.TALNELIA
         
         public const string KEXTARQPRJ = "PGL";                     // Extensão do Arq de Projeto
         /// <summary>
-        /// Only the .CFG name is used elsewhere; ArqCFG builds its own path string rather than
-        /// using this constant.
+        /// Neither name is used elsewhere; ArqCFG builds its own path string rather than using
+        /// these constants.
         /// </summary>
         public const string KNOMEARQINI = "BRAVIREX.INI";           // Nome do Arq de inicializacao do sistema.
         public const string KNOMEARQCFG = "BRAVIREX.CFG";           // Nome do arquivo de configuração do aplicativo.

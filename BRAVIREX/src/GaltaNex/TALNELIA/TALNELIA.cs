@@ -12,7 +12,7 @@ namespace GaltaNex.TALNELIA
     {	
         public static frmApresentacao frmapr;
         #region Inicializacao
-	    // retorna false se gets se aborta a inicializacao
+	    // retorna false se aborta a inicializacao
         public static bool Inicializacao(string arqprj)
         {
             frmapr = new frmApresentacao(false);

@@ -18,8 +18,8 @@ namespace GaltaNex.TALNELIA
 			// Clearing first lets this be called again without duplicating entries.
 			List.Clear();
 
-			// The arguments are code, lines, columns, name and a last value whose meaning the code
-			// does not show; FR014 has 2 lines, the others 4.
+			// The arguments are code, lines, columns, name and the number of alarm lines; FR014 has
+			// 2 lines, the others 4.
 			List.Add(new clsModeloIHM(clsModeloIHM.TCodModeloIHM.FR005, 4,20,"FR005",1));
 			List.Add(new clsModeloIHM(clsModeloIHM.TCodModeloIHM.FR003, 4,20,"FR003",1));
 			List.Add(new clsModeloIHM(clsModeloIHM.TCodModeloIHM.FR007, 4,20,"FR007",1));
