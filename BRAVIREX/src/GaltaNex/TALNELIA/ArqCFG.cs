@@ -13,13 +13,13 @@ namespace GaltaNex.TALNELIA
 		{
             // Path relative to the current directory captured in Cfg.Inicializa, not the
             // executable's folder.
-            string _nomeprj= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
+            string nomearqcfg= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
 			FileStream fs1 = null;
 			try
 			{
 				string sl1,var,val;
 				int k;
-				fs1 = new FileStream(_nomeprj,FileMode.Open);
+				fs1 = new FileStream(nomearqcfg,FileMode.Open);
 				StreamReader sr1 = new StreamReader(fs1);        
 				sl1 = sr1.ReadLine();
 				while(sl1 != null)
@@ -59,16 +59,13 @@ namespace GaltaNex.TALNELIA
 								GBL.Prj.Opcoes.nBaudRate = (indBaudRate < 0 ? CommDefs.KBaudRate[4] : nbaudrate);
 								break;
 							case "TIMEOUT":
-								int ntimeout = Conv.CInt(val);
-								GBL.Prj.Opcoes.nTimeout = ntimeout;
+								GBL.Prj.Opcoes.nTimeout = Conv.CInt(val);
 								break;
                             case "TEMPOLINHAMUDA":
-                                int ntlm = Conv.CInt(val);
-                                GBL.Prj.Opcoes.nTempoLinhaMuda = ntlm;
+                                GBL.Prj.Opcoes.nTempoLinhaMuda = Conv.CInt(val);
                                 break;
 							case "NUMBYTESTX":
-								int nbytestx= Conv.CInt(val);
-								GBL.Prj.Opcoes.nBytesTx = nbytestx;
+								GBL.Prj.Opcoes.nBytesTx = Conv.CInt(val);
 								break;
 							case "ENDRPLCCOMM":
 								// The leading "00" makes an empty value parse to 0, which the range
@@ -79,8 +76,7 @@ namespace GaltaNex.TALNELIA
 								GBL.Prj.Opcoes.EndrPLCComm = (iendrplccomm < 1 || iendrplccomm > 255 ? 1 : iendrplccomm);
 								break;
 							case "FHABMANUT":
-								bool fhab = Conv.CStrBoolean(val);
-								GBL.Prj.Opcoes.fHabManut = fhab;
+								GBL.Prj.Opcoes.fHabManut = Conv.CStrBoolean(val);
 								break;
                             default:
 								break;
@@ -112,10 +108,10 @@ namespace GaltaNex.TALNELIA
         {
             try
             {                
-                string _nomeprj= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
+                string nomearqcfg= GBL.Cfg.PathTalneLia + "BRAVIREX.Cfg";
                 // FileMode.Create truncates, so the file holds exactly these eight keys after each
                 // save.
-                FileStream fs1 = new FileStream(_nomeprj,FileMode.Create);
+                FileStream fs1 = new FileStream(nomearqcfg,FileMode.Create);
                 StreamWriter sw1 = new StreamWriter(fs1);
                 sw1.WriteLine("PathProjeto="+ GBL.Prj.Opcoes.DiretorioProjeto);
                 sw1.WriteLine("CommPort="+GBL.Prj.Opcoes.nPortComm);

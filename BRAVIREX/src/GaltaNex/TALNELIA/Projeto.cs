@@ -1,303 +1,162 @@
 using System;
-using System.Drawing.Printing;
-using System.Windows.Forms;
-using System.IO;
+using System.Collections;
 
 namespace GaltaNex.TALNELIA
 {
-    public class ArqPrj
+	/// <summary>
+	/// Holds the open project: ladders, the seven comment lists, CPU, HMI and hardware
+	/// configuration. fOK stays false until Inicializa runs.
+	/// </summary>
+	public class Projeto
     {
-        public const int VERSAOPRJ = 2;
-        public enum TCmd : short
-        {
-			BGIPRJ = 1967, HEADER = 10, LADDER = 100, CFGPLC = 200, CMTCTTOUT = 300,
-			CMTTMRCTD = 301, CMTSEL = 302, CMTINA = 303, CMTOUTA = 304, CMTJMPCALL = 305,
-			CMTREG = 306, IHM = 400, CPU = 500, ENDPRJ = 9999
-        };
-		private static int cont_temp = 0;
+		public Buffer Buffer;                                   // Buffer de ligação do Editor
+        public Cpu Cpu = null;                                  // Instância da CPU.
+        public clsIhm Ihm = null;                          		// Instância da IHM.
+        public ConfigPLC CfgPLC = null;                     	// Configuração do Hardware
+        public LADDER.Ladder Ladder = null;                     // Diagrama Ladder top
+        public ArrayList Ladders;                               // Vetor de Diagramas Ladders
+        public ListComentCTTOUT ListComentCTTOUT;               // Comentários de CTT ou saídas do ladder
+        public ListComentTMRCTD ListComentTMRCTD;               // Comentários de TMR ou CNT
+        public ListComentSEL ListComentSEL;                     // Comentários de SEL
+        public ListComentINA ListComentINA;                     // Comentários de entradas extendidas
+        public ListComentOUTA ListComentOUTA;                   // Comentários de saídas extendidas
+        public ListComentJMPCALL ListComentJMPCALL;             // Comentários de subrotinas e Jumps
+        public ListComentREG ListComentREG;                     // Comentários de registradores
+        public Header HdrPrj;                                   // Header do Projeto
+        public Opcoes Opcoes;                                   // Opcoes de Projeto
 
-		/// <summary>
-		/// The file is written to a temporary file first. The previous project is copied to _bak,
-		/// and only then does the temporary file replace the project, so a failed write leaves the
-		/// old file untouched.
-		/// </summary>
-		public static void Salva(bool fmostramsgfinal, bool ferr)
+        private string nome;                                    // Nome do Projeto
+        private string descr;                                   // Descrição do Projeto.
+        private bool falterado;                                 // Flag de Projeto alterado.
+        private bool fok;                                       // Flag de Projeto Inicializado.
+
+        public static clsFuncoesCampo FuncoesCampos;            // Tabela de funcoes de campo
+        public static clsModelosCPU ModelosCPU;                 // Tabela com os modelos de cpus de projeto
+        public static clsModelosIHM ModelosIHM;                 // Tabela de Modelos de IHM de Projeto
+
+        /// <summary>
+        /// The model and field-function tables are static, so each new Projeto replaces the tables
+        /// shared by every instance.
+        /// </summary>
+        public Projeto ()
 		{
-			// erro ao salvar o projeto, salva com outro nome
-			string nomearqprj = (ferr ? "PRJERR" : GBL.Prj.Nome);
-
-			// The counter makes each save in a session use a new temporary name.
-			string arqtemp = GBL.Prj.Opcoes.DiretorioProjeto + @"\temp" + cont_temp + ".PGL";
-			cont_temp++;
-			string arqnew = GBL.Prj.Opcoes.DiretorioProjeto + "\\" + nomearqprj + ".PGL";
-			string arqbak = GBL.Prj.Opcoes.DiretorioProjeto + "\\" + nomearqprj + "_bak.PGL";
-			string err = "";
-			bool flog = false;
-			FileStream fw = null;
-			BinaryWriter wr = null;
-
-			try
-			{
-				fw = new FileStream(arqtemp, FileMode.Create);
-				wr = new BinaryWriter(fw);
-				flog = true;
-
-				GBL.Log.Msg = "Salvando Arquivo " + arqtemp + "...";
-				err = "inicio arq PGL";
-				wr.Write((short)ArqPrj.TCmd.BGIPRJ);
-
-				err = "salva header";
-				wr.Write((short)ArqPrj.TCmd.HEADER);
-				GBL.Prj.HdrPrj.SalvaPrj(wr);
-
-				err = "salva configplc";
-				wr.Write((short)ArqPrj.TCmd.CFGPLC);
-				GBL.Prj.CfgPLC.SalvaPrj(wr);
-
-				err = "salva ladders";
-				foreach (LADDER.Ladder l in GBL.Prj.Ladders)
-				{
-					wr.Write((short)ArqPrj.TCmd.LADDER);
-					l.SalvaPrj(wr);
-				}
-
-				err = "salva comentarios";
-				wr.Write((short)ArqPrj.TCmd.CMTCTTOUT);
-				GBL.Prj.ListComentCTTOUT.SalvaPrj(wr);
-				wr.Write((short)ArqPrj.TCmd.CMTTMRCTD);
-				GBL.Prj.ListComentTMRCTD.SalvaPrj(wr);
-				wr.Write((short)ArqPrj.TCmd.CMTSEL);
-				GBL.Prj.ListComentSEL.SalvaPrj(wr);
-				wr.Write((short)ArqPrj.TCmd.CMTINA);
-				GBL.Prj.ListComentINA.SalvaPrj(wr);
-				wr.Write((short)ArqPrj.TCmd.CMTOUTA);
-				GBL.Prj.ListComentOUTA.SalvaPrj(wr);
-				wr.Write((short)ArqPrj.TCmd.CMTJMPCALL);
-				GBL.Prj.ListComentJMPCALL.SalvaPrj(wr);
-				wr.Write((short)ArqPrj.TCmd.CMTREG);
-				GBL.Prj.ListComentREG.SalvaPrj(wr);
-
-				err = "salva ihm";
-				wr.Write((short)ArqPrj.TCmd.IHM);
-				GBL.Prj.Ihm.SalvaPrj(wr);
-
-				err = "salva cpu";
-				wr.Write((short)ArqPrj.TCmd.CPU);
-				GBL.Prj.Cpu.SalvaPrj(wr);
-
-
-				err = "fim do arq PGL";
-				wr.Write((short)ArqPrj.TCmd.ENDPRJ);
-
-				wr.Close();
-				fw.Close();
-				// The backup is only taken when a previous project file exists. The first save of
-				// a project has nothing to back up.
-				if (File.Exists(arqnew))
-				{
-					err = "Executando Backup...";
-					File.Copy(arqnew, arqbak, true);
-				}
-				err = "Renomeando Temporário...";
-				File.Copy(arqtemp, arqnew, true);
-				err = "Deletando temporário...";
-				File.Delete(arqtemp);
-			}
-			catch (Exception erro)
-			{
-				if (flog)
-				{
-					wr.Close();
-					fw.Close();
-				}
-				// err holds the step that was running when the failure happened, so the message
-				// says where the save stopped.
-				GBL.Msg.MostraErro("Salva PGL - " + err, erro);
-				return;
-			}//try
-			wr = null;
-			fw = null;
-
-			// Only a save that worked clears the changed flag and says so.
-			GBL.Prj.fAlterado = false;
-			if (fmostramsgfinal)
-				GBL.Msg.MostraMsgOk("Projeto Salvo !");
-
-		}//SalvaPrj
-
-		/// <summary>
-		/// The file has to start with BGIPRJ. After that the sections can come in any order until
-		/// ENDPRJ. The ladders are cleared before reading, so the file replaces them.
-		/// </summary>
-		public static bool Le()
+			Buffer = new Buffer();
+			HdrPrj = new Header();
+			CfgPLC = new ConfigPLC();
+			Ladders = new ArrayList();
+            Ihm= new clsIhm();
+            Cpu= new Cpu();
+            ListComentCTTOUT= new ListComentCTTOUT();
+            ListComentTMRCTD= new ListComentTMRCTD();
+            ListComentSEL= new ListComentSEL();
+            ListComentINA= new ListComentINA();
+            ListComentOUTA= new ListComentOUTA();
+            ListComentJMPCALL= new ListComentJMPCALL();
+            ListComentREG= new ListComentREG();
+            // Defaults before the settings file is read: PLC address 1, port 1, 9600 baud, GBL
+            // timeouts, and the application folder as project folder.
+            Opcoes = new Opcoes(1,1,9600,GBL.KTIMEOUT,GBL.KTEMPOLINHAMUDA,System.Windows.Forms.Application.StartupPath);
+            ModelosCPU = new clsModelosCPU();
+            ModelosIHM = new clsModelosIHM();
+            FuncoesCampos = new clsFuncoesCampo();
+			// Built but not ready; VerifAlterado does nothing until Inicializa sets this.
+			fok = false;
+		}
+		// indica se o projeto está alterado
+		public bool fAlterado
 		{
-			// monta o caminho e nome do Projeto
-			string arqnew = GBL.Prj.Opcoes.DiretorioProjeto + "\\" + GBL.Prj.Nome + ".PGL";
-			FileStream fs = new FileStream(arqnew, FileMode.Open);
-			BinaryReader rd = new BinaryReader(fs);
-
-			// limpa os ladders do projeto
-			GBL.Prj.Ladders.Clear();
-
-			ArqPrj.TCmd cmd;
-			bool ffim = false;
-			bool fok;
-
-            // tenta abrir o projeto
-			try
-			{
-				GBL.Log.Msg = "Lendo Arquivo PGL: " + arqnew + " ...";
-
-				//Read the data
-				cmd = (ArqPrj.TCmd)rd.ReadInt16();
-
-				if (cmd != ArqPrj.TCmd.BGIPRJ)
-				{
-					GBL.Prj.fOK = false;
-					GBL.Msg.MostraMsgOk("Este não é um Arquivo PGL válido...");
-					return false;
-				}//if
-
-				do
-				{
-					cmd = (ArqPrj.TCmd)rd.ReadInt16();
-					switch (cmd)
-					{
-						case ArqPrj.TCmd.LADDER:
-							// The ladder is added to the list before it is read, so if reading it
-							// fails, the partly read ladder stays in the list.
-							LADDER.Ladder lad = new LADDER.Ladder(0);
-							GBL.Prj.Ladders.Add(lad);
-							fok = lad.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.HEADER:
-							fok = GBL.Prj.HdrPrj.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CFGPLC:
-							fok = GBL.Prj.CfgPLC.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CMTCTTOUT:
-							fok = GBL.Prj.ListComentCTTOUT.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CMTTMRCTD:
-							fok = GBL.Prj.ListComentTMRCTD.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CMTSEL:
-							fok = GBL.Prj.ListComentSEL.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CMTINA:
-							fok = GBL.Prj.ListComentINA.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CMTOUTA:
-							fok = GBL.Prj.ListComentOUTA.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CMTJMPCALL:
-							fok = GBL.Prj.ListComentJMPCALL.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CMTREG:
-							fok = GBL.Prj.ListComentREG.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.IHM:
-							fok = GBL.Prj.Ihm.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.CPU:
-							fok = GBL.Prj.Cpu.LePrj(rd);
-							break;
-						case ArqPrj.TCmd.ENDPRJ:
-							fok = true;
-							ffim = true;
-							break;
-						default:
-							GBL.Prj.fOK = false;
-							GBL.Msg.MostraMsgOk("Comando PRJ desconhecido[" + cmd + "].");
-							return false;
-					}//switch
-				} while (!ffim && fok);
-
-				//close the Binary Reader
-				//and the FileStream object.
-				rd.Close();
-				fs.Close();
-
-				// Expects at least one ladder in the file. With none, the indexing throws and the
-				// catch reports the file as invalid.
-				GBL.Prj.Ladder = (LADDER.Ladder)GBL.Prj.Ladders[0];
-				GBL.Prj.Ladder.ComentCTTOUT = GBL.Prj.ListComentCTTOUT;
-				GBL.Prj.Ladder.Inicializa(GBL.Prj.CfgPLC.Range);
-			}//try
-			catch (Exception e)
-			{
-				GBL.Prj.fOK = false;
-				GBL.Msg.MostraMsgOk("Este não é um Arquivo PGL válido...Erro: " + e.Message);
-				return false;
-			}//catch
-			finally
-			{
-				rd.Close();
-			}
-			if (fok)
-				return true;
-			return false;
-		}//LePrj
-    }//class ArqPrj
-
-
-	public class Header
-    {
-        public enum TCmdPrj : short { VERARQPRJ = 1, DESCRPRJ = 2, ENDHDR = 999 };
-        private int a_verarqprj;
-
-        public int VerArqPrj { get { return a_verarqprj; } }
-
-        public Header()
-        {
-            a_verarqprj = 0;
-        }
-
-		public void SalvaPrj(BinaryWriter wr)
+			get{ return falterado; }
+			// Plain set with no cascade; VerifAlterado ORs every part into this, so a false
+			// written here can be overwritten.
+			set{ falterado = value; }
+		}
+		// Nome do Projeto
+		public string Nome
 		{
-			try
-			{
-				wr.Write((short)TCmdPrj.VERARQPRJ);
-				// The version written is always the current VERSAOPRJ, not the value read from the
-				// file.
-				wr.Write((short)ArqPrj.VERSAOPRJ);
-				wr.Write((short)TCmdPrj.DESCRPRJ);
-				wr.Write(GBL.Prj.Descr);
-
-				wr.Write((short)TCmdPrj.ENDHDR);
-			}//try
-			catch (Exception e)
-			{
-				MessageBox.Show("Erro SalvaPrj HEADER: " + e.Message);
-			}//catch
-		}//SalvaPrj
-
-		public bool LePrj(BinaryReader rd)
+			get{ return nome; }
+			// Assigning the same name leaves the altered flag untouched.
+			set{ if (value != nome) {nome = value; falterado = true;} }
+		}
+		// Descrição do Projeto
+		public string Descr
 		{
-			bool ffim = false;
-			do
+			get{ return descr; }
+			set{ if (value != descr) {descr = value; falterado = true;} }
+		}
+		// Informa se o Projeto está OK
+		public bool fOK
+		{
+			get{ return fok; }
+			set{ fok = value; }
+		}
+		// Inicializa o Projeto para Editor.
+		public void Inicializa (string nomeproj)
+		{
+			// devemos deletar antes os ladders por causa dos comentários de cada ladder
+			Ladders.Clear();
+            // Every comment list is cleared so no comment from the previous project survives.
+            ListComentCTTOUT.Inicializa();
+            ListComentINA.Inicializa();
+            ListComentOUTA.Inicializa();
+            ListComentSEL.Inicializa();
+            ListComentTMRCTD.Inicializa();
+            ListComentJMPCALL.Inicializa();
+            ListComentREG.Inicializa();
+            Cpu.Inicializa();
+            // Runs after Cpu.Inicializa because it reads the range of the CPU model that call
+            // leaves in place.
+            ConfigPLC.Inicializa(Cpu.Modelo.Rng);
+            Ihm.Inicializa();
+            nome = nomeproj;
+			descr = "";
+			// Loading through the field avoids the Nome setter, so a freshly initialised project
+			// is not marked altered.
+			falterado = false;
+			fok = true;
+		}
+		// retorna o ladder de um Ladder.Ladders. do projeto.
+		public LADDER.Ladder GetLadder (int nlad)
+		{
+            // Indexes the list directly; nlad must be from 0 to Ladders.Count - 1 or the ArrayList
+            // throws.
+            return (LADDER.Ladder)Ladders[nlad];
+		}
+
+		// verifica se o projeto está alterado e se deve ser salvo antes de fechar
+		// ou abrir outro projeto.
+		// Retorna TRUE se CANCELOU. FALSE se nao.
+		public static bool VerifAlterado()
+		{
+            // Returns "not cancelled", so callers proceed to close or open without asking.
+            if (!GBL.Prj.fOK) return false;       // projeto não está inicializado.
+
+            // Non-short-circuit OR of every part's flag; this reads Ladder.fAlterado, so Ladder
+            // must be set whenever fOK is true.
+            GBL.Prj.fAlterado |= GBL.Prj.CfgPLC.fAlterado | GBL.Prj.Ladder.fAlterado | GBL.Prj.ListComentCTTOUT.fAlterado | GBL.Prj.ListComentSEL.fAlterado |
+                GBL.Prj.ListComentTMRCTD.fAlterado | GBL.Prj.ListComentINA.fAlterado | GBL.Prj.ListComentOUTA.fAlterado |
+                GBL.Prj.ListComentJMPCALL.fAlterado | GBL.Prj.ListComentREG.fAlterado | GBL.Prj.Ihm.fAlterado | GBL.Prj.Cpu.fAlterado;
+            // os outros ladders também contam, não só o mostrado
+            foreach (LADDER.Ladder lad in GBL.Prj.Ladders)
+                GBL.Prj.fAlterado |= lad.fAlterado;
+			if(GBL.Prj.falterado)
 			{
-				switch ((TCmdPrj)rd.ReadInt16())
+				switch (GBL.Msg.MostraMsgSimNaoCancel("O Projeto "+GBL.Prj.Nome+" foi alterado. Deseja Salvá-lo ? "))
 				{
-					case TCmdPrj.VERARQPRJ:
-						a_verarqprj = (int)rd.ReadInt16();
-						break;
-					case TCmdPrj.DESCRPRJ:
-						GBL.Prj.Descr = rd.ReadString();
-						break;
-					case TCmdPrj.ENDHDR:
-						ffim = true;
-						break;
-					default:
-						GBL.Msg.MostraMsgOk("Comando PRJ Header desconhecido em Header PRJ");
+					case Mensagem.TMsgResp.SIM:
+                        // The flag is cleared after saving whatever Salva returns, so a failed
+                        // save is not asked about again.
+                        ArqPrj.Salva(false, false);
+                        GBL.Prj.fAlterado = false;
 						return false;
-				}//switch
-			} while (!ffim); //do
-			// The Descr setter marks the project altered, so the flag is cleared after the read.
-			GBL.Prj.fAlterado = false;
-
-			return true;
-		}//LePrj
-    }
+					case Mensagem.TMsgResp.NAO:
+						return false;
+					// Only this answer blocks the caller; any other reply lets it continue.
+					case Mensagem.TMsgResp.CANCEL:
+						return true;
+					default: break;
+				}
+			}
+			return false;
+		}
+	}
 }
